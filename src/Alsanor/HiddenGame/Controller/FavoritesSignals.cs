@@ -1,0 +1,7 @@
+using Alsanor.HiddenGame.Model.Player.Setting;
+
+using strange.extensions.signal.impl;
+
+namespace Alsanor.HiddenGame.Controller
+{
+}

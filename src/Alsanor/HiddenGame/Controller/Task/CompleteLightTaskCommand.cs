@@ -1,0 +1,16 @@
+using strange.extensions.command.impl;
+using Alsanor.HiddenGame.Controller.GameFlow;
+using Alsanor.HiddenGame.Model.UI;
+
+namespace Alsanor.HiddenGame.Controller.Task
+{
+	/// <summary>
+	/// Completes a light task by returning to the end-of-round view.
+	/// </summary>
+	public class CompleteLightTaskCommand : BaseCompleteTaskCommand
+	{
+		protected override MainView MainView {
+			get { return MainView.EndRoundScene; }
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using Alsanor.HiddenGame.Model.Player.Setting;
+using Alsanor.HiddenGame.Model.Player.Progress;
+
+namespace Alsanor.HiddenGame.Model.Player.Setting
+{
+    /// <summary>
+    /// Fingerprints puzzle; costs one badge unless the data overrides it.
+    /// </summary>
+    public class FingerprintsPuzzleTask : BaseTask<TaskProgress<FingerprintsPuzzleTask>, FingerprintsPuzzle>
+    {
+        int _badges = 1;
+        public override int BadgesCost
+        {
+            get { return _badges; }
+            set { _badges = value; }
+        }
+    }
+}

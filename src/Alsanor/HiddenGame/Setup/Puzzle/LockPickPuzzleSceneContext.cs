@@ -1,0 +1,37 @@
+using Alsanor.HiddenGame.Controller;
+using Alsanor.HiddenGame.Controller.Puzzles;
+using UnityEngine;
+using Alsanor.HiddenGame.Views.Puzzle;
+using Alsanor.HiddenGame.Model;
+using Alsanor.HiddenGame.Model.UI;
+
+namespace Alsanor.HiddenGame.Setup.Puzzle
+{
+	/// <summary>
+	/// Lock pick puzzle scene: base puzzle wiring plus its own init command and view.
+	/// </summary>
+	public class LockPickPuzzleSceneContext : BasePuzzleSceneContext
+	{
+		public LockPickPuzzleSceneContext()
+		{
+		}
+
+		public LockPickPuzzleSceneContext(MonoBehaviour view, bool autoStartup) : base(view, autoStartup)
+		{
+		}
+
+		public override MainView MainView{ get {return MainView.LockPickPuzzleScene;} }
+
+		protected override void BindPuzzleStartSignalWithPuzzleInitCommand()
+		{
+			commandBinder.Bind<StartSignal>().To<InitLockPickPuzzleSceneCommand>();
+		}
+
+		protected override void BootstrapViews ()
+		{
+			// The base call keeps the shared HUD binding.
+			base.BootstrapViews();
+			mediationBinder.Bind<LockPickPuzzleView>().To<LockPickPuzzleMediator>();
+		}
+	}
+}

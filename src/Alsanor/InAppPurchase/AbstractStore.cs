@@ -1,0 +1,281 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System;
+
+using Promises;
+
+namespace Alsanor.InAppPurchase
+{
+	public abstract class AbstractStore : IStore
+	{
+		public const string VALIDATED_TRANSACTIONS_PREF_KEY = "ValidatedTransactions";
+
+		private const char IDS_DELIMITER = '|';
+
+		protected Product[] _products;
+		protected ProductQueryState _queryState;
+		protected string _gameObjectName;
+
+		protected List<string> _validatedTransactions;
+
+		protected ProductsLoadedEventHandler _productsLoadedEvent;
+		protected ShouldFinishTransactionEventEventHandler _shouldFinishTransactionEvent;
+		protected TransactionSucceededEventHandler _transactionSucceededEvent;
+		protected TransactionDeferredEventHandler _transactionDeferredEvent;
+		protected TransactionCancelledEventHandler _transactionCancelledEvent;
+		protected TransactionFailedEventHandler _transactionFailedEvent;
+
+		public AbstractStore(string gameObjectName)
+		{
+			_gameObjectName = gameObjectName;
+		}
+
+		protected abstract void initialize(StoreInitData data);
+
+		public Product[] products
+		{
+			get
+			{
+				return _products;
+			}
+		}
+
+		public ProductQueryState queryState
+		{
+			get
+			{
+				return _queryState;
+			}
+		}
+
+		protected List<string> validatedTransactions
+		{
+			get
+			{
+				if (_validatedTransactions == default(List<string>))
+				{
+					string[] validatedTransactionsArray = PlayerPrefs.GetString(VALIDATED_TRANSACTIONS_PREF_KEY).Split(IDS_DELIMITER);
+					_validatedTransactions = new List<string>(validatedTransactionsArray);
+				}
+
+				return _validatedTransactions;
+			}
+		}
+
+		#region Products
+
+		public void ProductsLoaded(string productsIds)
+		{
+			setQueryState(getInternalQueryState());
+
+			switch (_queryState)
+			{
+				case ProductQueryState.Success:
+				case ProductQueryState.LessThanExpected:
+					setProducts(productsIds);
+					break;
+				default:
+					_products = null;
+					break;
+			}
+
+			_productsLoadedEvent(_products, _queryState);
+		}
+
+		private void setProducts(string productsIdsString)
+		{
+			string[] productsIds = getProductsIds(productsIdsString);
+
+			createProducts(productsIds);
+		}
+
+		private string[] getProductsIds(string productsIdsString)
+		{
+			string[] productsIds = new string[0];
+			if (productsIdsString != null && productsIdsString.Length > 0)
+			{
+				productsIds = productsIdsString.Split(IDS_DELIMITER);
+			}
+			return productsIds;
+		}
+
+		private void createProducts(string[] productsIds)
+		{
+			_products = new Product[productsIds.Length];
+			for (int i = 0; i < productsIds.Length; i++)
+			{
+				_products[i] = getProductForId(productsIds[i]);
+			}
+		}
+
+		protected abstract int getInternalQueryState();
+		protected abstract void setQueryState(int internalQueryState);
+		protected abstract Product getProductForId(string productId);
+
+		public ProductsLoadedEventHandler ProductsLoadedEvent
+		{
+			set
+			{
+				_productsLoadedEvent = value;
+			}
+		}
+
+		#endregion
+
+		#region Transaction should be finished
+
+		public ShouldFinishTransactionEventEventHandler ShouldFinishTransactionEvent
+		{
+			set
+			{
+				_shouldFinishTransactionEvent = value;
+			}
+		}
+
+		protected virtual Promise<bool> OnShouldFinishTransaction(Transaction transaction)
+		{
+			if (validatedTransactions.Contains(transaction.productId))
+				return Promise.WithAction<bool>(() => true);
+
+			return _shouldFinishTransactionEvent(transaction).QueueOnMainThread<bool>((result) =>
+				{
+					if (result)
+					{
+						validatedTransactions.Add(transaction.productId);
+						persistValidatedTransactions();
+					}
+				});
+		}
+
+		#endregion
+
+		#region Transaction succeeded
+
+		public TransactionSucceededEventHandler TransactionSucceededEvent
+		{
+			set
+			{
+				_transactionSucceededEvent = value;
+			}
+		}
+
+		protected virtual void OnTransactionSucceeded(string productId)
+		{
+			validatedTransactions.Remove(productId);
+			persistValidatedTransactions();
+			_transactionSucceededEvent(productId);
+		}
+
+		#endregion
+
+		#region Transaction deferred
+
+		public TransactionDeferredEventHandler TransactionDeferredEvent
+		{
+			set
+			{
+				_transactionDeferredEvent = value;
+			}
+		}
+
+		protected virtual void OnTransactionDeferred(string productId)
+		{
+			_transactionDeferredEvent(productId);
+		}
+
+		#endregion
+
+		#region Transaction cancelled
+
+		public TransactionCancelledEventHandler TransactionCancelledEvent
+		{
+			set
+			{
+				_transactionCancelledEvent = value;
+			}
+		}
+
+		protected virtual void OnTransactionCancelled(string productId)
+		{
+			_transactionCancelledEvent(productId);
+		}
+
+		#endregion
+
+		#region Transaction failed
+
+		public TransactionFailedEventHandler TransactionFailedEvent
+		{
+			set
+			{
+				_transactionFailedEvent = value;
+			}
+		}
+
+		protected virtual void OnTransactionFailed(string productId, TransactionErrorCode errorCode)
+		{
+			_transactionFailedEvent(productId, errorCode);
+		}
+
+		#endregion
+
+		#region IStore
+
+		public void Setup(StoreInitData data)
+		{
+			if (_productsLoadedEvent == null ||
+				 _shouldFinishTransactionEvent == null ||
+				 _transactionSucceededEvent == null ||
+				 _transactionFailedEvent == null ||
+				 _transactionDeferredEvent == null ||
+				 _transactionCancelledEvent == null)
+			{
+				throw new InvalidOperationException("You have to set all event handlers before you can call Setup Method.");
+			}
+			initialize(data);
+		}
+
+		public void Purchase(string productId)
+		{
+			bool productsLoaded = (_queryState == ProductQueryState.Success ||
+									  _queryState == ProductQueryState.LessThanExpected);
+			if (productsLoaded && containsProductId(productId))
+			{
+				makePurchase(productId);
+			}
+			else
+			{
+				throw new InvalidOperationException("You didn't wait for products to load, or didn't use a product id received from the store. QueryState: " + _queryState + " productId: " + productId);
+			}
+		}
+
+		private bool containsProductId(string productId)
+		{
+			if (_products != null)
+			{
+				foreach (Product product in _products)
+				{
+					if (product.productId == productId)
+					{
+						return true;
+					}
+				}
+			}
+			return false;
+		}
+
+		protected abstract void makePurchase(string productId);
+
+		#endregion
+
+		#region helper
+
+		private void persistValidatedTransactions()
+		{
+			string validatedTransactionsString = string.Join(IDS_DELIMITER.ToString(), validatedTransactions.ToArray());
+			PlayerPrefs.SetString(VALIDATED_TRANSACTIONS_PREF_KEY, validatedTransactionsString);
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,7 @@
+namespace Alsanor.Lambda.Control.Monad
+{
+	/// <summary>
+	/// Nothing is attempted until the delegate is invoked.
+	/// </summary>
+	public delegate TryResult<T> Try<T>();
+}

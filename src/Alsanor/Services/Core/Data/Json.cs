@@ -1,0 +1,29 @@
+using System.Collections;
+
+namespace Alsanor.Services.Core.Data
+{
+    /// <summary>
+    /// Thin LitJson wrappers. Serialize returns null for null instead of passing it to the mapper.
+    /// </summary>
+    public static class Json
+    {
+        public static string Serialize(object obj)
+        {
+            if (obj == null)
+            {
+                return null;
+            }
+            return LitJson.JsonMapper.ToJson(obj, false);
+        }
+
+        public static IDictionary Deserialize(string json)
+        {
+            return LitJson.JsonMapper.ToObject(json);
+        }
+
+        public static T Deserialize<T>(string json)
+        {
+            return LitJson.JsonMapper.ToObject<T>(json, false);
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using Alsanor.Services.Core.Storage;
+
+namespace Alsanor.Services.KeyValueStore
+{
+    public class SbsSignedCachedKeyValueStore : SbsCachedKeyValueStore
+    {
+        string _hashingKey;
+
+        public SbsSignedCachedKeyValueStore(SbsKeyValueStore kvs, string applicationDataPath, string hashingKey) : base(kvs, applicationDataPath)
+        {
+            _hashingKey = hashingKey;
+        }
+
+        /// <summary>
+        /// Same file storage as the base, wrapped in SbsSignedStorage with the key passed at
+        /// construction.
+        /// </summary>
+        protected override ISbsStorage CreateStorage(string path)
+        {
+            return new SbsSignedStorage(new SbsFileStorage(path), _hashingKey);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Alsanor.Services.SocialAssociation
+{
+	/// <summary>
+	/// Parameterless; the result tells how the fresh-user switch ended.
+	/// </summary>
+	public delegate SBSAssociationResult SbsSocialAssociationSwitchFreshUserDelegate();
+}

@@ -1,0 +1,18 @@
+using strange.extensions.command.impl;
+using Alsanor.HiddenGame.Controller;
+
+    public class EnableMainMenuInputCommand : Command
+    {
+        public EnableMainMenuInputCommand()
+        {
+        }
+
+        [Inject]
+        public DisableInputSignal DisableInputSignal { get; set; }
+
+        public override void Execute()
+        {
+            // Passing false to the disable signal turns main menu input back on.
+            DisableInputSignal.Dispatch(false);
+        }
+	}

@@ -1,0 +1,18 @@
+using System;
+
+namespace SimpleJSON
+{
+	/// <summary>
+	/// Numbered from 1 explicitly, so a zero tag matches no member.
+	/// </summary>
+	public enum JSONBinaryTag
+	{
+		Array = 1,
+		Class = 2,
+		Value = 3,
+		IntValue = 4,
+		DoubleValue = 5,
+		BoolValue = 6,
+		FloatValue = 7,
+	}
+}
