@@ -2,11 +2,9 @@ using System;
 using System.Collections;
 using Promises;
 using UnityEngine;
-using Alsanor.Coroutines;
 using Alsanor.HiddenGame.Service;
 using Alsanor.HiddenGame.Service.CDNService;
 using Alsanor.HiddenGame.Util;
-using Alsanor.UnityFramework;
 public class AAContentLoader : BaseLoader, ILoaderService
 {
 	public const string FILE_URL_PREFIX = "file://";

@@ -1,11 +1,8 @@
 using System;
 using Alsanor.HiddenGame.Controller;
-using Alsanor.HiddenGame.Model.Binding;
 using Alsanor.HiddenGame.Model.Player;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Player.Setting;
-using Alsanor.HiddenGame.Service.Content;
-using Alsanor.HiddenGame.Util.Networking;
 using Alsanor.HiddenGame.Views.Common;
 using Player = Alsanor.HiddenGame.Model.Player.Progress.Player;
 

@@ -76,10 +76,11 @@ public class AlsanorTrackingExampleScript : MonoBehaviour
 		return true;
 	}
 	
-	void OnSessionEnd(Dictionary<string, object> data)
+	bool OnSessionEnd(Dictionary<string, object> data)
 	{
 		// add parameter to session end event
 		data["my_session_end_parameter"] = "my_value_2";
+		return true;
 	}
 	
 	class StandardParameters : IParameterProvider

@@ -2,19 +2,12 @@ using System;
 using Promises;
 using strange.extensions.command.impl;
 using Alsanor.HiddenGame.Controller;
-using Alsanor.HiddenGame.Controller.AMF;
 using Alsanor.HiddenGame.Model;
-using Alsanor.HiddenGame.Model.Binding;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Player.Setting;
-using Alsanor.HiddenGame.Service.Content;
-using Alsanor.HiddenGame.Service.Content.AMF;
-using Alsanor.HiddenGame.User.Behaviour;
 using Alsanor.HiddenGame.Util;
-using Alsanor.HiddenGame.Util.Networking;
 using Alsanor.HiddenGame.Views.Common;
 using Alsanor.Services.Core.Data;
-using DownloadService = Alsanor.HiddenGame.Service.CDNService.DownloadService;
 using Player = Alsanor.HiddenGame.Model.Player.Progress.Player;
 using Version = Alsanor.HiddenGame.Util.Versioning.Version;
 
@@ -28,6 +21,6 @@ public class DisableDownloadProgressLabelCommand : Command
     {
         // Hides the download progress display and resets its value to zero in one dispatch;
         // running it again just repeats the same hide.
-        ShowDownloadProgressSignal.Dispatch(false, 0);
+        ShowDownloadProgressSignal.Dispatch(0f);
     }
 }

@@ -63,7 +63,7 @@ public class EndRoundRewardAnimation : MonoBehaviour
             }
 
             // With showRewardFirst, the images play in reverse order, starting with the last slot.
-            Coroutine routine = StartCoroutine(_extraRewards[showRewardFirst ? rewards - 1 - i : i].Play(() => StartedRewardAnimation(i), () => FinishedRewardAnimation(i)));
+            Coroutine routine = _extraRewards[showRewardFirst ? rewards - 1 - i : i].AnimateRoutine(i, 0f, false, StartedRewardAnimation, FinishedRewardAnimation);
 
             routines.Add(routine);
         }

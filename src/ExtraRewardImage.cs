@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using Alsanor.Coroutines;
 using UnityEngine.UI;
 
 public class ExtraRewardImage : MonoBehaviour

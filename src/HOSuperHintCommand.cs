@@ -71,7 +71,7 @@ public class HOSuperHintCommand : Command
 
         HOUpdateItemsSignal.AddListener (HandleObjectPickedUp);
 
-        Promises.CoroutineRunner.StartRoutine<object> (() => PickupRoutine (objects), null);
+        Promises.Promise.WithCoroutine<object> (() => PickupRoutine (objects));
     }
 
     /// <summary>

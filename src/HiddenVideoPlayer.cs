@@ -7,8 +7,6 @@ using Alsanor.HiddenContent;
 using Alsanor.HiddenGame.Constants;
 using Alsanor.HiddenGame.Model.Localization;
 using Alsanor.HiddenGame.Service.CDNService;
-using Alsanor.Logging;
-using Alsanor.Platform.Ios;
 using Alsanor.Services.Utilities;
 using Application = UnityEngine.Application;
 

@@ -17,7 +17,7 @@ public interface ILoaderService
     /// The episode data is loaded too unless the caller passes false.
     /// </summary>
     void LoadEpisode(string episodeId, Action<Episode> callback, bool loadEpisodeDataAsWell = true);
-    void LoadSceneBackground(Scene scene, Action<SceneBackground> callback);
+    void LoadSceneBackground(Scene scene, Action<SceneBackground> callback = null);
     /// <summary>
     /// T must derive from PuzzleData.
     /// </summary>

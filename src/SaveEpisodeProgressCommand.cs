@@ -33,7 +33,7 @@ public abstract class SaveEpisodeProgressCommand : strange.extensions.command.im
     {
         // The save is started asynchronously and not awaited, so listeners to the signal below may
         // run before it finishes.
-        StorageService.SavePlayerStateAsync(Player);
+        StorageService.SavePlayerStateAsync(Player, false);
 
         EpisodeProgressUpdatedSignal.Dispatch(EpisodeProgress);
     }

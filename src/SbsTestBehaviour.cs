@@ -26,7 +26,7 @@ public class SbsTestBehaviour : MonoBehaviour
             // Wipes stored credentials and all PlayerPrefs so every run starts as a fresh user.
             ClearCachedData();
             Alsanor.Services.SBS.Init("YOUR_SBS_TEST_GAME_ID");
-            Alsanor.Services.SBS.ErrorTracking.Init("wtf-LeGameTrackingId");
+            Alsanor.Services.ErrorAnalytics.ErrorAnalytics.Init("wtf-LeGameTrackingId", 75);
 
             // dirty authentication in the main thread so the functions can be tested. I know :)
             try
@@ -51,7 +51,7 @@ public class SbsTestBehaviour : MonoBehaviour
             ClearCachedData();
 
             Alsanor.Services.SBS.Init("YOUR_SBS_TEST_GAME_ID");
-            Alsanor.Services.SBS.ErrorTracking.Init("wtf-LeGameTrackingId");
+            Alsanor.Services.ErrorAnalytics.ErrorAnalytics.Init("wtf-LeGameTrackingId", 75);
 
             Promises.Promise<bool> authPromise = Alsanor.Services.SBS.Authentication.AuthenticateAsync(60);
             // Success maps to a null exception so one callback handles both outcomes.
@@ -66,7 +66,7 @@ public class SbsTestBehaviour : MonoBehaviour
             ClearCachedData();
 
 			// The second argument is passed as true alongside the public key string.
-			Alsanor.Services.SBS.ConfigService.Init(	"MIIBIjANBgkqhkiG9w0BAQEFAAOCAQ8AMIIBCgKCAQEAttUk4xh" +
+			Alsanor.Services.SBS.GetConfigService(null).Init(	"MIIBIjANBgkqhkiG9w0BAQEFAAOCAQ8AMIIBCgKCAQEAttUk4xh" +
 												"it5oGKlU42XJ2xJ9DoYrNkKwSG2GZmhiY7ecDwMHGCvIDCHmy" +
 												"1aWG25iEhaS0EQesProxlRDi69r+qePO2s9pbY/cABgF2Yw9" +
 												"XcUXPE+Ua/vCdUsJ2O16if+Ifw1btzqEcmrjfJ/1HCx2hi7I" +
@@ -74,10 +74,10 @@ public class SbsTestBehaviour : MonoBehaviour
 												"RsxplHfp37MLIaQWHh4MNqCdXVb/oun/0wNQon8xTozzsP0R" +
 												"BJgMt2GnDnjApajCf6KZhUI8upnqLO9cEgw6H8YgCgwJPTO+" +
 												"yeZyKyi1uyr/A5XthzwlW1NhwFTB6WiJwR0/SUOQ92mJVwID" +
-												"AQAB", true);
+												"AQAB");
 
 			// Null means the fetch is made with no parameters.
-			Promises.Promise<SbsConfigLoader.FetchResult> fetchPromise = Alsanor.Services.SBS.ConfigService.FetchAsync(null);
+			Promises.Promise<SbsConfigLoader.FetchResult> fetchPromise = Alsanor.Services.SBS.GetConfigService(null).FetchAsync(null);
 			fetchPromise.OnFulfilled += result => LogMessage( "Fetched config");
 			fetchPromise.OnFailed += result => LogMessage( "Failed to Fetch config" );
     	}
@@ -188,7 +188,7 @@ public class SbsTestBehaviour : MonoBehaviour
 
     private void TestConfigService()
     {
-		Alsanor.Services.SBS.ConfigService.Init(	"MIIBIjANBgkqhkiG9w0BAQEFAAOCAQ8AMIIBCgKCAQEAttUk4xh" +
+		Alsanor.Services.SBS.GetConfigService(null).Init(	"MIIBIjANBgkqhkiG9w0BAQEFAAOCAQ8AMIIBCgKCAQEAttUk4xh" +
 											"it5oGKlU42XJ2xJ9DoYrNkKwSG2GZmhiY7ecDwMHGCvIDCHmy" +
 											"1aWG25iEhaS0EQesProxlRDi69r+qePO2s9pbY/cABgF2Yw9" +
 											"XcUXPE+Ua/vCdUsJ2O16if+Ifw1btzqEcmrjfJ/1HCx2hi7I" +
@@ -196,11 +196,11 @@ public class SbsTestBehaviour : MonoBehaviour
 											"RsxplHfp37MLIaQWHh4MNqCdXVb/oun/0wNQon8xTozzsP0R" +
 											"BJgMt2GnDnjApajCf6KZhUI8upnqLO9cEgw6H8YgCgwJPTO+" +
 											"yeZyKyi1uyr/A5XthzwlW1NhwFTB6WiJwR0/SUOQ92mJVwID" +
-											"AQAB", true);
+											"AQAB");
 
 		// No parameters
-		SbsConfigLoader.FetchResult result = Alsanor.Services.SBS.ConfigService.Fetch(null);
-		if( result == SbsConfigLoader.FetchResult.Fetched )
+		SbsConfigLoader.FetchResult result = Alsanor.Services.SBS.GetConfigService(null).Fetch(null);
+		if( result == SbsConfigLoader.FetchResult.Success )
 		{
 			LogMessage( "Fetched config");
 		}

@@ -3,10 +3,8 @@ using System.Collections;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using UnityEngine.UI;
 using System;
-using Alsanor.HiddenGame.Model.Player.Setting.HOGame;
 using Alsanor.HiddenGame.Model.HOGame;
 using Alsanor.HiddenGame.Model.Localization;
-using Alsanor.Core.Localization.Tools;
 
 /// <summary>
 /// Counts the score label up from zero and fills the mastery bar level by level after a

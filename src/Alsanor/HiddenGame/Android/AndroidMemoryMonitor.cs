@@ -2,7 +2,6 @@ using UnityEngine;
 
 using System;
 
-using Alsanor.Coroutines;
 
 namespace Alsanor.HiddenGame.Android
 {

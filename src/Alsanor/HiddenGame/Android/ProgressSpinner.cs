@@ -4,7 +4,6 @@ using System.Threading;
 using System.Collections.Generic;
 using Alsanor.HiddenGame.Controller;
 
-using Utils = Alsanor.HiddenGame.Gameplay.Utils;
 
 using Time = Alsanor.Threadsafe.Time;
 

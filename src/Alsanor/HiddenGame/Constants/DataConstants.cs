@@ -290,7 +290,7 @@ namespace Alsanor.HiddenGame.Constants
 				episodeId, AssetFormats.GetAssetFormatForEpisode(episodeId), sceneId);
 		}
 
-		public static string GetPuzzleDataBundleUrl(string episodeId, string puzzleId)
+		public static string GetPuzzleDataBundleUrl(this string episodeId, string puzzleId)
 		{
 			return string.Format(PUZZLEDATA_PATH_FORMAT,
 				episodeId, AssetFormats.GetAssetFormatForEpisode(episodeId), puzzleId);
@@ -341,13 +341,13 @@ namespace Alsanor.HiddenGame.Constants
 			return string.Format(EPISODEPROGRESS_FORMAT, episodeId);
 		}
 
-		public static string GetCutsceneFile(string episodeId, string cutsceneId)
+		public static string GetCutsceneFile(this string episodeId, string cutsceneId)
 		{
 			return string.Format(CUTSCENE_PATH_FORMAT,
 				episodeId, AssetFormats.GetAssetFormatForEpisode(episodeId), cutsceneId);
 		}
 
-		public static string GetTrailerId(string episodeId)
+		public static string GetTrailerId(this string episodeId)
 		{
 			return string.Format(TRAILER_CUTSCENE_ID, episodeId);
 		}
@@ -355,7 +355,7 @@ namespace Alsanor.HiddenGame.Constants
 		/// <summary>
 		/// Only the file name is compared, so folders in the path are ignored.
 		/// </summary>
-		public static bool IsBonusPuzzle(string episodeId, string file)
+		public static bool IsBonusPuzzle(this string episodeId, string file)
 		{
 			var puzzleFile = Path.GetFileName(file);
 			// Bonus puzzle files start with "episodeId.puzzle_data.bonus_", e.g.

@@ -14,9 +14,7 @@ using Alsanor.HiddenGame.Model.Player.Setting;
 using Alsanor.HiddenGame.Model.Characters;
 using System.Collections.Generic;
 using strange.extensions.mediation.impl;
-using Alsanor.HiddenGame.Model.Player.Environment;
 using Alsanor.HiddenGame.Model.HOGame.Layout;
-using Alsanor.HiddenGame.Model.Audio;
 
 namespace Alsanor.HiddenGame.Controller
 {

@@ -1,4 +1,3 @@
-using Alsanor.HiddenGame.Model.HOGame.Logic;
 
 using strange.extensions.signal.impl;
 

@@ -26,7 +26,7 @@ namespace Alsanor.HiddenGame.Controller
 		public override void Execute() {
 			if(SbsCoreService.state == AuthState.Authenticated){
 				AACommandProcessor processor = new AACommandProcessor(Player);
-				SbsAdminTool.ProcessCommands(processor);
+				SbsAdminTool.ProcessCommands(processor.ProcessCommand);
 			}
 		}
 	}

@@ -1,5 +1,7 @@
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Player;
+using Alsanor.Services.Core.Data;
+using System.Collections.Generic;
 
 namespace Alsanor.HiddenGame.Service
 {
@@ -27,6 +29,10 @@ namespace Alsanor.HiddenGame.Service
         GameSettings LoadSettings();
 
         T Load<T>(string key, bool usingTypeInfo = false);
+
+        SbsDictionary Load(string key);
+
+        Dictionary<string, GlobalEpisodeProgress> LoadGlobalProgress();
 
         void StorePlayerInPlayerPrefs();
     }

@@ -6,8 +6,6 @@ using strange.extensions.context.api;
 using UnityEngine;
 using UnityEngine.UI;
 using Alsanor.HiddenGame.Android;
-using Alsanor.HiddenGame.Android.Localization;
-using Alsanor.HiddenGame.Controller.Scene;
 using Alsanor.HiddenGame.Model;
 using Alsanor.HiddenGame.Model.Characters;
 using Alsanor.HiddenGame.Model.HOGame.Layout;
@@ -16,12 +14,7 @@ using Alsanor.HiddenGame.Model.Player.Setting;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.UI;
 using Alsanor.HiddenGame.Service.Configuration;
-using Alsanor.HiddenGame.Service.Inventory;
-using Alsanor.HiddenGame.Service.Social;
-using Alsanor.HiddenGame.View.Popups;
 using Alsanor.Services.ErrorAnalytics;
-using Alsanor.UI.Views;
-using Alsanor.Utils;
 
 namespace Alsanor.HiddenGame.Service
 {

@@ -8,12 +8,12 @@ using System.Text;
 using LitJson;
 using Promises;
 using Alsanor.Services.ErrorAnalytics;
+using Log = Alsanor.Services.ErrorAnalytics.Log;
 using UnityEngine;
 using Alsanor.HiddenGame.Constants;
 using Alsanor.HiddenGame.Controller;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Service.Configuration;
-using Alsanor.Model;
 using Alsanor.Services.Core.Data;
 using Alsanor.Services.Core.Exceptions;
 using Alsanor.Services.Core.Storage;
@@ -140,6 +140,17 @@ namespace Alsanor.HiddenGame.Service
 			return Load<Model.Player.GameSettings>("settings");
 		}
 
+		public Dictionary<string, GlobalEpisodeProgress> LoadGlobalProgress()
+		{
+			return Load<Dictionary<string, GlobalEpisodeProgress>>("global_progress");
+		}
+
+		public SbsDictionary Load(string fileName)
+		{
+			ISbsData file = _kvs.Load(fileName);
+			return file != null ? new SbsDictionary(file.Data) : null;
+		}
+
 		public T Load<T>(string fileName, bool usingTypeInfo = false)
 		{
 			ISbsData file = null;
@@ -236,7 +247,7 @@ namespace Alsanor.HiddenGame.Service
 		string Save(string bucketName, string json, int version = STORAGE_FORMAT_VERSION)
 		{
 			try {
-				_kvs.Save(bucketName, json);
+				_kvs.Save(bucketName, json, version);
 				// PlayerPrefs is used only on the main thread, so the creation mark is dispatched
 				// there because Save may run from an async promise.
 				MainThreadDispatcher.Dispatch(() => {SaveCreationMark(bucketName);});
@@ -306,7 +317,7 @@ namespace Alsanor.HiddenGame.Service
 						if (bucketName == "player") {
 							bucketName = "playerstate";
 						}
-						_kvs.Save(bucketName, kvsContent);
+						_kvs.Save(bucketName, kvsContent, kvsMetaData.FormatVersion);
 					}
 				}
 			}

@@ -21,7 +21,7 @@ namespace Alsanor.HiddenGame.Service
     /// </summary>
     public class TimeService : MonoBehaviour, ITimeService
     {
-        private const string TIME_SERVER = "https://api.timeserver.example/time";
+        private static readonly string TIME_SERVER = Constants.SbsConstants.Server("https://api.timeserver.example/time");
         private const int TIMEOUT_SECONDS_TOTAL = 10;
         private const int TIMEOUT_MILLISECONDS_SINGLE_REQUEST = 1000;
         

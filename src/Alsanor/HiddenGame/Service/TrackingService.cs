@@ -21,6 +21,7 @@ using Alsanor.Threadsafe;
 using UnityEngine;
 
 using Time = Alsanor.Threadsafe.Time;
+using Log = Alsanor.Services.ErrorAnalytics.Log;
 
 namespace Alsanor.HiddenGame.Service
 {

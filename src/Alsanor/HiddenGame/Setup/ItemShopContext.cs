@@ -7,24 +7,16 @@ using Alsanor.HiddenGame.Controller.CDNService;
 using Alsanor.HiddenGame.Controller.Common;
 using Alsanor.HiddenGame.Controller.DailyRewards;
 using Alsanor.HiddenGame.Controller.GameFlow;
-using Alsanor.HiddenGame.Controller.GameJam2016;
-using Alsanor.HiddenGame.Controller.GameNetworkService;
 using Alsanor.HiddenGame.Controller.HiddenDebug;
 using Alsanor.HiddenGame.Controller.MainMenu;
 using Alsanor.HiddenGame.Controller.Offers;
 using Alsanor.HiddenGame.Controller.Puzzles;
 using Alsanor.HiddenGame.Controller.Puzzles.Timing;
-using Alsanor.HiddenGame.Controller.RatingFilter;
 using Alsanor.HiddenGame.Controller.StartScene;
 using Alsanor.HiddenGame.Controller.Tutorial;
-using Alsanor.HiddenGame.Controller.UI;
 using Alsanor.HiddenGame.Model;
-using Alsanor.HiddenGame.Model.Player.BadgeTrading;
-using Alsanor.HiddenGame.Model.Player.Custom;
 using Alsanor.HiddenGame.Model.Puzzle;
 using Alsanor.HiddenGame.Model.UI;
-using Alsanor.HiddenGame.View;
-using Alsanor.HiddenGame.Views.BlockchainShop;
 using Alsanor.HiddenGame.Views.ItemShop;
 using Alsanor.HiddenGame.Views.MainMenu;
 using Alsanor.HiddenGame.Views.PlayerItemPopup;
@@ -34,7 +26,6 @@ using Alsanor.HiddenGame.Views.RatingFilter;
 using Alsanor.HiddenGame.Views.SceneInfo;
 using Alsanor.HiddenGame.Views.StarterPack;
 using Alsanor.HiddenGame.Views.Tutorial;
-using Alsanor.HiddenGame.Views.UI.ToastWidget;
 
 namespace Alsanor.HiddenGame.Setup
 {

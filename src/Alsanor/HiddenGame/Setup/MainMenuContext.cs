@@ -1,7 +1,6 @@
 using Alsanor.HiddenGame.Controller;
 using Alsanor.HiddenGame.Controller.Puzzles;
 using UnityEngine;
-using Alsanor.HiddenGame.Controller.UI;
 using Alsanor.HiddenGame.Model;
 using Alsanor.HiddenGame.Views.MainMenu;
 using Alsanor.HiddenGame.Views.Tutorial;
@@ -10,13 +9,9 @@ using Alsanor.HiddenGame.Controller.Common;
 using Alsanor.HiddenGame.Controller.MainMenu;
 using Alsanor.HiddenGame.Controller.CDNService;
 using Alsanor.HiddenGame.Controller.GameFlow;
-using Alsanor.HiddenGame.Model.Player.BadgeTrading;
-using Alsanor.HiddenGame.View;
 using Alsanor.HiddenGame.Controller.DailyRewards;
 using Alsanor.HiddenGame.Views.RatingFilter;
-using Alsanor.HiddenGame.Controller.RatingFilter;
 using Alsanor.HiddenGame.Controller.Puzzles.Timing;
-using Alsanor.HiddenGame.Controller.GameNetworkService;
 using Alsanor.HiddenGame.Views.Puzzle;
 using Alsanor.HiddenGame.Views.Puzzle.Timing;
 using Alsanor.HiddenGame.Controller.Audio;
@@ -30,12 +25,8 @@ using Alsanor.HiddenGame.Controller.Offers;
 using Alsanor.HiddenGame.Controller.HiddenDebug;
 using Alsanor.HiddenGame.Controller.Tutorial;
 using Alsanor.HiddenGame.Controller.StartScene;
-using Alsanor.HiddenGame.Views.UI.ToastWidget;
-using Alsanor.HiddenGame.Controller.GameJam2016;
 using strange.extensions.context.impl;
-using Alsanor.HiddenGame.Model.Player.Custom;
 using Alsanor.HiddenGame.Views.ItemShop;
-using Alsanor.HiddenGame.Views.BlockchainShop;
 
 namespace Alsanor.HiddenGame.Setup
 {

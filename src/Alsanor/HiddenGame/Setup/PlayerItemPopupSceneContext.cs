@@ -11,15 +11,10 @@ using Alsanor.HiddenGame.Controller.HiddenDebug;
 using Alsanor.HiddenGame.Controller.MainMenu;
 using Alsanor.HiddenGame.Controller.Offers;
 using Alsanor.HiddenGame.Controller.Puzzles;
-using Alsanor.HiddenGame.Controller.RatingFilter;
 using Alsanor.HiddenGame.Controller.Tutorial;
-using Alsanor.HiddenGame.Controller.UI;
 using Alsanor.HiddenGame.Model;
-using Alsanor.HiddenGame.Model.Player.BadgeTrading;
-using Alsanor.HiddenGame.Model.Player.Custom;
 using Alsanor.HiddenGame.Model.Puzzle;
 using Alsanor.HiddenGame.Model.UI;
-using Alsanor.HiddenGame.View;
 using Alsanor.HiddenGame.Views.MainMenu;
 using Alsanor.HiddenGame.Views.PlayerItemPopup;
 using Alsanor.HiddenGame.Views.Puzzle;
@@ -27,7 +22,6 @@ using Alsanor.HiddenGame.Views.RatingFilter;
 using Alsanor.HiddenGame.Views.SceneInfo;
 using Alsanor.HiddenGame.Views.StarterPack;
 using Alsanor.HiddenGame.Views.Tutorial;
-using Alsanor.HiddenGame.Views.UI.ToastWidget;
 
 namespace Alsanor.HiddenGame.Setup
 {

@@ -1,15 +1,11 @@
 using Alsanor.HiddenGame.Setup;
 using UnityEngine;
 using Alsanor.HiddenGame.Controller;
-using Alsanor.HiddenGame.Controller.RatingFilter;
 using Alsanor.HiddenGame.Views.RatingFilter;
 using Alsanor.HiddenGame.Model.UI;
-using Alsanor.HiddenGame.Model.Player.BadgeTrading;
 using Alsanor.HiddenGame.Model;
 using Alsanor.HiddenGame.Controller.Audio;
-using Alsanor.HiddenGame.View;
 using Alsanor.HiddenGame.Views.StarterPack;
-using Alsanor.HiddenGame.Model.Player.Custom;
 using Alsanor.HiddenGame.Model.Puzzle;
 using Alsanor.HiddenGame.Views.PlayerItemPopup;
 using Alsanor.HiddenGame.Views.SceneInfo;
@@ -18,16 +14,12 @@ using Alsanor.HiddenGame.Controller.CDNService;
 using Alsanor.HiddenGame.Controller.Common;
 using Alsanor.HiddenGame.Controller.DailyRewards;
 using Alsanor.HiddenGame.Controller.GameFlow;
-using Alsanor.HiddenGame.Controller.UI;
 using Alsanor.HiddenGame.Controller.Puzzles;
-using Alsanor.HiddenGame.Controller.GameNetworkService;
 using Alsanor.HiddenGame.Views.MainMenu;
 using Alsanor.HiddenGame.Views.Puzzle;
 using Alsanor.HiddenGame.Views.Tutorial;
-using Alsanor.HiddenGame.Views.UI.ToastWidget;
 using Alsanor.HiddenGame.Controller.Offers;
 using Alsanor.HiddenGame.Controller.HiddenDebug;
-using Alsanor.HiddenGame.Controller.BlockchainShop;
 using Alsanor.HiddenGame.Views.ItemShop;
 
 namespace Alsanor.HiddenGame.Setup

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Alsanor.LitJSON;
+using LitJson;
 using Alsanor.Services.ConfigService;
 using SimpleJSON;
 
@@ -89,7 +89,7 @@ namespace Alsanor.Services.ConfigService {
                 // The cache is replaced only when the body passes both the signature check and the
                 // optional validator.
                 if (validator == null || validator.Invoke(new SbsDictionary(response.BodyString))) {
-                    _storage.Save(filename, response.BodyString);
+                    _storage.Save(filename, response.BodyString, SbsDataHelper.FORMAT_VERSION_NOT_SET);
                     result = FetchResult.Success;
                 } else {
                     result = FetchResult.Rejected;

@@ -1,6 +1,6 @@
 using System;
 
-using Alsanor.LitJSON;
+using LitJson;
 using SimpleJSON;
 
 using Promises;

@@ -1,6 +1,6 @@
 using System;
 using LitJson;
-using Alsanor.HiddenGame.Controller;
+using SbsCommands = Alsanor.HiddenGame.Controller.SbsCommands;
 
 namespace Alsanor.Services.KeyValueStore {
 	public class SbsCommand {

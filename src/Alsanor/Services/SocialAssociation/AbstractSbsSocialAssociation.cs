@@ -89,7 +89,7 @@ namespace Alsanor.Services.SocialAssociation
                 {
                     return DifferentUserResolution(otherUserId);
                 });
-            return freshUser ? SBSAssociationResult.FreshUserDifferentUser : SBSAssociationResult.DifferentUser;
+            return freshUser ? SBSAssociationResult.DifferentFreshUser : SBSAssociationResult.DifferentExistingUser;
         }
 
         protected virtual SBSAssociationResult FreshUserResolution()

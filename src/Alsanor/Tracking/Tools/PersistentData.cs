@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Alsanor.LitJSON;
+using LitJson;
 
 using Alsanor.Services.Utilities;
 using Alsanor.Services.ErrorAnalytics;

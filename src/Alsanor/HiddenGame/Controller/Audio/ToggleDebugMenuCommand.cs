@@ -1,7 +1,6 @@
 using Alsanor.HiddenGame.Model.Player;
 using strange.extensions.command.impl;
 using Alsanor.HiddenGame.Service.Configuration;
-using Alsanor.HiddenGame.Controller.Login;
 
 namespace Alsanor.HiddenGame.Controller.Audio
 {

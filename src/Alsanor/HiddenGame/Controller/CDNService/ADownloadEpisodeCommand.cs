@@ -143,7 +143,7 @@ namespace Alsanor.HiddenGame.Controller.CDNService
 			// not missed. Retry unsubscribes on failure, so subscribing again does not double it.
 			AAContentManager.ProgressUpdated += HandleProgressUpdated;
 			foreach (var episodeId in episodesToUpdate) {
-				AAContentManager.UpdateEpisode(episodeId, download: true, shouldDownloadFile: ShouldDownloadFile, callback: HandleDownloadFinished);
+				AAContentManager.UpdateEpisode(episodeId, foreground: true, shouldDownload: ShouldDownloadFile, callback: HandleDownloadFinished);
 			}
 			AlsanorDebug.Trace("Started downloading episodes", episodesToUpdate);
         }

@@ -1,4 +1,3 @@
-using Alsanor.HiddenGame.Controller.Files.Command;
 
 namespace Alsanor.HiddenGame.Controller.CDNService
 {

@@ -16,8 +16,8 @@ namespace Alsanor.HiddenGame.Controller.CDNService {
 			// so neither is fetched.
 			bool shouldTryDownload = nextEpisodeId != null && !GameConstants.IsBundledEpisode(nextEpisodeId) && AAContentManager.HasWifi;
 			if (shouldTryDownload) {
-				AAContentManager.UpdateEpisode(nextEpisodeId, download: false, shouldDownloadFile: ShouldDownloadFile, callback: HandleDownloadFinished);
-				AAContentManager.UpdateEpisode("aa_general", download: false, shouldDownloadFile: ShouldDownloadFile, callback: HandleDownloadFinished);
+				AAContentManager.UpdateEpisode(nextEpisodeId, foreground: false, shouldDownload: ShouldDownloadFile, callback: HandleDownloadFinished);
+				AAContentManager.UpdateEpisode("aa_general", foreground: false, shouldDownload: ShouldDownloadFile, callback: HandleDownloadFinished);
 			}
 		}
 

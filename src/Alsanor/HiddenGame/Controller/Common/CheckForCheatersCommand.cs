@@ -5,7 +5,6 @@ namespace Alsanor.HiddenGame.Controller.Common
     using Alsanor.HiddenGame.Model.Player;
     using Alsanor.HiddenGame.Model.Player.Progress;
     using Alsanor.HiddenGame.Service;
-    using Alsanor.HiddenGame.Common;
     using Alsanor.HiddenGame.Views.Common;
     using strange.extensions.command.impl;
     using UnityEngine.Events;

@@ -6,7 +6,6 @@ namespace Alsanor.HiddenGame.Controller.Common {
     using Alsanor.HiddenGame.Model.Player;
     using Alsanor.HiddenGame.Service;
 	using Alsanor.HiddenGame.Service.Configuration;
-	using Alsanor.HiddenGame.Common;
 	using Alsanor.HiddenGame.Views.Common;
 	using strange.extensions.command.impl;
 	using Alsanor.Threadsafe;

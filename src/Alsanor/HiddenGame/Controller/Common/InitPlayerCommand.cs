@@ -5,7 +5,7 @@ using Alsanor.HiddenGame.Constants;
 using Alsanor.HiddenGame.Model.Localization;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Service;
-using Alsanor.HiddenGame.Service.SbsStorageService;
+using static Alsanor.HiddenGame.Service.SbsStorageService;
 using Alsanor.Services.ErrorAnalytics;
 
 namespace Alsanor.HiddenGame.Controller.Common

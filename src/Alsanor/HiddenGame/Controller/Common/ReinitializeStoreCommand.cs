@@ -2,7 +2,6 @@ using strange.extensions.command.impl;
 using Alsanor.HiddenGame.Constants;
 using Alsanor.HiddenGame.Service.Configuration;
 using Alsanor.InAppPurchase;
-using Alsanor.Services.Core.Payment;
 
 namespace Alsanor.HiddenGame.Controller.Common
 {

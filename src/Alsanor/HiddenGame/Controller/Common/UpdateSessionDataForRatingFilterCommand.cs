@@ -36,7 +36,7 @@ namespace Alsanor.HiddenGame.Controller.Common
         public override void Execute ()
         {
             // Falls back to the version file when the build parameter is empty.
-            var gameVersionString = Parameters.BuildVersion.version;
+            var gameVersionString = Alsanor.Tracking.Parameters.BuildVersion.version;
             if(String.IsNullOrEmpty(gameVersionString)) {
                 var gameVersion = Util.Versioning.Version.Load ();
                 gameVersionString = gameVersion.ToString ();

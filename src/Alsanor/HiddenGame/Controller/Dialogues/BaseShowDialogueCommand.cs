@@ -40,7 +40,7 @@ namespace Alsanor.HiddenGame.Controller.Dialogues
 
         public override void Execute()
         {
-            bool isStart = GameState.TaskState == Model.Player.TaskState.before_start;
+            bool isStart = GameState.TaskState == Model.Player.TaskState.before_start_dialogue;
 
             Dialogue dialogue = isStart ? Player.CurrentTask.DialogueStart : Player.CurrentTask.DialogueComplete;
 
@@ -141,7 +141,7 @@ namespace Alsanor.HiddenGame.Controller.Dialogues
 
             // A start dialogue, except for find-clue tasks, or a completion dialogue whose view is
             // skipped, fades to black before closing the view; other cases close at once.
-            if (GameState.TaskState == Model.Player.TaskState.before_start && !(Player.CurrentTask is FindClueInSceneTask) ||
+            if (GameState.TaskState == Model.Player.TaskState.before_start_dialogue && !(Player.CurrentTask is FindClueInSceneTask) ||
                 GameState.TaskState == Model.Player.TaskState.before_complete_dialogue && Player.CurrentTask.SkipCompleteView)
             {
                 this.LoadingFadeinCompletedSignal.AddListener(HandleLoadingFadeinCompleted);

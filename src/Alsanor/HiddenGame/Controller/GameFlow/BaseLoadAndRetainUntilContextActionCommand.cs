@@ -1,7 +1,6 @@
 namespace Alsanor.HiddenGame.Controller.GameFlow
 {
     using strange.extensions.command.impl;
-    using Alsanor.HiddenGame.Controller.UI;
     using Alsanor.HiddenGame.Model.UI;
     using Alsanor.HiddenGame.Setup;
 

@@ -1,7 +1,6 @@
 namespace Alsanor.HiddenGame.Controller.GameFlow
 {
     using Alsanor.HiddenGame.Model.Player;
-    using AlsanorSupport;
     using strange.extensions.command.impl;
     using Alsanor.HiddenGame.Model.Player.Progress;
     using System.Collections.Generic;
@@ -9,7 +8,7 @@ namespace Alsanor.HiddenGame.Controller.GameFlow
     using Alsanor.HiddenGame.Util.Versioning;
     using Alsanor.Tracking;
     using UnityEngine;
-    using Alsanor.Services.SBS;
+    using static Alsanor.Services.SBS;
     using Tracking = Alsanor.Tracking.Parameters;
 
     public class InitSupportViewCommand : Command
@@ -60,7 +59,7 @@ namespace Alsanor.HiddenGame.Controller.GameFlow
             string deviceOs = SystemInfo.operatingSystem;
 
             // 1 only on WiFi; any other status, including offline, sends 0.
-            int networkStatus = Tracking.NetworkStatus.status == NetworkStatus.Status.WiFi ? 1 : 0;
+            int networkStatus = Tracking.NetworkStatus.status == Tracking.NetworkStatus.Status.WiFi ? 1 : 0;
 
             string language = settings.Language.ToIsoCode();
 

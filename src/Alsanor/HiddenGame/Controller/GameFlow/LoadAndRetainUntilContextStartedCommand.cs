@@ -1,6 +1,5 @@
 namespace Alsanor.HiddenGame.Controller.GameFlow
 {
-    using Alsanor.HiddenGame.Controller.UI;
 
     /// <summary>
     /// Keeps the command retained until the loaded view's context has started.

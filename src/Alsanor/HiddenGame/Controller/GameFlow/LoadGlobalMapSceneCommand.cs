@@ -1,6 +1,5 @@
 namespace Alsanor.HiddenGame.Controller.GameFlow
 {
-    using Alsanor.HiddenGame.Controller.UI;
     using Alsanor.HiddenGame.Model.UI;
 
     /// <summary>

@@ -88,7 +88,7 @@ namespace Alsanor.HiddenGame.Controller.GameFlow
             }
 
             // And if this happens, it will hit the following Close operation through the signal:
-            if (this.UIFlowModel.CurrentMainView.View != MainView.Undefined && !Parameters.additively)
+            if (this.UIFlowModel.CurrentMainView.View != MainView.None && !Parameters.additively)
             {
                 this._previousMainView = this.UIFlowModel.CurrentMainView.View;
                 // Timing is a problem here: If the closingMainView calls the ExitSignal before the loadingMainView subscribes to the ContextStartedSignal,

@@ -1,16 +1,11 @@
 using System.Linq;
 using strange.extensions.command.impl;
-using Alsanor.Foundation.Utils;
 using Alsanor.HiddenGame.Model.HOGame;
 using Alsanor.HiddenGame.Model.HOGame.Layout;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Constants;
 using Alsanor.HiddenGame.Model.Player;
-using Alsanor.HiddenGame.Service.Configuration.Tracking;
 using Alsanor.HiddenGame.Service.Configuration;
-using Alsanor.Foundation.Services;
-using Alsanor.HiddenGame.Service.Audio;
-using Alsanor.HiddenGame.Service.Logging;
 
 namespace Alsanor.HiddenGame.Controller.HO
 {

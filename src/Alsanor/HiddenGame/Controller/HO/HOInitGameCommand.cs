@@ -10,7 +10,6 @@ using Alsanor.HiddenGame.Model.HOGame.Layout;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Player.Setting;
 using Alsanor.HiddenGame.Service.Configuration;
-using Alsanor.HiddenGame.View.Shared.Progress;
 using Alsanor.HiddenContent;
 using Alsanor.HiddenGame.Model.Localization;
 

@@ -1,4 +1,3 @@
-using Alsanor.Core;
 using Alsanor.HiddenGame.Constants;
 using Alsanor.HiddenGame.Model.HOGame;
 using Alsanor.HiddenGame.Model.HOGame.Layout;
@@ -10,7 +9,6 @@ using Alsanor.HiddenGame.Service.Configuration;
 using Alsanor.Tracking;
 using System;
 using strange.extensions.command.impl;
-using Core;
 
 namespace Alsanor.HiddenGame.Controller.HO
 {

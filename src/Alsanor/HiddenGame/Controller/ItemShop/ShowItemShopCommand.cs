@@ -4,7 +4,6 @@ using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.UI;
 using Alsanor.HiddenGame.Service.Configuration;
 using Alsanor.HiddenGame.Setup;
-using Core;
 
 namespace Alsanor.HiddenGame.Controller.ItemShop
 {

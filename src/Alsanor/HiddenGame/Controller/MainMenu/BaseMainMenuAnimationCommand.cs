@@ -1,6 +1,5 @@
 using Alsanor.HiddenGame.Model.Player;
 using Alsanor.HiddenGame.Model.UI;
-using Alsanor.HiddenGame.Setup.Header;
 using strange.extensions.command.impl;
 using Alsanor.HiddenGame.Setup;
 
@@ -45,7 +44,7 @@ namespace Alsanor.HiddenGame.Controller.MainMenu
 
                 // Input on a non-main view is disabled for the animation and enabled again in
                 // CleanUpSignals, under the same condition.
-                if ( UIFlowModel.CurrentMainView.View != MainView.MainScene && UIFlowModel.CurrentMainView.ContextViewGO )
+                if ( UIFlowModel.CurrentMainView.View != MainView.MainMenuScene && UIFlowModel.CurrentMainView.ContextViewGO )
 				    SetUIEventStateSignal.Dispatch (UIFlowModel.CurrentMainView.ContextViewGO , false);
 
 				PerformAnimation ();
@@ -76,7 +75,7 @@ namespace Alsanor.HiddenGame.Controller.MainMenu
 			ShowNextMainMenuAnimationSignal.RemoveListener (OnShowNextMainMenuAnimation);
 			ApplicationPausedSignal.RemoveListener (OnApplicationPaused);
 			
-			if ( UIFlowModel.CurrentMainView.View != MainView.MainScene && UIFlowModel.CurrentMainView.ContextViewGO )
+			if ( UIFlowModel.CurrentMainView.View != MainView.MainMenuScene && UIFlowModel.CurrentMainView.ContextViewGO )
                 SetUIEventStateSignal.Dispatch (UIFlowModel.CurrentMainView.ContextViewGO , true);
 		}
 

@@ -1,13 +1,9 @@
 using System;
 using Alsanor.HiddenGame.Constants;
-using Alsanor.HiddenGame.Experiments;
 using Alsanor.HiddenGame.Model.Player;
 using Alsanor.HiddenGame.Model.Player.Progress;
-using Alsanor.HiddenGame.Setup.Header;
 using Alsanor.HiddenGame.Views.Common;
 using Alsanor.HiddenGame.Views.MainMenu;
-using Alsanor.HiddenGame.Views.Popups;
-using Alsanor.HiddenGame.Views.Support;
 using strange.extensions.command.impl;
 using UnityEngine.Events;
 using Alsanor.HiddenGame.Service;

@@ -1,5 +1,3 @@
-using Alsanor.Core;
-using Alsanor.HiddenGame.Experiments;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Player.Setting;
 using Alsanor.HiddenGame.Model.UI;

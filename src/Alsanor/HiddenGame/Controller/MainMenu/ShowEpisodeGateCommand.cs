@@ -2,7 +2,6 @@ using System;
 using Alsanor.HiddenGame.Controller.GameFlow;
 using Alsanor.HiddenGame.Model.UI;
 using Alsanor.HiddenGame.Setup;
-using Alsanor.HiddenGame.Setup.Scene.EpisodeGate;
 using Alsanor.HiddenGame.Views.Common;
 
 namespace Alsanor.HiddenGame.Controller.MainMenu
@@ -124,7 +123,7 @@ namespace Alsanor.HiddenGame.Controller.MainMenu
             ShowGenericPopupSignal.Dispatch(false, InternetRequiredPopup);
 			ShowLoadingMenuSignal.Dispatch (LoadingState.FadeToLoadingMenu);
 			// After the time update resolves, on the main thread, the check runs again as a retry.
-			Promises.PromiseExtensions.QueueOnMainThread<DateTime>(TimeService.UpdateAsync(GenericConfigurationManager.Cdn.progressTimeoutFront), (time) => {
+			PromiseExtensions.QueueOnMainThread<DateTime>(TimeService.UpdateAsync(GenericConfigurationManager.Cdn.progressTimeoutFront), (time) => {
 				CheckConnection(false);
             });
         }

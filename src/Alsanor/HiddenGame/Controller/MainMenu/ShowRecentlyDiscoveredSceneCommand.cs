@@ -1,5 +1,3 @@
-using Alsanor.Core;
-using Alsanor.HiddenGame.Experiments;
 using Alsanor.HiddenGame.Model.Player;
 using Alsanor.HiddenGame.Model.Player.Setting;
 

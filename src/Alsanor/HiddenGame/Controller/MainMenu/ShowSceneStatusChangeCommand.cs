@@ -1,5 +1,3 @@
-using Alsanor.Core;
-using Alsanor.HiddenGame.Controller.Achievement;
 using Alsanor.HiddenGame.Model.Player;
 
 namespace Alsanor.HiddenGame.Controller.MainMenu

@@ -48,7 +48,7 @@ namespace Alsanor.HiddenGame.Controller.Notifications
                 string body = Localization.GetText(RetentionBodies[offsetIndex]);
                 int timeInSeconds = RetentionDelay[i];
                 // Assumes the RETENTION ids are consecutive enum values from RETENTION_1.
-                NotificationID notificationID = NotificationID.RETENTION_1 + i;
+                NotificationID notificationID = NotificationID.RETENTIION_1 + i;
 
                 // Days to seconds, e.g. 7 days gives 604800.
                 NotificationHelper.ScheduleNotification(notificationID, title, body, timeInSeconds * 24*60*60);

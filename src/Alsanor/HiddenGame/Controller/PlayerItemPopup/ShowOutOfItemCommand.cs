@@ -33,7 +33,7 @@ namespace Alsanor.HiddenGame.Controller.PlayerItemPopup
                 return;
             }
             
-            var popupConfig = PlayerItemPopupConfig.Get(PlayerItem, PopupMessageType.OutOf);
+            var popupConfig = PlayerItemPopupConfig.Get(PlayerItem, PopupMessageType.OutOf, 0);
             // The shop is offered only once the popup reports it has finished, through
             // HandlePopupCompleted.
             ShowPlayerItemPopupSignal.Dispatch(popupConfig, HandlePopupCompleted);

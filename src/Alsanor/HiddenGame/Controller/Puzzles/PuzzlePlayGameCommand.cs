@@ -3,7 +3,6 @@ using Alsanor.HiddenGame.Controller.GameFlow;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Player;
 using Alsanor.Services.ErrorAnalytics;
-using Alsanor.HiddenGame.Model.PopupData;
 using strange.extensions.command.impl;
 
 namespace Alsanor.HiddenGame.Controller.Puzzles

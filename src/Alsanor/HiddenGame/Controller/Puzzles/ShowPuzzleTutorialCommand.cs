@@ -1,9 +1,7 @@
 using Alsanor.HiddenGame.Model.Player;
 using Alsanor.HiddenGame.Setup;
-using Alsanor.HiddenGame.Controller.AppFlow;
 using Alsanor.HiddenGame.Controller.GameFlow;
 using Alsanor.HiddenGame.Model.Player.Progress;
-using Alsanor.HiddenGame.Model.PopupData;
 using strange.extensions.command.impl;
 
 

@@ -7,7 +7,7 @@ namespace Alsanor.HiddenGame.Controller.Task
 	/// <summary>
 	/// Completes a find-clue task by returning to the end-of-round view.
 	/// </summary>
-	public class CompleteFindClueInSceneTaskCommand : BaseCompleteTaskCommand
+	public class CompleteFindClueInSceneTaskCommand : CompleteTaskCommand
 	{
 		protected override MainView MainView {
 			get { return MainView.EndRoundScene; }

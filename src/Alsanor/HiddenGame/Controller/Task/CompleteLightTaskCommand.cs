@@ -7,7 +7,7 @@ namespace Alsanor.HiddenGame.Controller.Task
 	/// <summary>
 	/// Completes a light task by returning to the end-of-round view.
 	/// </summary>
-	public class CompleteLightTaskCommand : BaseCompleteTaskCommand
+	public class CompleteLightTaskCommand : CompleteTaskCommand
 	{
 		protected override MainView MainView {
 			get { return MainView.EndRoundScene; }

@@ -14,7 +14,6 @@ using Alsanor.HiddenGame.Model.Tutorial;
 using Alsanor.HiddenGame.Service;
 using Alsanor.HiddenGame.Service.Configuration;
 
-using Alsanor.HiddenGame.Utilities;
 
 using strange.extensions.command.impl;
 using Alsanor.Services.ErrorAnalytics;

@@ -5,9 +5,7 @@ using Alsanor.HiddenGame.Service;
 using Alsanor.HiddenGame.Views.PlayerItemPopup;
 using Alsanor.HiddenGame.Controller.GameFlow;
 using Alsanor.HiddenGame.Setup;
-using Alsanor.HiddenGame.Service.DataMigration;
 using System;
-using Alsanor.HiddenGame.Controller.Journal;
 using Alsanor.HiddenGame.Constants;
 
 

@@ -3,7 +3,6 @@ using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Player;
 using Alsanor.HiddenGame.Service;
 using Alsanor.HiddenGame.Views.PlayerItemPopup;
-using Alsanor.HiddenGame.Controller.Timer;
 using Alsanor.HiddenGame.Constants;
 using Alsanor.HiddenGame.Service.Configuration;
 

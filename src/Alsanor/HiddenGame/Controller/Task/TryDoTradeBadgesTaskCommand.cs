@@ -4,7 +4,6 @@ using Alsanor.HiddenGame.Model.Player;
 using Alsanor.HiddenGame.Service;
 using Alsanor.HiddenGame.Views.PlayerItemPopup;
 using Alsanor.HiddenGame.Controller.GameFlow;
-using Alsanor.HiddenGame.Controller.Journal;
 
 
 

@@ -1,9 +1,7 @@
-using Alsanor.HiddenGame.Controller.Game;
 using Alsanor.HiddenGame.Model.Player;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Player.Setting;
 using Alsanor.HiddenGame.Service;
-using Alsanor.HiddenGame.Tools;
 using Alsanor.HiddenGame.Views.Common;
 using Alsanor.Tracking;
 

@@ -8,7 +8,6 @@ using Alsanor.Tracking;
 using Alsanor.HiddenGame.Constants;
 using UnityEngine;
 using System.Collections.Generic;
-using Alsanor.Platform;
 using Alsanor.HiddenGame.Model.Player.Progress;
 
 

@@ -2,7 +2,6 @@ using System.Linq;
 using Alsanor.HiddenGame.Model.Player.Setting;
 using Alsanor.HiddenGame.Model.Tutorial;
 using Alsanor.HiddenGame.Service.Configuration;
-using Alsanor.HiddenGame.Implementation;
 using UnityEngine;
 using Alsanor.HiddenGame.Constants;
 

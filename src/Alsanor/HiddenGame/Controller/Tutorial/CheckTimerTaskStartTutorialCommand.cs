@@ -1,7 +1,6 @@
 using System.Linq;
 using Alsanor.HiddenGame.Model.Player.Setting;
 using Alsanor.HiddenGame.Model.Tutorial;
-using Alsanor.HiddenGame.Implementation;
 
 
 

@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using Alsanor.HiddenGame.Model.Player.Setting.Speaker;
+using MoodType = Alsanor.HiddenGame.Model.Player.Setting.Speaker.MoodType;
 
 namespace Alsanor.HiddenGame.Model.Characters
 {

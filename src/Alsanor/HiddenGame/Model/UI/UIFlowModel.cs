@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using strange.extensions.context.impl;
 using UnityEngine;
 using Alsanor.HiddenGame.Setup;
-using Alsanor.HiddenGame.Util.View;
 
 namespace Alsanor.HiddenGame.Model.UI
 {
@@ -40,8 +39,8 @@ namespace Alsanor.HiddenGame.Model.UI
 					// database loading view; other views show normal loading, and no pending view
 					// means loading has ended.
 					return (mainView == MainView.HOScene || mainView.ToString ().EndsWith (PUZZLE_SCENE))
-                        ? LoadingState.BlockDatabaseLoadingView
-                        : LoadingState.Loading;
+                        ? LoadingState.FadeToBlack
+                        : LoadingState.FadeToLoadingMenu;
 				}
 				return LoadingState.End;
 			}

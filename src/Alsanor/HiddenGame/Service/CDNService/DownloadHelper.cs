@@ -6,6 +6,7 @@ using Alsanor.Services.Core;
 using Alsanor.Services.Core.Data;
 using Alsanor.Services.Utilities;
 using Alsanor.Services.ErrorAnalytics;
+using Log = Alsanor.Services.ErrorAnalytics.Log;
 using Alsanor.HiddenGame.Service.Configuration;
 using Version = Alsanor.HiddenGame.Util.Versioning.Version;
 
@@ -41,7 +42,7 @@ namespace Alsanor.HiddenGame.Service.CDNService
             }
         }
 
-        private const string HOST_SERVER_MANIFEST = "https://cdn-manifest.example/assets/{0}";
+        private static readonly string HOST_SERVER_MANIFEST = Constants.SbsConstants.Server("https://cdn-manifest.example/assets/{0}");
         private static readonly Uri DEFAULT_ASSETS_URI = new Uri("http://cdn-assets.example/99/assets");
         
         /// <summary>
@@ -79,7 +80,7 @@ namespace Alsanor.HiddenGame.Service.CDNService
             this.sbsEnvironmentId = sbsEnvironmentId;
             this.assetFormat = assetFormat;
 
-            loader = new WWWLoader();
+            loader = new WWWLoader(false);
             version = Version.Load();
 
             EpisodeId = episodeId;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using Promises;
 using UnityEngine;
-using Alsanor.HiddenGame.Service.Content;
 using Alsanor.HiddenGame.Util.Versioning;
 using Alsanor.Services.Core.Data;
 using Version = Alsanor.HiddenGame.Util.Versioning.Version;

@@ -1,4 +1,3 @@
-using Alsanor.HiddenGame.Managers;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Player.Setting;
 using Alsanor.Services.Core.Data;

@@ -82,7 +82,7 @@ namespace Alsanor.HiddenGame.Service.Configuration
 		public void UpdateConfig(string json)
 		{
 			// Replaces all values at once; a missing episodes array throws when it is read below.
-			var config = Json.Deserialize<ChallengeConfigTemplate>(json, false);
+			var config = Json.Deserialize<ChallengeConfigTemplate>(json);
 			_defaultFirstChallengeFileParts = config.defaultFirstChallengeFileParts;
 			_defaultSecondChallengeFileParts = config.defaultSecondChallengeFileParts;
 			_filePartsDropChances = config.filePartsDropChances;

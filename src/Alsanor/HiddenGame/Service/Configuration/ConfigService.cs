@@ -12,6 +12,7 @@ using Alsanor.Services.ConfigService;
 using Alsanor.Services.Core;
 using Alsanor.Services.Core.Data;
 using Alsanor.Services.ErrorAnalytics;
+using Log = Alsanor.Services.ErrorAnalytics.Log;
 using Alsanor.Services.Utilities;
 using Alsanor.HiddenGame.Constants;
 using Alsanor.HiddenGame.Util.Versioning;
@@ -69,7 +70,7 @@ namespace Alsanor.HiddenGame.Service.Configuration
         [PostConstruct]
         public void Init()
         {
-            _sbsConfigService = SBS.GetConfigService();
+            _sbsConfigService = SBS.GetConfigService(Version.Load().ToString());
             // The SBS service must be initialised before any config is read.
             _sbsConfigService.Init(SbsConstants.SBS_CONFIG_PUBLIC_KEY);
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Alsanor.HiddenGame.Model.Player.Progress;
-using Alsanor.LitJSON;
+using LitJson;
 
 namespace Alsanor.HiddenGame.Service.Configuration
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Alsanor.LitJSON;
+using LitJson;
 using System.Linq;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using System;

@@ -1,4 +1,4 @@
-using Alsanor.LitJSON;
+using LitJson;
 namespace Alsanor.HiddenGame.Service.Configuration
 {
 	public class FeatureABTestConfigManager : IConfigHolder

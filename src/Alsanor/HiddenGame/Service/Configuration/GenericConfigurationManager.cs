@@ -1,4 +1,4 @@
-using Alsanor.LitJSON;
+using LitJson;
 using System.Collections.Generic;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Player.Setting;

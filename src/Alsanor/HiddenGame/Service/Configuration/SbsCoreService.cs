@@ -7,7 +7,6 @@ using UnityEngine;
 using Alsanor.HiddenGame.Controller;
 using Promises;
 using Alsanor.Tracking;
-using Alsanor.Services.Http;
 namespace Alsanor.HiddenGame.Service.Configuration
 {
 	/// <summary>

@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Reflection; 
 using Alsanor.Services.ErrorAnalytics;
+using Log = Alsanor.Services.ErrorAnalytics.Log;
 using Alsanor.Services.Utilities;
 using LitJson;
 using Alsanor.HiddenGame.Controller;
@@ -16,7 +17,7 @@ namespace Alsanor.HiddenGame.Service.Configuration
         
         public void UpdateConfig(string json)
         {
-            overrides = Data.Json.Deserialize<TaskOverrides>(json).overrides;
+            overrides = Alsanor.Services.Core.Data.Json.Deserialize<TaskOverrides>(json).overrides;
         }
 
         public Dictionary<string,object> GetOverridesForTask(string taskId)

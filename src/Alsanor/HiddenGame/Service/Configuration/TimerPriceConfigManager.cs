@@ -59,7 +59,7 @@ namespace Alsanor.HiddenGame.Service.Configuration {
 		}
 					
 		public void UpdateConfig(string json) {
-			_prices = Data.Json.Deserialize<TimerPrices>(json);
+			_prices = Alsanor.Services.Core.Data.Json.Deserialize<TimerPrices>(json);
 			_prices.timerPrices = _prices.timerPrices.OrderBy(tp => tp.minutes).ToList();
 		}
 	}

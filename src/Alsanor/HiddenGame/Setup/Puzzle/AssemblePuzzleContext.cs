@@ -9,7 +9,6 @@ using Alsanor.HiddenGame.Controller.Common;
 using Alsanor.HiddenGame.Controller.GameFlow;
 using Alsanor.HiddenGame.Controller.Audio;
 using Alsanor.HiddenGame.Controller.DailyRewards;
-using Alsanor.HiddenGame.Controller.Achievement;
 
 namespace Alsanor.HiddenGame.Setup.Puzzle
 {

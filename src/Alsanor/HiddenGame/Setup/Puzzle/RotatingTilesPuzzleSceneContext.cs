@@ -5,7 +5,6 @@ using Alsanor.HiddenGame.Model;
 using Alsanor.HiddenGame.Views.Puzzle;
 using Alsanor.HiddenGame.Model.UI;
 using Alsanor.HiddenGame.Model.Puzzle;
-using Alsanor.HiddenGame.Controller.UI;
 using Alsanor.HiddenGame.Controller.Common;
 using Alsanor.HiddenGame.Controller.GameFlow;
 using Alsanor.HiddenGame.Controller.DailyRewards;

@@ -4,6 +4,7 @@ using UnityEngine;
 using Alsanor.HiddenGame.Views.Puzzle;
 using Alsanor.HiddenGame.Model;
 using Alsanor.HiddenGame.Model.UI;
+using Alsanor.HiddenGame.Mediators.Puzzle;
 
 namespace Alsanor.HiddenGame.Setup.Puzzle
 {

@@ -30,7 +30,7 @@ namespace Alsanor.HiddenGame.Views.DailyRewardsPopup
                 toClaimAnim.Play();
                 toClaimAnim.gameObject.SetActive(true);
                 
-                if (displayState == DailyRewardsPopupView.DisplayState.Claimable)
+                if (displayState == DailyRewardsPopupView.DisplayState.Claim)
                 {
                     claimButton.gameObject.SetActive(true);
                 }

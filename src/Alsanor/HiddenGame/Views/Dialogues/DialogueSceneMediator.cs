@@ -14,7 +14,6 @@ namespace Alsanor.HiddenGame.Views.Dialogues
     using System.Collections.Generic;
     using UnityEngine;
     using Model.Player.Setting;
-    using ExtensionMethods;
     using Setup;
 
     /// <summary>
@@ -288,8 +287,8 @@ namespace Alsanor.HiddenGame.Views.Dialogues
             if (0 <= _index)
             {
                 var dialogueTrackingProgressKey = (GameState.TaskState < TaskState.before_complete_dialogue)
-                                                            ? FunnelType.task_start_dialogue.ToString()
-                                                            : FunnelType.task_complete_dialogue.ToString();
+                                                            ? FunnelType.dialogue_start.ToString()
+                                                            : FunnelType.dialogue_complete.ToString();
                 // Reports the line just finished, numbered from 1. For example, when leaving line
                 // 0 in the start dialogue, the key ends in ".1".
                 TrackFunnelSignal.Dispatch(dialogueTrackingProgressKey + "." + (_index + 1), true);
@@ -430,7 +429,7 @@ namespace Alsanor.HiddenGame.Views.Dialogues
 
             // In these two states completion is dispatched at once, without waiting for the
             // characters' exit animation. In every other state it waits for the animation to end.
-            if (GameState.TaskState == TaskState.see_dialogue && !(Player.CurrentTask is FindClueInSceneTask) || GameState.TaskState == TaskState.before_complete_dialogue && Player.CurrentTask.SkipCompleteView)
+            if (GameState.TaskState == TaskState.before_start_dialogue && !(Player.CurrentTask is FindClueInSceneTask) || GameState.TaskState == TaskState.before_complete_dialogue && Player.CurrentTask.SkipCompleteView)
             {
                 View.MoveCharactersOut();
                 DialogueCompletedSignal.Dispatch();

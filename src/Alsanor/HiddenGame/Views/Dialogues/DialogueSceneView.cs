@@ -4,7 +4,6 @@ namespace Alsanor.HiddenGame.Views.Dialogues
     using System.Collections;
     using Android;
     using Common;
-    using Localization;
     using Model.HOGame.Layout;
     using Model.Characters;
     using Model.Player.Setting;
@@ -13,9 +12,7 @@ namespace Alsanor.HiddenGame.Views.Dialogues
     using System.Collections.Generic;
     using System;
     using strange.extensions.signal.impl;
-    using Alsanor.HiddenGame.Widgets.ProgressSpinner;
     using DG.Tweening;
-    using ExtensionMethods;
     using UguiExtensions.Localization;
 
     public class DialogueSceneView : BaseView

@@ -2,7 +2,6 @@ using strange.extensions.mediation.impl;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Service.Configuration;
 using Alsanor.HiddenGame.Controller;
-using Alsanor.HiddenGame.Extensions;
 using UnityEngine;
 using Alsanor.HiddenGame.Model.Player;
 using Alsanor.HiddenGame.Service.CDNService;
@@ -10,7 +9,6 @@ using Alsanor.HiddenGame.Model.Localization;
 using System;
 using Alsanor.HiddenGame.Service;
 using Alsanor.HiddenGame.Model.UI;
-using Alsanor.HiddenGame.Service.Tracking;
 using Alsanor.HiddenGame.Constants;
 using Alsanor.HiddenGame.Views.Common;
 

@@ -6,7 +6,6 @@ using Alsanor.HiddenGame.Service.Configuration;
 using Alsanor.HiddenGame.Model.Localization;
 using System;
 using System.Globalization;
-using UnityExtensions;
 using Slash.Unity.DataBind.Core.Presentation;
 
 namespace Alsanor.HiddenGame.Views.EpisodeGate

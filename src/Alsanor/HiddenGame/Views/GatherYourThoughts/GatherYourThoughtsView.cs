@@ -6,7 +6,6 @@ using Alsanor.HiddenGame.Model.Player.Setting;
 using Alsanor.HiddenGame.Views;
 using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;
-using Alsanor.Spine;
 using System.Collections.Generic;
 using System.Linq;
 

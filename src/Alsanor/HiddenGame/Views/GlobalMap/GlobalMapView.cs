@@ -9,7 +9,6 @@ using strange.extensions.signal.impl;
 using Alsanor.HiddenGame.Service.Configuration;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Util;
-using Alsanor.HiddenGame.Views.Common.Popups;
 
 namespace Alsanor.HiddenGame.Views.GlobalMap
 {

@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using Alsanor.HiddenGame.Service;
 using Alsanor.HiddenGame.Service.Configuration;
 using Alsanor.HiddenGame.Views.Common;
-using Alsanor.HiddenGame.Views.HOScene.HOItem;
 using Alsanor.HiddenGame.Model.HOGame.Layout;
 using Alsanor.HiddenGame.Util;
 using UnityEngine;
 using UnityEngine.UI;
-using WaveBox;
 using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;
 using UnityEngine.Events;
-using Alsanor.HiddenGame.Util.ExtensionMethods;
 
 namespace Alsanor.HiddenGame.Views.HOScene
 {

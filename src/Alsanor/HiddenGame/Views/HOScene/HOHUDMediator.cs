@@ -7,13 +7,11 @@ using Alsanor.HiddenContent;
 using Alsanor.HiddenGame.Controller;
 using Alsanor.HiddenGame.Model.HOGame;
 using Alsanor.HiddenGame.Model.HOGame.Layout;
-using Alsanor.HiddenGame.Model.HOGame.Scene;
 using Alsanor.HiddenGame.Model.Localization;
 using Alsanor.HiddenGame.Model.Player.Setting;
 using Alsanor.HiddenGame.Model.Tutorial;
 using Alsanor.HiddenGame.Service;
 using Alsanor.HiddenGame.Service.Configuration;
-using Alsanor.HiddenGame.Util.ExtensionMethods;
 
 namespace Alsanor.HiddenGame.Views.HOScene
 {

@@ -10,7 +10,6 @@ using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Tutorial;
 using Alsanor.HiddenGame.Service.Configuration;
 using Alsanor.HiddenGame.Util;
-using Alsanor.HiddenGame.Util.ExtensionMethods;
 
 namespace Alsanor.HiddenGame.Views.HOScene
 {
@@ -115,7 +114,7 @@ namespace Alsanor.HiddenGame.Views.HOScene
 			if (HOGameModel.Paused || _buttonTimer.RemainingTime.TotalSeconds > 0 || View.HintAvailable)
 				return;
 
-			HOShowShopMenuSignal.Dispatch(View.isSuperHint ? PlayerItem.SuperHint : PlayerItem.Hint);
+			HOShowShopMenuSignal.Dispatch(View.isSuperHint ? PlayerItem.SuperHintToken : PlayerItem.HintToken);
 		}
 
 		private void UpdateHintButton(bool status, bool isSuperHint)

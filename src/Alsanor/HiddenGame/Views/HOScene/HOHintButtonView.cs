@@ -1,6 +1,4 @@
-using Alsanor.HiddenGame.Util.ExtensionMethods;
 using Alsanor.HiddenGame.Views.GlobalMap;
-using Alsanor.HiddenGame.Views.HOScene.HOItem;
 using UnityEngine;
 using UnityEngine.UI;
 using strange.extensions.mediation.impl;

@@ -9,8 +9,6 @@ using Alsanor.HiddenGame.Model.HOGame.Layout;
 using Alsanor.HiddenGame.Model.Player;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Service.Configuration;
-using Alsanor.HiddenGame.Service.Serializing;
-using Alsanor.HiddenGame.Utilities;
 using Alsanor.UguiExtensions.SpriteLibrary;
 using Alsanor.HiddenGame.Views.Common;
 

@@ -4,7 +4,6 @@ using Alsanor.HiddenGame.Controller;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Service.Configuration;
 using Alsanor.HiddenGame.Views.Common;
-using Alsanor.HiddenGame.Service.Serializing;
 
 namespace Alsanor.HiddenGame.Views.HOScene
 {

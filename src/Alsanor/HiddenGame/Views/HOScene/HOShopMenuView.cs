@@ -4,7 +4,6 @@ using Alsanor.HiddenGame.Model.Localization;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Service;
 using Alsanor.HiddenGame.Service.Configuration;
-using Alsanor.HiddenGame.Service.Monetary;
 using Alsanor.HiddenGame.Views.Common;
 using strange.extensions.signal.impl;
 using UnityEngine;

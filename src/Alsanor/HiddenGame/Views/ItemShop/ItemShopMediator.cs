@@ -342,7 +342,7 @@ namespace Alsanor.HiddenGame.Views.ItemShop
         {
             switch (id)
             {
-                case (int) ItemShopProductCategory.Hints:
+                case (int) ItemShopProductCategory.Hint:
                     itemShopEntries = PaymentService.GetHints();
                     break;
                 case (int) ItemShopProductCategory.Energy:

@@ -279,7 +279,7 @@ namespace Alsanor.HiddenGame.Views.MainMenu
 				var contextData = new Dictionary<string, object>();
 				contextData.Add("Running Timer Task", task.CompleteId);
 
-				ErrorAnalytics.Log.Error(reason, null, contextData);
+				Services.ErrorAnalytics.Log.Error(reason, null, contextData);
 			}
 		}
 

@@ -5,7 +5,6 @@ using strange.extensions.mediation.impl;
 using UnityEngine;
 using Alsanor.HiddenGame.Controller;
 using Alsanor.HiddenGame.Model;
-using Alsanor.HiddenGame.Model.Episodes;
 using Alsanor.HiddenGame.Model.HOGame;
 using Alsanor.HiddenGame.Model.Localization;
 using Alsanor.HiddenGame.Model.Player.Progress;

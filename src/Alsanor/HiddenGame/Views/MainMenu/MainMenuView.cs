@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Alsanor.HiddenGame.Model.Data;
 using Alsanor.HiddenGame.Model.Localization;
-using Alsanor.HiddenGame.Model.Episodes;
 using Alsanor.HiddenGame.Model.HOGame;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Player.Setting;

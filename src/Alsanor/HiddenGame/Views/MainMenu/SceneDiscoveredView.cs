@@ -86,7 +86,7 @@ namespace Alsanor.HiddenGame.Views.MainMenu
             float animationDuration = _endAnimation.length * 0.85f;
             animation.Play(_endAnimation.name);
 
-            foreach (SceneButtonView buttonView in _mainMenuView.SceneButtonViews)
+            foreach (SceneButtonView buttonView in _mainMenuView.SceneButtons)
             {
                 if(buttonView.SceneId == _scene.Id)
                 {

@@ -6,7 +6,7 @@ using Alsanor.HiddenGame.Util.Versioning;
 using Alsanor.HiddenGame.Views.Common;
 using strange.extensions.signal.impl;
 using UnityEngine;
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 using SerializeField = UnityEngine.SerializeField;
 
 namespace Alsanor.HiddenGame.Views.MainMenu

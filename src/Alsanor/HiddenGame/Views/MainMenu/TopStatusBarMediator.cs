@@ -1,4 +1,4 @@
-using System;using System.Collections;using UnityEngine;using Alsanor.HiddenGame.Controller;using Alsanor.HiddenGame.Controller.Game.View;using Alsanor.HiddenGame.Model.Player.Progress;using Alsanor.Threadsafe;using Player=Alsanor.HiddenGame.Model.Player.Progress.Player;using Alsanor.HiddenGame.Model.Player;using Alsanor.HiddenGame.Service;using strange.extensions.mediation.impl;using Alsanor.HiddenGame.Service.Configuration;
+using System;using System.Collections;using UnityEngine;using Alsanor.HiddenGame.Controller;using Alsanor.HiddenGame.Model.Player.Progress;using Alsanor.Threadsafe;using Player=Alsanor.HiddenGame.Model.Player.Progress.Player;using Alsanor.HiddenGame.Model.Player;using Alsanor.HiddenGame.Service;using strange.extensions.mediation.impl;using Alsanor.HiddenGame.Service.Configuration;
 namespace Alsanor.HiddenGame.Views.MainMenu{public class TopStatusBarMediator:Mediator{public TopStatusBarMediator(){}
 /// <summary>
 /// OnRegister pushes current values into the view at once, so the bar is filled before any signal

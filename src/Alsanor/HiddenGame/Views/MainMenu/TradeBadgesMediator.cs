@@ -1,4 +1,4 @@
-using System;using Alsanor.HiddenGame.Controller;using strange.extensions.mediation.impl;using Alsanor.HiddenGame.Controller.Game.View;
+using System;using Alsanor.HiddenGame.Controller;using strange.extensions.mediation.impl;
 namespace Alsanor.HiddenGame.Views.MainMenu{public class TradeBadgesMediator:Mediator{public TradeBadgesMediator(){}
 /// <summary>
 /// Forwards the trade request to the view, which calls progress once per flying star and callback

@@ -4,7 +4,6 @@ using System.Linq;
 using strange.extensions.mediation.impl;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Alsanor.UnityFramework;
 
 namespace Alsanor.HiddenGame.Views.Puzzle {
   /// <summary>

@@ -6,8 +6,6 @@ using Alsanor.HiddenGame.Constants;
 using Alsanor.HiddenGame.Model;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Player;
-using Alsanor.HiddenGame.Views.Office;
-using Alsanor.HiddenGame.Services;
 using System.Collections.Generic;
 
 namespace Alsanor.HiddenGame.Views.Puzzle {

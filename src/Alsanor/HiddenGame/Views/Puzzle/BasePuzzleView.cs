@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Alsanor.HiddenGame.Views.Common;
-using Alsanor.UnityFramework;
 using System.Collections;
 using Alsanor.HiddenGame.Model;
 using Alsanor.HiddenGame.Model.HOGame;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Alsanor.Foundation.Json;
 using strange.extensions.signal.impl;
 using Alsanor.HiddenGame.Views.Common;
 

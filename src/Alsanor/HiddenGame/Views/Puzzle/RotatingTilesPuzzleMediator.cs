@@ -1,4 +1,3 @@
-using Alsanor.HiddenGame.Functional;
 using Alsanor.HiddenGame.Model.Puzzle;
 using Alsanor.HiddenGame.Controller;
 using System.Collections.Generic;

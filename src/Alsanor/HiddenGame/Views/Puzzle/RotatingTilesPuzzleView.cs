@@ -32,6 +32,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle
 		private float _bigStep = 0.02f;
 		private float _bgStep = 0.05f;
 		private float _bgFadingTime = 2.5f;
+		private float _firstTileWaitingTime = 0.1f;
 
 		internal Signal<RotatingTile> TileClickedSignal = new Signal<RotatingTile>();
 		internal Signal AutoCompletedSignal = new Signal();

@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Alsanor.HiddenGame.Controllers;
 using Alsanor.HiddenGame.Model.HOGame.Layout;
 using Alsanor.HiddenGame.Model.Puzzle;
 using strange.extensions.signal.impl;
@@ -399,7 +398,13 @@ namespace Alsanor.HiddenGame.Views.Puzzle
 
             // Input to the prints is blocked before the automatic step, so a player press cannot
             // start a fill.
-            yield return new SwipeHelper();
+            var swipeHelper = new SwipeHelper(_swipeBounds.xMin, _swipeBounds.yMin, _swipeBounds.width, _swipeBounds.height, _brushSize);
+            swipeHelper.Start();
+            while (swipeHelper.IsRunning)
+            {
+                Swipe(swipeHelper.Pointer);
+                yield return null;
+            }
 
             foreach (var fingerprintData in _fingerprintDates)
             {

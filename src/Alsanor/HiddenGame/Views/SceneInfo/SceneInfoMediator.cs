@@ -194,7 +194,7 @@ namespace Alsanor.HiddenGame.Views.SceneInfo
 					// Both tracking origins get the same value in one chained assignment before
 					// play is requested.
 					GameState.TrackingStartOfRoundOrigin = 
-						GameState.TrackingTaskCompletedOrigin = TrackingOrigin.SceneInfoPanel;
+						GameState.TrackingTaskCompletedOrigin = TrackingOrigin.Map;
 					TryPlayHOSceneSignal.Dispatch(selectedScene);
 					break;
 				case "buttonNextScene":

@@ -8,7 +8,6 @@ using Alsanor.HiddenGame.Model.HOGame.Layout;
 using Alsanor.HiddenGame.Model.Localization;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Player.Setting;
-using Alsanor.HiddenGame.Model.Tracking;
 using Alsanor.HiddenGame.Views.Common;
 using Alsanor.UguiExtensions;
 

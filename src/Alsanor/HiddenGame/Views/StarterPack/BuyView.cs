@@ -5,7 +5,6 @@ using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Localization;
 using Alsanor.HiddenGame.Service.Configuration;
 using Alsanor.HiddenGame.Util;
-using Alsanor.Unity;
 using Alsanor.InAppPurchase;
 
 namespace Alsanor.HiddenGame.Views.StarterPack

@@ -7,6 +7,7 @@ using UnityEngine;
 using System;
 using Alsanor.InAppPurchase;
 using Alsanor.HiddenGame.Model.UI;
+using Alsanor.HiddenGame.Service;
 using Alsanor.HiddenGame.Service.Configuration;
 using Alsanor.HiddenGame.Views.Common;
 using Alsanor.HiddenGame.Model.Localization;

@@ -8,7 +8,6 @@ using strange.extensions.signal.impl;
 using UnityEngine;
 using Alsanor.HiddenGame.Constants;
 using Alsanor.HiddenGame.Controller;
-using Alsanor.HiddenGame.Controller.Ads;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Player.Setting;
 using Alsanor.HiddenGame.Model.UI;

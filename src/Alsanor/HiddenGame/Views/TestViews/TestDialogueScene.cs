@@ -3,7 +3,6 @@ using DesignByContract;
 using strange.extensions.command.impl;
 using UnityEngine;
 using Alsanor.HiddenGame.Controller;
-using Alsanor.HiddenGame.Controller.Ads;
 using Alsanor.HiddenGame.Model.Player.Setting;
 using Alsanor.HiddenGame.Model.UI;
 using Alsanor.HiddenGame.Service;

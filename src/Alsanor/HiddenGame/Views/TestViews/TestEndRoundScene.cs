@@ -4,7 +4,6 @@ using strange.extensions.command.impl;
 using strange.extensions.injector.api;
 using UnityEngine;
 using Alsanor.HiddenGame.Controller;
-using Alsanor.HiddenGame.Controller.Ads;
 using Alsanor.HiddenGame.Model.HOGame;
 using Alsanor.HiddenGame.Model.Player.Setting;
 using Alsanor.HiddenGame.Model.UI;

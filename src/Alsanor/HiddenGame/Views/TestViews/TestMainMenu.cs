@@ -1,15 +1,12 @@
 using UnityEngine;
 using Alsanor.HiddenGame.Controller;
-using Alsanor.HiddenGame.Controller.Ads;
 using Alsanor.HiddenGame.Controller.Offers;
-using Alsanor.HiddenGame.Controller.Shop;
 using Alsanor.HiddenGame.Model.Player.Setting;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Localization;
 using Alsanor.HiddenGame.Service.Configuration;
 using Alsanor.HiddenGame.Service;
 using Alsanor.HiddenGame.Model.Tutorial;
-using Alsanor.HiddenGame.Controller.SBS;
 using Alsanor.HiddenGame.Controller.Tutorial;
 using Alsanor.HiddenGame.Model.HOGame;
 

@@ -3,7 +3,6 @@ using DesignByContract;
 using strange.extensions.command.impl;
 using UnityEngine;
 using Alsanor.HiddenGame.Controller;
-using Alsanor.HiddenGame.Controller.Ads;
 using Alsanor.HiddenGame.Model.Player.Setting;
 using Alsanor.HiddenGame.Model.UI;
 using Alsanor.HiddenGame.Service;
@@ -21,7 +20,7 @@ namespace Alsanor.HiddenGame.Views.TestViews
         public override void SetupScene()
         {
             // Only a task whose item is a Puzzle matches; CurrentTask is null otherwise.
-            Player.CurrentTask = Player.CurrentEpisode.Tasks.Find(t => t.Id == _taskId && t.Item is Puzzle);
+            Player.CurrentTask = Player.CurrentEpisode.Tasks.Find(t => t.Id == _taskId && t.Item is Model.Player.Setting.Puzzle);
         }
 
         public override void StartScene()

@@ -1,9 +1,7 @@
-using device;
 using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;
 using UnityEngine;
 using Alsanor.HiddenGame.Controller;
-using Alsanor.HiddenGame.Controller.Ads;
 using Alsanor.HiddenGame.Model.Localization;
 using Alsanor.HiddenGame.Service.CDNService;
 

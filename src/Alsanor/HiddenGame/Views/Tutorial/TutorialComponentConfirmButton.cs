@@ -1,6 +1,5 @@
 using UnityEngine;
 using Alsanor.HiddenGame.Model.Tutorial;
-using Alsanor.Unity.Signals;
 namespace Alsanor.HiddenGame.Views.Tutorial {
   public class TutorialComponentConfirmButton : BaseTutorialComponent {
     [SerializeField] private GameObject _tutorialUI;

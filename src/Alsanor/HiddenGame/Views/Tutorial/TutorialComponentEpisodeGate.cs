@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Alsanor.HiddenGame.Model.Tutorial;
-using Alsanor.Unity.Signals;
 using Object = System.Object;
 
 namespace Alsanor.HiddenGame.Views.Tutorial {

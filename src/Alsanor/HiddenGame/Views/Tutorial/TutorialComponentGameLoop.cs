@@ -3,7 +3,6 @@ using System.Collections;
 using strange.extensions.signal.impl;
 using Alsanor.HiddenGame.Controller;
 using Alsanor.HiddenGame.Model.Tutorial;
-using Alsanor.Unity.Signals;
 
 namespace Alsanor.HiddenGame.Views.Tutorial {
   public class TutorialComponentGameLoop : BaseTutorialComponent {

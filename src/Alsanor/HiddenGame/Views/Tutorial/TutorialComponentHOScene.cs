@@ -9,8 +9,6 @@ using Alsanor.HiddenGame.Model.HOGame.Layout;
 using Alsanor.HiddenGame.Model.Player;
 using Alsanor.HiddenGame.Model.Tutorial;
 using Alsanor.HiddenGame.Views.HOScene;
-using Alsanor.HiddenGame.Views.HOScene.SuperHint;
-using Alsanor.Unity.Signals;
 using Alsanor.HiddenGame.Views.Puzzle;
 using Alsanor.HiddenContent;
 
@@ -122,7 +120,7 @@ namespace Alsanor.HiddenGame.Views.Tutorial {
       TutorialSpotLight.gameObject.SetActive(true);
 
       TutorialSpotLight.anchoredPosition =
-        HoSceneView.SceneToCanvasPoint(tutorialHoContainer.Collider.transform.position);
+        HoSceneView.SceneToCanvasPoint(tutorialHoContainer.Collider.transform.position, Vector2.zero);
       tutorialHoContainer.Collider.enabled = true;
     }
 

@@ -4,7 +4,6 @@ using Alsanor.HiddenGame.Controller;
 using Alsanor.HiddenGame.Model.Player;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.Tutorial;
-using Alsanor.Unity.Signals;
 using UnityEngine.UI;
 
 namespace Alsanor.HiddenGame.Views.Tutorial {

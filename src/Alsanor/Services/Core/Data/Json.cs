@@ -16,6 +16,16 @@ namespace Alsanor.Services.Core.Data
             return LitJson.JsonMapper.ToJson(obj, false);
         }
 
+        public static string Serialize(object obj, bool usingTypeInfo)
+        {
+            return obj == null ? null : LitJson.JsonMapper.ToJson(obj, usingTypeInfo);
+        }
+
+        public static T Deserialize<T>(string json, bool usingTypeInfo)
+        {
+            return LitJson.JsonMapper.ToObject<T>(json, usingTypeInfo);
+        }
+
         public static IDictionary Deserialize(string json)
         {
             return LitJson.JsonMapper.ToObject(json);

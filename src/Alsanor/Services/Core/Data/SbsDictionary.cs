@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Alsanor.LitJSON;
+using LitJson;
 
 namespace Alsanor.Services.Core.Data
 {

@@ -39,5 +39,10 @@ namespace Alsanor.Services.Core.Storage
         {
             PlayerPrefs.DeleteKey(inputName);
         }
+
+        protected override void DeleteAllContents(string pattern)
+        {
+            throw new System.NotSupportedException("PlayerPrefs cannot list their keys");
+        }
     }
 }

@@ -2,17 +2,10 @@ using Alsanor.HiddenGame.Controller.GameFlow;
 using Alsanor.HiddenGame.Model.UI;
 using Alsanor.HiddenGame.Service.Configuration;
 using Alsanor.HiddenGame.Constants;
-using Alsanor.Foundation.Utils;
 using Alsanor.HiddenGame.Model.Player;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using strange.extensions.promise.api;
-using Alsanor.HiddenGame.Service.Configuration.DailyTask;
-using Alsanor.HiddenGame.Model.Player.AreaStates;
 using DarkTonic.MasterAudio;
-using Alsanor.Foundation.Services;
-using Alsanor.HiddenGame.Service.Audio;
-using Alsanor.HiddenGame.Network.Communication;
-using Alsanor.HiddenGame.Controller.HOTask;
 using Alsanor.HiddenGame.Setup;
 
 

@@ -1,6 +1,5 @@
 namespace Alsanor.HiddenGame.Model.Player.Progress
 {
-    using Foundation.Util;
     using LitJson;
     using System;
     using System.Collections.Generic;
@@ -166,7 +165,7 @@ namespace Alsanor.HiddenGame.Model.Player.Progress
                 int tempBadgesSpent = 0;
                 foreach (var task in _episode.Tasks)
                 {
-                    if (task.TaskCategory == Setting.TaskCategory.Clue)
+                    if (task.TaskCategory == Setting.TaskCategory.Story)
                     {
                         // For finished episodes, every clue task is force-completed, since
                         // CompletedTasks reads as empty for them.

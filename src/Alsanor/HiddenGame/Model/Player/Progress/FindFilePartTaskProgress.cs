@@ -14,7 +14,7 @@ namespace Alsanor.HiddenGame.Model.Player.Progress
 			// Derived from the task target; the setter ignores writes. A zero target counts as
 			// completed at once.
 			get { return FilePartsCollected >= Task.FilePartsToFind; }
-			set{ }
+			protected set{ }
 		}
 
 		public override void Reset ()

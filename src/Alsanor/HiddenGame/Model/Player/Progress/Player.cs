@@ -1,8 +1,6 @@
 namespace Alsanor.HiddenGame.Model.Player.Progress
 {
     using Constants;
-    using Foundation.Json;
-    using Foundation.Util;
     using General;
     using LitJson;
     using System;
@@ -127,6 +125,9 @@ namespace Alsanor.HiddenGame.Model.Player.Progress
                 _currentEpisodeId = value;
             }
         }
+
+        [JsonIgnore(JsonIgnoreWhen.Serializing | JsonIgnoreWhen.Deserializing)]
+        public Dictionary<string, GlobalEpisodeProgress> GlobalProgress;
 
         public Dictionary<string, EpisodeProgress> EpisodeProgresses {
             get { return _episodeProgresses; }

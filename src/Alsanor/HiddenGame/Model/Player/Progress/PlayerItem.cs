@@ -16,6 +16,8 @@ namespace Alsanor.HiddenGame.Model.Player.Progress {
         EpisodePreorder,
         // Inapp items:
         EnergyRefill,
-        EnergyBarExtension
+        EnergyBarExtension,
+        // Old challenges:
+        FilePart
     }
 }

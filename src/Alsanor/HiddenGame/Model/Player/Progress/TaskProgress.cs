@@ -1,6 +1,5 @@
 namespace Alsanor.HiddenGame.Model.Player.Progress
 {
-    using Foundation.Util;
     using LitJson;
     using Setting;
     using System;
@@ -87,7 +86,7 @@ namespace Alsanor.HiddenGame.Model.Player.Progress
                 return;
             }
 
-            var completedTasks = Task.TaskCategory == TaskCategory.Clue ?
+            var completedTasks = Task.TaskCategory == TaskCategory.Story ?
                                         Task.Episode.Progress.CompletedTasks :
                                         Task.Episode.Progress.CompletedBonusTasks;
 

@@ -155,6 +155,9 @@ namespace Alsanor.HiddenGame.Model.Player.Setting
             get { return (!StartImmediately && PossibleToStart && !(Episode.Progress.BadgesToUse < BadgesCost));}
         }
 
+        [JsonIgnore(JsonIgnoreWhen.Deserializing | JsonIgnoreWhen.Serializing)]
+        public virtual bool IsStoryTask { get { return TaskCategory == TaskCategory.Story; } }
+
         public virtual bool StartImmediately { get; set; }
 
         [JsonIgnore(JsonIgnoreWhen.Deserializing | JsonIgnoreWhen.Serializing)]

@@ -21,6 +21,8 @@ namespace Alsanor.HiddenGame.Model.Player.Setting
 
 		bool ShowHintInJournal { get; }
 
+		bool IsStoryTask { get; }
+
 		bool StartImmediately { get; set; }
 
 		bool SkipCompleteView { get; set; }

@@ -6,9 +6,7 @@ using DG.Tweening;
 using strange.extensions.signal.impl;
 
 using Alsanor.HiddenGame.Model.Puzzle;
-using Alsanor.Sbs.Services.Localization;
 using Alsanor.HiddenGame.Model.HOGame;
-using Alsanor.HiddenGame.Model.HOGame.Items;
 using Alsanor.HiddenGame.Model.HOGame.Layout;
 
 using System.Collections;

@@ -1,0 +1,220 @@
+// The start: does what the Unity player and the boot scene do, then runs frames and reads a person's input,
+// one command a line, from standard input or from a file named on the command line:
+//   wait SECONDS | tap PATH | drag PATH X Y | hold PATH SECONDS | back | tree [PATH] | quit
+// Options: --data DIR (persistent data path; default .persistent under the project root).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace HiddenHost
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			string dataPath = null;
+			TextReader input = Console.In;
+			for (int i = 0; i < args.Length; i++)
+			{
+				if (args[i] == "--data" && i + 1 < args.Length)
+				{
+					dataPath = args[++i];
+				}
+				else
+				{
+					input = new StreamReader(args[i]);
+				}
+			}
+			Application.persistentDataPath = Path.GetFullPath(dataPath ?? Path.Combine(Application.RootPath, ".persistent"));
+			Directory.CreateDirectory(Application.persistentDataPath);
+			SceneBuilder.RegisterScenes();
+			SceneBuilder.BuildBoot();
+			PlayerLoop.Run(1f);
+			string line;
+			while ((line = input.ReadLine()) != null && !Application.QuitRequested)
+			{
+				line = line.Trim();
+				if (line.Length == 0 || line.StartsWith("#"))
+				{
+					continue;
+				}
+				Console.WriteLine("> " + line);
+				if (!Execute(line, Console.Out))
+				{
+					break;
+				}
+			}
+			PlayerLoop.Quit();
+			return 0;
+		}
+
+		// Runs one command; false on quit.
+		public static bool Execute(string line, TextWriter output)
+		{
+			string[] parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			string verb = parts[0].ToLowerInvariant();
+			try
+			{
+				switch (verb)
+				{
+					case "quit":
+						return false;
+					case "wait":
+						PlayerLoop.Run(Number(parts, 1));
+						break;
+					case "tree":
+						output.Write(Tree(parts.Length > 1 ? Find(parts[1]) : null));
+						break;
+					case "back":
+						Input.PressKey(KeyCode.Escape);
+						PlayerLoop.Run(0.5f);
+						break;
+					case "tap":
+						Tap(Find(parts[1]));
+						PlayerLoop.Run(0.5f);
+						break;
+					case "drag":
+						Drag(Find(parts[1]), new Vector2(Number(parts, 2), Number(parts, 3)));
+						PlayerLoop.Run(0.5f);
+						break;
+					case "hold":
+						Hold(Find(parts[1]), Number(parts, 2));
+						PlayerLoop.Run(0.5f);
+						break;
+					default:
+						output.WriteLine("unknown command: " + verb);
+						break;
+				}
+			}
+			catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException)
+			{
+				output.WriteLine(e.Message);
+			}
+			return true;
+		}
+
+		static float Number(string[] parts, int index)
+		{
+			return float.Parse(parts[index], CultureInfo.InvariantCulture);
+		}
+
+		// A path of names from a root object down, "/" between them; the first active match at each step.
+		public static GameObject Find(string path)
+		{
+			string[] names = path.Trim('/').Split('/');
+			IEnumerable<Transform> level = Roots();
+			Transform found = null;
+			foreach (string name in names)
+			{
+				found = level.FirstOrDefault(t => t.name == name && t.gameObject.activeInHierarchy) ?? level.FirstOrDefault(t => t.name == name);
+				if (found == null)
+				{
+					throw new ArgumentException("no object at " + path);
+				}
+				level = found.Cast<Transform>();
+			}
+			return found.gameObject;
+		}
+
+		static IEnumerable<Transform> Roots()
+		{
+			return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && (t.gameObject.hideFlags & HideFlags.HideInHierarchy) == 0);
+		}
+
+		// A UI object gets the click as the EventSystem would deliver it; any other object gets a mouse press
+		// and release at its place on the screen, for the game's own raycasts.
+		static void Tap(GameObject go)
+		{
+			if (UIInput.IsUI(go))
+			{
+				if (!UIInput.Click(go))
+				{
+					Console.WriteLine("not delivered: " + UIInput.LastRefusal);
+				}
+			}
+			else
+			{
+				Input.Tap(ScreenPoint(go));
+			}
+		}
+
+		static void Drag(GameObject go, Vector2 to)
+		{
+			if (UIInput.IsUI(go))
+			{
+				if (!UIInput.Drag(go, to))
+				{
+					Console.WriteLine("not delivered: " + UIInput.LastRefusal);
+				}
+			}
+			else
+			{
+				Input.Press(ScreenPoint(go));
+				PlayerLoop.Run(0.2f);
+				Input.Move(to);
+				PlayerLoop.Run(0.2f);
+				Input.Release();
+			}
+		}
+
+		static void Hold(GameObject go, float seconds)
+		{
+			if (UIInput.IsUI(go))
+			{
+				if (!UIInput.Hold(go, seconds))
+				{
+					Console.WriteLine("not delivered: " + UIInput.LastRefusal);
+				}
+			}
+			else
+			{
+				Input.Press(ScreenPoint(go));
+				PlayerLoop.Run(seconds);
+				Input.Release();
+			}
+		}
+
+		static Vector2 ScreenPoint(GameObject go)
+		{
+			Camera camera = Camera.main;
+			return camera != null ? (Vector2)camera.WorldToScreenPoint(go.transform.position) : (Vector2)go.transform.position;
+		}
+
+		// The screen: the active hierarchy, with each Text's text.
+		public static string Tree(GameObject from)
+		{
+			StringBuilder sb = new StringBuilder();
+			IEnumerable<Transform> start = from != null ? new[] { from.transform } : Roots();
+			foreach (Transform t in start)
+			{
+				Print(t, 0, sb);
+			}
+			return sb.ToString();
+		}
+
+		static void Print(Transform t, int depth, StringBuilder sb)
+		{
+			if (!t.gameObject.activeInHierarchy || (t.gameObject.hideFlags & HideFlags.HideInHierarchy) != 0)
+			{
+				return;
+			}
+			sb.Append(' ', depth * 2).Append(t.name);
+			Text text = t.GetComponent<Text>();
+			if (text != null && !string.IsNullOrEmpty(text.text))
+			{
+				sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+			}
+			sb.AppendLine();
+			foreach (Transform child in t)
+			{
+				Print(child, depth + 1, sb);
+			}
+		}
+	}
+}
