@@ -2,6 +2,7 @@
 // one command a line, from standard input or from a file named on the command line:
 //   wait SECONDS | tap PATH | drag PATH X Y | hold PATH SECONDS | back | tree [PATH] | quit
 // Options: --data DIR (persistent data path; default .persistent under the project root).
+// With the server stand-in: host/start.sh (starts stubs/Server, runs this host against it, stops the server).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -186,7 +187,7 @@ namespace HiddenHost
 			return camera != null ? (Vector2)camera.WorldToScreenPoint(go.transform.position) : (Vector2)go.transform.position;
 		}
 
-		// The screen: the active hierarchy, with each Text's text.
+		// The screen: the active hierarchy, with each Text's text and each Toggle's state.
 		public static string Tree(GameObject from)
 		{
 			StringBuilder sb = new StringBuilder();
@@ -209,6 +210,11 @@ namespace HiddenHost
 			if (text != null && !string.IsNullOrEmpty(text.text))
 			{
 				sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+			}
+			Toggle toggle = t.GetComponent<Toggle>();
+			if (toggle != null)
+			{
+				sb.Append(toggle.isOn ? " [x]" : " [ ]");
 			}
 			sb.AppendLine();
 			foreach (Transform child in t)

@@ -1,6 +1,12 @@
 // The part of the Unity player and the scene files that the host plays: the boot scene, and each MainView
 // scene built on request with its context view and one GameObject for each view its context mediates.
+// A scene file host/Scenes/<MainView>.json stands in for the Unity scene: a stand-in bundle (see the header of
+// stubs/UnityEngine/Core/AssetBundle.cs) whose GameObject asset is the scene's root with its context view and its
+// views laid out as the scene had them; host/Scenes/HiddenRoot.json holds views of the boot scene (the popups),
+// put under the root the host builds. Views a file leaves out are added bare.
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -20,6 +26,7 @@ namespace HiddenHost
 	public static class SceneBuilder
 	{
 		static readonly Assembly Game = typeof(HiddenBaseContext).Assembly;
+		static readonly Dictionary<string, AssetBundle> SceneFiles = new Dictionary<string, AssetBundle>();
 
 		// Registers a builder for every MainView that a context of the game reports.
 		public static void RegisterScenes()
@@ -54,14 +61,22 @@ namespace HiddenHost
 			UnityEngine.Object.DestroyImmediate(GetField(root, "ServicesGO") as GameObject);
 			SetField(root, "ServicesGO", services);
 			boot.SetActive(true);
+			SceneFromFile("HiddenRoot", boot.transform);
 			AddViews(boot, root);
 			return boot;
 		}
 
-		// A scene: a canvas root with the context's view (its own ContextView class where the game has one,
-		// else GenericContextView naming the context), then one GameObject per view that the context mediates.
+		// A scene: its scene file, else a canvas root with the context's view (its own ContextView class where the
+		// game has one, else GenericContextView naming the context); then one GameObject per view that the context
+		// mediates and the scene does not hold yet.
 		public static GameObject BuildScene(string name, Type contextType)
 		{
+			GameObject fromFile = SceneFromFile(name, null).FirstOrDefault(go => go.GetComponent<ContextView>() != null);
+			if (fromFile != null)
+			{
+				AddViews(fromFile, fromFile.GetComponent<ContextView>());
+				return fromFile;
+			}
 			GameObject root = new GameObject(name, typeof(RectTransform));
 			root.SetActive(false);
 			root.AddComponent<Canvas>();
@@ -82,15 +97,40 @@ namespace HiddenHost
 			return root;
 		}
 
+		// The objects of a scene file, instantiated in their order under the parent, each named like its asset. A
+		// scene's root holds its context view, so the context wakes before the views under it; the boot scene's file
+		// holds only views that go under the root context view the host builds.
+		static List<GameObject> SceneFromFile(string name, Transform parent)
+		{
+			AssetBundle bundle;
+			if (!SceneFiles.TryGetValue(name, out bundle))
+			{
+				string file = Path.Combine(Application.RootPath, "host", "Scenes", name + ".json");
+				bundle = SceneFiles[name] = File.Exists(file) ? AssetBundle.LoadFromFile(file) : null;
+			}
+			List<GameObject> objects = new List<GameObject>();
+			foreach (GameObject prefab in bundle != null ? bundle.LoadAllAssets<GameObject>() : new GameObject[0])
+			{
+				GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab, parent);
+				go.name = prefab.name;
+				objects.Add(go);
+			}
+			return objects;
+		}
+
 		static void AddViews(GameObject root, ContextView view)
 		{
-			HiddenBaseContext context = view.context as HiddenBaseContext;
+			HiddenBaseContext context = view != null ? view.context as HiddenBaseContext : null;
 			if (context == null)
 			{
 				return;
 			}
 			foreach (Type viewType in ((MediationBinder)context.mediationBinder).BoundViewTypes.ToList())
 			{
+				if (root.GetComponentInChildren(viewType, true) != null)
+				{
+					continue;
+				}
 				GameObject child = new GameObject(viewType.Name, typeof(RectTransform));
 				child.transform.SetParent(root.transform, false);
 				child.AddComponent(viewType);

@@ -241,13 +241,15 @@ namespace Alsanor.HiddenGame.Setup
 		protected override void BootstrapCommands()
 		{
 			// The player and the settings come first, and everything after them may inject them.
-			// SetDefaultCashCommand needs the session count before it is raised.
+			// The configs are applied before SetDefaultCashCommand reads the default cash, and it
+			// needs the session count before it is raised.
 			commandBinder.Bind<StartSignal>()
 				.To<InjectGameStateCommand>()
 				.To<InitGameSettingsCommand>()
 				.To<InitPlayerCommand>()
 				.To<InitGlobalProgressCommand>()
 				.To<AssignInjectionsToServicesCommand>()
+				.To<RefreshConfigsCommand>()
 				.To<AddMissingCrashMarkerCommand>()
 				.To<SetDefaultCashCommand>()
 				.To<UpdateSessionDataForRatingFilterCommand>()

@@ -1,5 +1,3 @@
-// Alsanor.Lambda.Data.Unit, the empty result of MainThreadDispatcher.Dispatch (written for this
-// build from its callers; the type is missing from src/Alsanor/Lambda/Data).
 using System;
 
 namespace Alsanor.Lambda.Data
