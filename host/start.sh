@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # The start with the server stand-in: starts stubs/Server in the background, waits for its ready line, runs the host
-# against it (HIDDEN_SERVER) with the input given (a file, or standard input), then stops the server by its PID.
+# against it (HIDDEN_SERVER; HIDDEN_CONFIG_PUBLIC_KEY, the key its configs are signed with) with the input given
+# (a file, or standard input), then stops the server by its PID.
 # Usage: host/start.sh [--data DIR] [--server-data DIR] [--port N] [--no-build] [INPUT_FILE]
 #   --data DIR         the game's persistent data path (default .persistent under the project root)
 #   --server-data DIR  what the server keeps: accounts, buckets, received tracking (default .server-data)
@@ -65,6 +66,8 @@ if [ -z "$url" ]; then
 	exit 1
 fi
 echo "server stand-in: $url (pid $server)" >&2
+# The stand-in signs its configs with a key made for it alone; the game checks them with its public key.
+export HIDDEN_CONFIG_PUBLIC_KEY="$(curl -sf "$url/_admin/config-public-key")"
 
 status=0
 if [ -n "$input" ]; then

@@ -37,7 +37,8 @@ namespace HiddenServer
 		}
 
 		// GET /ab_config/[<bundleVersion>/]<gameId>.json: the file of that name under ab_config/ if there is one,
-		// else {"config":{...},"ab_tests":...} built from the bundled configs overlaid by ab_config/configs/*.json.
+		// else {"config":{...},"ab_tests":...} built from the bundled configs overlaid by ab_config/configs/*.json. The shipped
+		// ab_tests.json puts every device in a group whose CDN fallback host is "localhost", this machine under another name.
 		private Answer Config(Req req)
 		{
 			if (req.Method != "GET" && req.Method != "HEAD")

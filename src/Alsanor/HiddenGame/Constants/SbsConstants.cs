@@ -24,7 +24,10 @@ namespace Alsanor.HiddenGame.Constants
 		#region ids and keys
 
 		public const string SBS_ENVIRONMENT_ID = "SBS_ENVIRONMENT_ID_PLACEHOLDER";
-		public const string SBS_CONFIG_PUBLIC_KEY = "SBS_CONFIG_PUBLIC_KEY_PLACEHOLDER";
+		/// <summary>
+		/// HIDDEN_CONFIG_PUBLIC_KEY names the key of a server stand-in's config signature.
+		/// </summary>
+		public static readonly string SBS_CONFIG_PUBLIC_KEY = Environment.GetEnvironmentVariable("HIDDEN_CONFIG_PUBLIC_KEY") ?? "SBS_CONFIG_PUBLIC_KEY_PLACEHOLDER";
 		public const string GOOGLE_STORE_PUBLIC_KEY = "GOOGLE_STORE_PUBLIC_KEY_PLACEHOLDER";
 		public const string FB_ID = "FB_ID_PLACEHOLDER";
 

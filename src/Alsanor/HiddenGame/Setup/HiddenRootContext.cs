@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Alsanor.HiddenGame.Constants;
 using Alsanor.HiddenGame.Controller;
 using Alsanor.HiddenGame.Controller.Audio;
@@ -102,9 +103,11 @@ namespace Alsanor.HiddenGame.Setup
 			typeof(ShowTaskCutsceneCommand),
 		};
 
+		// A won round's scores and mastery are saved before the end-round screen shows them.
 		static readonly Type[] HORound =
 		{
-			typeof(PlayHOMusicCommand), typeof(HOPlayGameCommand), typeof(UpdateScoreLeaderboardCommand),
+			typeof(PlayHOMusicCommand), typeof(HOPlayGameCommand), typeof(SaveEpisodeProgressSequenceCommand),
+			typeof(UpdateScoreLeaderboardCommand),
 		};
 
 		// A task that starts at once, the end of the story or the end of the bonus tasks each take
@@ -242,7 +245,8 @@ namespace Alsanor.HiddenGame.Setup
 		{
 			// The player and the settings come first, and everything after them may inject them.
 			// The configs are applied before SetDefaultCashCommand reads the default cash, and it
-			// needs the session count before it is raised.
+			// needs the session count before it is raised. A required update shows its popup and
+			// ends the start there.
 			commandBinder.Bind<StartSignal>()
 				.To<InjectGameStateCommand>()
 				.To<InitGameSettingsCommand>()
@@ -258,6 +262,7 @@ namespace Alsanor.HiddenGame.Setup
 				.To<ResetAppIconBadgeCommand>()
 				.To<ClearAllNotificationsCommand>()
 				.To<CheckForCheatersCommand>()
+				.To<CheckForForceUpdateCommand>()
 				.To<StopSequenceIfForceUpdateAvailableCommand>()
 				.InSequence();
 
@@ -281,13 +286,17 @@ namespace Alsanor.HiddenGame.Setup
 			commandBinder.Bind<ShowEpisodeGateSignal>().To<ShowEpisodeGateCommand>();
 			commandBinder.Bind<ShowDownloadProgressSignal>().To<ShowDownloadProgressCommand>();
 
-			// The episode is checked, downloaded and made current before the main menu shows it.
+			// The episode is checked, downloaded and made current before the main menu shows it; the
+			// assets finished episodes no longer need are deleted then. The map then shows what is new,
+			// such as the post-story tasks of a finished episode.
 			commandBinder.Bind<LoadEpisodeSignal>()
 				.To<CheckEpisodeForAppUpdate>()
 				.To<DownloadEpisodeCommand>()
 				.To<SetCurrentEpisodeCommand>()
+				.To<DeleteAssetsOfFinishedEpisodesCommand>()
 				.To<InitAudioCommand>()
 				.To<LoadMainMenuSceneCommand>()
+				.ToCommands(MainMenuAnimations)
 				.To<CheckDailyRewardCommand>()
 				.ToCommands(MainMenuTutorials)
 				.InSequence();
@@ -302,12 +311,15 @@ namespace Alsanor.HiddenGame.Setup
 				.To<LoadEpisodeGateSceneCommand>()
 				.InSequence();
 			commandBinder.Bind<AddPostStoryTasksSignal>().To<AddPostStoryTasksWithInjectedEpisodeCommand>();
-			// A finished episode shows the thank-you popup after the last episode, otherwise the
-			// trailer of the next episode and its gate.
+			// A finished episode saves its new post-story tasks and shows them on the map with the last
+			// round's progress, then the thank-you popup after the last episode, otherwise the trailer
+			// of the next episode and its gate.
 			commandBinder.Bind<FinishEpisodeSignal>()
 				.To<FinishEpisodeCommand>()
 				.To<AddPostStoryTasksCommand>()
+				.To<SaveEpisodeProgressSequenceCommand>()
 				.To<TriggerShowMainMenuCommand>()
+				.ToCommands(MainMenuAnimations)
 				.To<CheckEndOfContentCommand>()
 				.To<CheckToShowTrailerCommand>()
 				.To<ShowTrailerCommand>()
@@ -428,7 +440,8 @@ namespace Alsanor.HiddenGame.Setup
 
 			// Grinding tasks play free HO rounds; their progress comes from the rounds.
 			BindHORoundTask<TryDoMasterEpisodeTaskSignal, TryDoMasterEpisodeTaskCommand>();
-			BindHORoundTask<TryDoFindPuzzlePiecesTaskSignal, TryDoFindClueInSceneTaskCommand>();
+			// A piece hunt has no scene of its own (the bonus ones): the map then shows every scene.
+			BindHORoundTask<TryDoFindPuzzlePiecesTaskSignal, TryDoFindFilePartInSceneTaskCommand>();
 
 			BindStoryTask<TryDoBadgeCostingSignal>();
 			BindStoryTask<TryDoTalkToCharacterClueTaskSignal>();
@@ -439,16 +452,18 @@ namespace Alsanor.HiddenGame.Setup
 				.ToCommands(MainMenuAnimations)
 				.InSequence();
 
-			// A timer task starts its timer on the first try and completes on the next one.
+			// A timer task starts its timer on the first try and completes on the next one; the
+			// completing command has already set the state to before the complete dialogue.
 			commandBinder.Bind<TryDoTimerClueTaskSignal>().To<TryDoTimerTaskCommand>();
+			// The started timer is saved, and the journal shows it running with the tasks it opens.
 			commandBinder.Bind<TryDoTimerTaskStartSignal>()
 				.To<TryDoTimerTaskStartCommand>()
+				.To<SaveEpisodeProgressSequenceCommand>()
 				.To<TryTriggerNotificationsPopupCommand>()
 				.InSequence();
 			commandBinder.Bind<TryDoTimerTaskCompleteSignal>()
 				.To<TryDoTimerTaskCompletedCommand>()
-				.ToCommands(StartDialogue)
-				.ToCommands(CompleteDialogue)
+				.ToCommands(CompleteDialogue.Skip(1))
 				.To<CompleteTaskCommand>()
 				.ToCommands(AfterTaskCompleted)
 				.To<TriggerShowMainMenuCommand>()
@@ -480,6 +495,7 @@ namespace Alsanor.HiddenGame.Setup
 
 			commandBinder.Bind<TryDoShowEpisodeGateTaskSignal>().To<ShowEpisodeGateCommand>();
 			commandBinder.Bind<TryDoResetPlayerSignal>().To<TryResetPlayerCommand>();
+			commandBinder.Bind<TryDoGoToLatestEpisodeSignal>().To<GoToLatestEpisodeCommand>();
 		}
 
 		void BindTutorialCommands()

@@ -257,10 +257,10 @@ namespace Alsanor.HiddenGame.Controller.HO
 			HOGameModel.HiddenObjectsToFind = new List<HOContainer>();
 
 			// Clues count toward the scene's find target. With a target of 12 and 2 clues, 10
-			// random picks are made. Picks are with replacement, so duplicates can occur.
+			// random picks are made, each taken out of the set, so no object is listed twice.
 			for (int i = Scene.HiddenObjectsToFind - HOGameModel.Clues.Count; i > 0 && hiddenObjectsSet.Count > 0; i--)
 			{
-				HOGameModel.HiddenObjectsToFind.Add(hiddenObjectsSet.RandomElement());
+				HOGameModel.HiddenObjectsToFind.Add(hiddenObjectsSet.RandomElement(true));
 			}
 
 			HOGameModel.HiddenObjectsToFind.AddRange(HOGameModel.Clues.Cast<HOContainer>());

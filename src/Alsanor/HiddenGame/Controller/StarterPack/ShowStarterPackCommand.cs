@@ -67,9 +67,9 @@ namespace Alsanor.HiddenGame.Controller.StarterPack
 		private void ShowStarterPackViews ()
 		{
 			// DateTime.MinValue marks an offer that is registered but never shown; the popup needs
-			// that and NotificationStatus reporting NotReachable. The indexer throws if the pack
-			// id has no entry.
-			if (Player.ActiveOffers [PackConfig.id] == DateTime.MinValue && NetworkStatus.status == NetworkStatus.Method.NotReachable) {
+			// that and a network that is not reported unreachable, as buying it needs one. The
+			// indexer throws if the pack id has no entry.
+			if (Player.ActiveOffers [PackConfig.id] == DateTime.MinValue && NetworkStatus.status != NetworkStatus.Method.NotReachable) {
 				ShowStarterPackSignal.Dispatch (PackConfig);
 				// Stamping the current time makes the popup one-shot and starts the offer's
 				// countdown, which ShowOffersCommand reads to expire it.

@@ -70,6 +70,14 @@ namespace Alsanor.HiddenGame.Views.DailyRewardsPopup
     public strange.extensions.signal.impl.Signal ClaimRewardSignal = new strange.extensions.signal.impl.Signal();
     
     public strange.extensions.signal.impl.Signal ClosePopupRewardSignal = new strange.extensions.signal.impl.Signal();
+
+    protected override void Awake()
+    {
+      base.Awake();
+      // The buttons call their handlers below, as the popup's prefab wired them.
+      claimButton.onClick.AddListener(OnClaimButtonClick);
+      closeButton.onClick.AddListener(OnCloseButtonClick);
+    }
     
     public void DeactivateSpecialRewardUI()
     {

@@ -71,6 +71,8 @@ namespace Alsanor.HiddenGame.Views.GlobalMap
 
 		public void SetupCell(IEpisodeManager episodeManager, ILoaderService loaderService)
 		{
+			// The map's mediator sets the cells up when the context starts, which can be before their Awake.
+			_canvasGroup = GetComponent<CanvasGroup>();
 			// Titles are 1-based, so the episode at index 0 is shown as number 1.
 			_textEpisodeTitle.text = Localization.GetFormattedText("globalmap.textepisodecelltitle", episodeManager.GetEpisodeIndex(EpisodeProgress.Id) + 1);
 			loaderService.LoadGlobalMapIcon(EpisodeProgress.Id, LoadGlobalMapIconCallback);

@@ -414,6 +414,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle
                     // is revealed.
                     FingerprintProgressSignal.Dispatch(fingerprintData.Id, 1.0f);
                 }
+                fingerprintData.HighlightView.ForceFilling = true;
             }
         }
 

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using Alsanor.HiddenGame.Model.Player.Setting;
 using UnityEngine;
 
 namespace Alsanor.HiddenGame.Model.HOGame.Layout
@@ -21,11 +23,21 @@ namespace Alsanor.HiddenGame.Model.HOGame.Layout
         public PolygonCollider2D Collider;
 
         /// <summary>
-        /// The item's id without the suffix, used for its label and to match clues.
+        /// The item's id without the suffix, used for its label and to match clues. Only a number
+        /// or a clue effect counts as a suffix, so "blood_trail" stays whole.
         /// </summary>
         public string GetItemId()
         {
-            return Id == null ? null : Id.Split('_')[0];
+            int cut = Id == null ? -1 : Id.LastIndexOf('_');
+            if (cut <= 0)
+            {
+                return Id;
+            }
+
+            string suffix = Id.Substring(cut + 1);
+            Clue.ClueAnimationType effect;
+            bool isSuffix = suffix.All(char.IsDigit) || (char.IsLetter(suffix[0]) && Enum.TryParse(suffix, true, out effect));
+            return isSuffix ? Id.Substring(0, cut) : Id;
         }
 
         public object Clone()

@@ -14,8 +14,7 @@ namespace Alsanor.HiddenGame.Model.Player.Setting
         public enum ChoiceType
         {
             None,
-            YesNo,
-            AgreeDisagree
+            DiplomaticVsForceful
         }
 
         public Speaker[] Speakers = new Speaker[4];
