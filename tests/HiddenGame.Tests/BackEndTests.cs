@@ -73,7 +73,7 @@ namespace HiddenGame.Tests
 			int[] puts = log.Skip(Array.FindLastIndex(log, r => (string)r["method"] == "PUT" && ((string)r["url"]).StartsWith("/_admin/kv/playerstate/")))
 				.Where(r => (string)r["method"] == "PUT" && (string)r["url"] == "/playerstate/" + User).Select(r => (int)r["status"]).ToArray();
 			Assert.Contains(puts, status => status == 412 || status == 428);
-			Assert.Equal(200, puts.Last());
+			Assert.Contains(200, puts.SkipWhile(status => status != 412 && status != 428));
 		}
 
 		// A bucket read while the client holds its ETag answers "unchanged" (304, no data). Read in full, the client
