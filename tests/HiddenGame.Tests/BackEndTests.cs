@@ -1,14 +1,19 @@
 // The back end as the booted game reaches it on the server stand-in: player buckets, signatures, payments,
 // tracking, error reports, server time and the signed config.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using Alsanor.HiddenGame.Constants;
 using Alsanor.HiddenGame.Controller;
 using Alsanor.HiddenGame.Model.Player.Progress;
+using Alsanor.HiddenGame.Model.UI;
 using Alsanor.HiddenGame.Service;
+using Alsanor.HiddenGame.Service.CDNService;
 using Alsanor.HiddenGame.Service.Configuration;
+using Alsanor.HiddenGame.Setup;
 using Alsanor.InAppPurchase;
 using Alsanor.Services;
 using Alsanor.Services.ConfigService;
@@ -18,6 +23,7 @@ using Alsanor.Services.Core.Exceptions;
 using Alsanor.Services.Core.Network.SSL;
 using Alsanor.Services.Core.Storage;
 using LitJson;
+using strange.extensions.context.impl;
 using UnityEngine;
 using UnityEngine.Java;
 using Xunit;
@@ -47,6 +53,37 @@ namespace HiddenGame.Tests
 			World.Get<Player>().TotalScenesPlayed = marker;
 			World.Get<ForceSyncCurrentSaveStateSignal>().Dispatch();
 			Assert.True(World.Until(() => (int)Bucket("playerstate")["data"]["TotalScenesPlayed"] == marker), "the player was not synced");
+			World.Until(() => false, 0.3); // the game takes in the answer (its ETag) after the server stored it
+		}
+
+		// The requests the stand-in answered after the one numbered since.
+		static JsonNode[] Requests(int since = 0)
+		{
+			return World.Admin("GET", "/_admin/requests?since=" + since).AsArray().ToArray();
+		}
+
+		static int LastRequest()
+		{
+			return (int)Requests().Last()["seq"];
+		}
+
+		// What a person sees below a path (the host's tree command).
+		static string Screen(string path)
+		{
+			StringWriter screen = new StringWriter();
+			HiddenHost.Program.Execute("tree " + path, screen);
+			return screen.ToString();
+		}
+
+		// Until the configs the game fetched from the stand-in are applied as the main menu applies them.
+		static bool FetchAndApplyConfigsUntil(Func<bool> applied)
+		{
+			World.Get<IConfigService>().FetchConfigs(true);
+			return World.Until(() =>
+			{
+				World.Get<RefreshConfigsSignal>().Dispatch();
+				return applied();
+			});
 		}
 
 		// The player the game syncs to its bucket reads back from there.
@@ -59,6 +96,26 @@ namespace HiddenGame.Tests
 			ISbsData read = SBS.KeyValueStore.ReadFromBucket("playerstate");
 			Assert.Equal(2, read.FormatVersion);
 			Assert.Equal(4711, JsonMapper.ToObject<Player>(read.Data).TotalScenesPlayed);
+		}
+
+		// A save that is not forced stays on the device until 120 s have passed since the last sync; then the next
+		// save syncs it too.
+		[Fact]
+		public void SavesSyncAtMostEvery120SecondsUnlessForced()
+		{
+			SyncPlayer(300);
+			World.Get<Player>().TotalScenesPlayed = 301;
+			World.Get<SaveCurrentPlayerSignal>().Dispatch();
+			IStorageService storage = World.Get<IStorageService>();
+			Assert.True(World.Until(() => storage.LoadPlayerState().TotalScenesPlayed == 301), "the player was not saved");
+			World.Until(() => false, 1);
+			Assert.Equal(300, (int)Bucket("playerstate")["data"]["TotalScenesPlayed"]);
+
+			Dictionary<string, DateTime> lastSyncs = (Dictionary<string, DateTime>)typeof(SbsStorageService)
+				.GetField("lastSyncs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(storage);
+			lastSyncs["playerstate"] = lastSyncs["playerstate"].AddSeconds(-121);
+			World.Get<SaveCurrentPlayerSignal>().Dispatch();
+			Assert.True(World.Until(() => (int)Bucket("playerstate")["data"]["TotalScenesPlayed"] == 301), "the later save was not synced");
 		}
 
 		// Another device wrote the bucket since: the write is refused (412/428), the game's merge handler keeps its
@@ -109,6 +166,29 @@ namespace HiddenGame.Tests
 			}
 		}
 
+		// A server error (500, 503) is sent again at once, up to five sends in all.
+		[Fact]
+		public void ServerErrorsAreRetriedUpToFiveSends()
+		{
+			Assert.True(SBS.KeyValueStore.WriteJsonToBucket("retry", "{\"v\":1}", 1, null));
+			foreach (int faults in new[] { 4, 5 })
+			{
+				SBS.ResetEtags();
+				World.Admin("POST", "/_test/fail?path=/retry/&status=503&count=" + faults);
+				int since = LastRequest();
+				if (faults == 4)
+				{
+					Assert.Contains("\"v\":1", SBS.KeyValueStore.ReadFromBucket("retry").Data);
+				}
+				else
+				{
+					Assert.Throws<SbsNetworkingRequestFailedException>(() => SBS.KeyValueStore.ReadFromBucket("retry"));
+				}
+				Assert.Equal(faults == 4 ? new[] { 503, 503, 503, 503, 200 } : new[] { 503, 503, 503, 503, 503 },
+					Requests(since).Where(r => ((string)r["url"]).StartsWith("/retry/")).Select(r => (int)r["status"]).ToArray());
+			}
+		}
+
 		// A paid purchase goes to validation: the stand-in refuses by default, so the purchase stays unconsumed and no
 		// cash is granted; once a test lets it accept, the purchase is consumed and granted.
 		[Fact]
@@ -156,6 +236,7 @@ namespace HiddenGame.Tests
 				new[] { (string)p["name"], (string)p["type2"], (string)p["type3"], (string)p["sbsid"], (string)p["pf"] });
 			Assert.False(string.IsNullOrEmpty((string)p["uid"]));
 			Assert.All(new[] { "eid", "game_lng", "ab", "lowram" }, key => Assert.NotNull(p[key]));
+			Assert.True(World.Until(() => World.Admin("GET", "/_admin/tracking?name=funnel&step_d=init_done").AsArray().Count > 0), "no funnel step");
 		}
 
 		// An exception in a frame is reported to error analytics with the device and user, and the game counts the
@@ -195,7 +276,7 @@ namespace HiddenGame.Tests
 		}
 
 		// A config from the CDN is taken when its signature verifies with the stand-in's public key; with the
-		// placeholder key the game carries, the fetch is refused and the bundled configs stay.
+		// placeholder key the game carries by default, the fetch is refused and the bundled configs stay.
 		[Fact]
 		public void FetchedConfigIsTakenOnlyWithAVerifiedSignature()
 		{
@@ -214,9 +295,200 @@ namespace HiddenGame.Tests
 			Assert.Equal(SbsConfigLoader.FetchResult.Success, verified.Fetch());
 			Assert.True(verified.GetConfig("test_probe")["fetched"].AsBool);
 
-			SbsConfigService placeholder = service(SbsConstants.SBS_CONFIG_PUBLIC_KEY);
+			SbsConfigService placeholder = service("SBS_CONFIG_PUBLIC_KEY_PLACEHOLDER");
 			Assert.Contains("Validation Error", Assert.ThrowsAny<Exception>(() => placeholder.Fetch()).Message);
 			Assert.False(placeholder.GetConfig("test_probe")["fetched"].AsBool);
+		}
+
+		// Configs changed on the server reach the game: a config replaced, one patched for the device's A/B group, and
+		// a force update; the next start reads them from the signed copy the fetch left on the device.
+		[Fact]
+		public void ServerConfigsAreAppliedWithTheirABGroupsAndKeptForTheNextStart()
+		{
+			EpisodeGateConfigManager gate = World.Get<EpisodeGateConfigManager>();
+			DailyRewardsConfigManager rewards = World.Get<DailyRewardsConfigManager>();
+			IConfigService configs = World.Get<IConfigService>();
+			int price = gate.PreorderPrice, amount = rewards.GetAllDailyRewards()[0].amount;
+			string tests = World.Admin("GET", "/_admin/ab_config/ab_tests").ToJsonString();
+			World.Admin("PUT", "/_admin/ab_config/episode_gate", World.Admin("GET", "/_admin/ab_config/episode_gate").ToJsonString()
+				.Replace("\"preorderPrice\":" + price, "\"preorderPrice\":" + (price + 1)));
+			World.Admin("PUT", "/_admin/ab_config/ab_tests", tests.TrimEnd(']') + (tests.Trim() == "[]" ? "" : ",")
+				+ "{\"name\":\"rewards\",\"key\":\"9\",\"position\":\"1\",\"modulo\":1,\"groups\":[{\"key\":\"B\",\"remainders\":\"0\","
+				+ "\"patches\":[{\"key\":\"$.daily_rewards.dailyRewards.0.amount\",\"value\":\"" + (amount + 1) + "\"}]}]}]");
+			World.Admin("PUT", "/_admin/ab_config/force_update", "{\"major\":99,\"minor\":0,\"patch\":0}");
+			try
+			{
+				Assert.True(FetchAndApplyConfigsUntil(() => gate.PreorderPrice == price + 1), "the changed config was not applied");
+				Assert.Equal(amount + 1, rewards.GetAllDailyRewards()[0].amount);
+				Assert.EndsWith("B", configs.AbTestTrackingData);
+				Assert.True(configs.HasToForceUpdate);
+
+				// The next start reads the configs before its own fetch answers.
+				ConfigService next = new ConfigService { InjectionBinder = ((HiddenRootContext)Context.firstContext).injectionBinder };
+				next.Init();
+				Assert.True(next.HasToForceUpdate);
+				Assert.EndsWith("B", next.AbTestTrackingData);
+				World.Until(() => false, 0.5);
+			}
+			finally
+			{
+				foreach (string id in new[] { "episode_gate", "ab_tests", "force_update" })
+				{
+					World.Admin("DELETE", "/_admin/ab_config/" + id);
+				}
+			}
+			Assert.True(FetchAndApplyConfigsUntil(() => gate.PreorderPrice == price && !configs.HasToForceUpdate), "the configs did not change back");
+			Assert.Equal(amount, rewards.GetAllDailyRewards()[0].amount);
+		}
+
+		// A fetched config the game cannot apply is reported, and the game goes back to the configs it was shipped with,
+		// also for the configs it could apply.
+		[Fact]
+		public void AConfigThatFailsToApplyFallsBackToTheBundledOnes()
+		{
+			EpisodeGateConfigManager gate = World.Get<EpisodeGateConfigManager>();
+			IConfigService configs = World.Get<IConfigService>();
+			int price = gate.PreorderPrice;
+			string groups = configs.AbTestTrackingData;
+			World.Admin("PUT", "/_admin/ab_config/episode_gate", World.Admin("GET", "/_admin/ab_config/episode_gate").ToJsonString()
+				.Replace("\"preorderPrice\":" + price, "\"preorderPrice\":" + (price + 1)));
+			World.Admin("PUT", "/_admin/ab_config/daily_rewards", "{\"dailyRewards\":\"none\"}");
+			try
+			{
+				Assert.True(FetchAndApplyConfigsUntil(() => World.Admin("GET", "/_admin/errors?errorClass=ConfigService.ConfigError").AsArray().Count > 0),
+					"no config error reported");
+				Assert.Equal(price, gate.PreorderPrice);
+				Assert.NotEmpty(World.Get<DailyRewardsConfigManager>().GetAllDailyRewards());
+			}
+			finally
+			{
+				World.Admin("DELETE", "/_admin/ab_config/episode_gate");
+				World.Admin("DELETE", "/_admin/ab_config/daily_rewards");
+			}
+			Assert.True(FetchAndApplyConfigsUntil(() => configs.AbTestTrackingData == groups), "the fetched configs were not taken again");
+		}
+
+		// The next episode is fetched on Wi-Fi at the start. When the player moves on to it, what is missing is
+		// downloaded by its manifest with progress, a file the CDN does not give is fetched from the fallback host, and
+		// the episode loads. Once it is finished, the next episode load deletes the assets it no longer needs.
+		[Fact]
+		public void SecondEpisodeDownloadsLoadsAndIsCleanedUpOnceFinished()
+		{
+			const string episode = "oberon_part2";
+			string root = DownloadHelper.LocalRoot + "/Episodes/" + episode + "/" + AssetFormats.LaterFormat;
+			string character = root + "/characters/" + episode + ".character.florist.unity3d";
+			Assert.True(World.Until(() => JsonNode.Parse(File.ReadAllText(root + "/manifest.json")).AsObject()
+				.All(f => File.Exists(DownloadHelper.LocalRoot + "/" + f.Key)), 30), "the next episode was not fetched at the start");
+			World.Until(() => false, 0.5);
+			Directory.Delete(root, true);
+
+			List<float> progress = new List<float>();
+			Action<float> onProgress = progress.Add;
+			World.Get<ShowDownloadProgressSignal>().AddListener(onProgress);
+			World.Admin("POST", "/_test/fail?path=/cdn/Episodes/" + episode + "/" + AssetFormats.LaterFormat + "/characters/&host=127.0.0.1&count=1000");
+			int since = LastRequest();
+			Player player = World.Get<Player>();
+			UIFlowModel ui = World.Get<UIFlowModel>();
+			try
+			{
+				World.Get<LoadEpisodeSignal>().Dispatch(episode);
+				Assert.True(World.Until(() => player.CurrentEpisode.Id == episode && ui.AllMainViewsStarted
+					&& Screen("MainMenuScene/MainMenu/JournalView").Contains("Search the chapel"), 60), "the second episode did not load");
+			}
+			finally
+			{
+				World.Admin("DELETE", "/_test/fail");
+				World.Get<ShowDownloadProgressSignal>().RemoveListener(onProgress);
+			}
+			Assert.True(File.Exists(character));
+			Assert.Contains(progress, p => p > 0 && p < 1);
+			Assert.Equal(1f, progress.Last());
+			JsonNode[] fetched = Requests(since).Where(r => ((string)r["url"]).Contains("/characters/" + episode + ".character.florist")).ToArray();
+			Assert.Contains(fetched, r => ((string)r["host"]).StartsWith("127.0.0.1:") && (int)r["status"] == 503);
+			Assert.Contains(fetched, r => ((string)r["host"]).StartsWith("localhost:") && (int)r["status"] == 200);
+
+			HiddenBaseContext menu = ui.CurrentMainView.Context;
+			player.CurrentEpisode.Progress.Finish(DateTime.UtcNow);
+			World.Get<LoadEpisodeSignal>().Dispatch("oberon_part1");
+			Assert.True(World.Until(() => ui.CurrentMainView.Context != menu && ui.CurrentMainView.View == MainView.MainMenuScene && ui.AllMainViewsStarted, 60),
+				"the first episode did not load again");
+			// The player did not reach the second episode in play: what the test gave the player goes again.
+			player.EpisodeProgresses.Remove(episode);
+			player.AllEpisodeIds.Remove(episode);
+			Assert.Equal("oberon_part1", player.CurrentEpisode.Id);
+			Assert.False(File.Exists(character), "the finished episode's characters stayed");
+			Assert.True(File.Exists(root + "/scenes/" + episode + ".scene1.scene_background.unity3d"));
+		}
+
+		// Without Wi-Fi the manifest is fetched only when the player allows mobile downloads; otherwise the copy on the
+		// device serves.
+		[Fact]
+		public void OnMobileDataOnlyAllowedDownloadsFetchTheManifest()
+		{
+			AAContentManager content = World.Get<AAContentManager>();
+			string manifest = DownloadHelper.LocalRoot + "/Episodes/oberon_part2/" + AssetFormats.LaterFormat + "/manifest.json";
+			Assert.True(World.Until(() => File.Exists(manifest), 30), "no manifest on the device");
+			Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+			try
+			{
+				foreach (bool allowed in new[] { false, true })
+				{
+					World.Get<ToggleAllowMobileDownloadsSignal>().Dispatch(allowed);
+					int since = LastRequest();
+					bool? done = null;
+					content.UpdateEpisode("oberon_part2", false, (id, file) => true, (id, success) => done = success);
+					Assert.True(World.Until(() => done != null) && done.Value);
+					Assert.Equal(allowed, Requests(since).Any(r => ((string)r["url"]).EndsWith("/oberon_part2/" + AssetFormats.LaterFormat + "/manifest.json")));
+				}
+			}
+			finally
+			{
+				Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+				World.Get<ToggleAllowMobileDownloadsSignal>().Dispatch(false);
+			}
+		}
+
+		// A command an admin left in the player's Command bucket is applied when the main menu processes commands: the
+		// player sees it, gets it, keeps it, and the command is marked done on the server.
+		[Fact]
+		public void AdminCommandFromTheBackEndIsAppliedToThePlayer()
+		{
+			Player player = World.Get<Player>();
+			int cash = player.Cash;
+			World.Admin("PUT", "/_admin/kv/Command/" + User + "?format_version=1",
+				"[{\"created_at\":1,\"name\":\"AddCash\",\"id\":\"probe\",\"args\":[50],\"completed_at\":0,\"success\":false,\"result\":null}]");
+			World.Get<ProcessSbsCommandsSignal>().Dispatch();
+			Assert.True(World.Until(() => Screen("HiddenRoot/Popups/GenericPopup").Contains("You received 50 coins.")), "no admin popup");
+			HiddenHost.Program.Execute("tap HiddenRoot/Popups/GenericPopup/Panel/Button1", TextWriter.Null);
+
+			Assert.True(World.Until(() => World.Get<IStorageService>().LoadPlayerState().Cash == cash + 50), "the cash was not saved");
+			Assert.Equal(cash + 50, player.Cash);
+			JsonNode done = Bucket("Command")["data"][0];
+			Assert.Equal(new object[] { true, "ok", true }, new object[] { (bool)done["success"], (string)done["result"], (long)done["completed_at"] > 0 });
+		}
+
+		// The Facebook association and the Open Graph relay, which no game screen calls, work on their stand-ins once
+		// somebody is signed in to Facebook.
+		[Fact]
+		public void FacebookAssociationAndOpenGraphStoryReachTheServer()
+		{
+			FB.TestSignIn("fb-probe", "token");
+			try
+			{
+				Assert.True(SBS.Facebook.AssociateWithFacebookId(FB.UserId));
+				Assert.Equal("fb-probe", SBS.Credentials.facebook_id);
+				JsonNode sbs = World.Admin("GET", "/_admin/sbs");
+				Assert.Contains("facebook/fb-probe", sbs["users"][User]["links"].AsArray().Select(l => (string)l));
+
+				Assert.True(SBS.OpenGraphRelay.PublishStoryForFacebookId(FB.UserId, "clue_found", new Dictionary<string, object> { { "clue", "vines" } }));
+				JsonNode story = World.Admin("GET", "/_admin/sbs")["stories"].AsArray().Last();
+				Assert.Equal(new[] { "fb-probe", "clue_found", User, "vines" },
+					new[] { (string)story["facebook_id"], (string)story["story_id"], (string)story["user"], (string)story["variables"]["clue"] });
+			}
+			finally
+			{
+				FB.Logout();
+			}
 		}
 	}
 }

@@ -149,6 +149,7 @@ namespace HiddenGame.Tests
 			Assert.True(loaded.MuteSFX && loaded.AllowNotifications);
 			Assert.Equal(settings.DateAskedForNotifications, loaded.DateAskedForNotifications.ToUniversalTime());
 
+			World.Until(() => false, 1); // saves the game dispatched itself land first
 			string file = Path.Combine(SbsStorageService.FullPathToKvsDir, "settings.json");
 			string saved = File.ReadAllText(file);
 			File.WriteAllText(file, saved.Replace("3", "4"));

@@ -11,6 +11,7 @@ using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
+using Alsanor.HiddenGame.Controller;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.UI;
 using Alsanor.HiddenGame.Service.Configuration;
@@ -31,8 +32,9 @@ namespace HiddenGame.Tests
 		static readonly HttpClient Http = new HttpClient();
 		static Process _server;
 		static bool _booted;
+		static bool _started;
 
-		// Before any game type is touched: SbsConstants.HIDDEN_SERVER is read once.
+		// Before any game type is touched: SbsConstants.HIDDEN_SERVER and SBS_CONFIG_PUBLIC_KEY are read once.
 		[ModuleInitializer]
 		internal static void Start()
 		{
@@ -56,6 +58,8 @@ namespace HiddenGame.Tests
 			}
 			Server = line.Substring(line.IndexOf("http://")).Split(' ')[0];
 			Environment.SetEnvironmentVariable("HIDDEN_SERVER", "http://127.0.0.1:" + Relay.Start(new Uri(Server).Port));
+			// As host/start.sh does: the game checks the stand-in's configs with the stand-in's key.
+			Environment.SetEnvironmentVariable("HIDDEN_CONFIG_PUBLIC_KEY", ((string)Admin("GET", "/_admin/config-public-key")).Trim());
 			Application.persistentDataPath = Path.Combine(Dir, "persistent");
 			Directory.CreateDirectory(Application.persistentDataPath);
 		}
@@ -73,17 +77,24 @@ namespace HiddenGame.Tests
 			}
 		}
 
-		// The boot scene as the host builds it; then frames until the player is signed in and the main menu shows.
+		// The boot scene as the host builds it; then frames until the player is signed in and the main menu shows. A
+		// game that a test before left on another screen goes back to the main menu of its episode, as the game goes there.
 		public static void Boot()
 		{
+			Func<bool> atMainMenu = () => Get<ISbsCoreService>().state == AuthState.Authenticated
+				&& Get<UIFlowModel>().CurrentMainView.View == MainView.MainMenuScene && Get<Player>().CurrentEpisode != null;
 			if (!_booted)
 			{
 				_booted = true;
 				HiddenHost.SceneBuilder.RegisterScenes();
 				HiddenHost.SceneBuilder.BuildBoot();
 			}
-			Assert.True(Until(() => Get<ISbsCoreService>().state == AuthState.Authenticated
-				&& Get<UIFlowModel>().CurrentMainView.View == MainView.MainMenuScene && Get<Player>().CurrentEpisode != null, 60), "the game did not start");
+			else if (_started && !Until(atMainMenu, 5))
+			{
+				Get<LoadEpisodeSignal>().Dispatch(Get<Player>().CurrentEpisodeId);
+			}
+			Assert.True(Until(atMainMenu, 60), "the game did not start");
+			_started = true;
 		}
 
 		public static T Get<T>()
