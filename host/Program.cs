@@ -105,22 +105,29 @@ namespace HiddenHost
 			return float.Parse(parts[index], CultureInfo.InvariantCulture);
 		}
 
-		// A path of names from a root object down, "/" between them; the first active match at each step.
+		// A path of names from a root object down, "/" between them; among same-named objects at a step, the first
+		// (active ones first) that has the rest of the path.
 		public static GameObject Find(string path)
 		{
-			string[] names = path.Trim('/').Split('/');
-			IEnumerable<Transform> level = Roots();
-			Transform found = null;
-			foreach (string name in names)
+			Transform found = Find(Roots(), path.Trim('/').Split('/'), 0);
+			if (found == null)
 			{
-				found = level.FirstOrDefault(t => t.name == name && t.gameObject.activeInHierarchy) ?? level.FirstOrDefault(t => t.name == name);
-				if (found == null)
-				{
-					throw new ArgumentException("no object at " + path);
-				}
-				level = found.Cast<Transform>();
+				throw new ArgumentException("no object at " + path);
 			}
 			return found.gameObject;
+		}
+
+		static Transform Find(IEnumerable<Transform> level, string[] names, int index)
+		{
+			foreach (Transform t in level.Where(t => t.name == names[index]).OrderBy(t => t.gameObject.activeInHierarchy ? 0 : 1))
+			{
+				Transform found = index == names.Length - 1 ? t : Find(t.Cast<Transform>(), names, index + 1);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
 		}
 
 		static IEnumerable<Transform> Roots()

@@ -136,7 +136,9 @@ public class EndRoundRewardAnimation : MonoBehaviour
         pos.x = rectTransform.rect.width;
         rectTransform.anchoredPosition = pos;
 
-        return StartCoroutine(AnimationRoutine(rewardCount, showRewardFirst, startCallback, endCallback));
+        _animationStartCallback = startCallback;
+        _animationEndCallback = endCallback;
+        return StartCoroutine(AnimationRoutine(rewardCount, showRewardFirst));
     }
 
     public void SkipAnimation()

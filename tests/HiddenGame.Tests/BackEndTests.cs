@@ -8,6 +8,8 @@ using System.Reflection;
 using System.Text.Json.Nodes;
 using Alsanor.HiddenGame.Constants;
 using Alsanor.HiddenGame.Controller;
+using Alsanor.HiddenGame.Model.Localization;
+using Alsanor.HiddenGame.Model.Player.Setting;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using Alsanor.HiddenGame.Model.UI;
 using Alsanor.HiddenGame.Service;
@@ -465,6 +467,41 @@ namespace HiddenGame.Tests
 			Assert.Equal(cash + 50, player.Cash);
 			JsonNode done = Bucket("Command")["data"][0];
 			Assert.Equal(new object[] { true, "ok", true }, new object[] { (bool)done["success"], (string)done["result"], (long)done["completed_at"] > 0 });
+		}
+
+		// The texts and the dialogues come again from the spreadsheets on the update command: the general and episode
+		// texts are replaced by the sheets' and a dialogue takes its lines, speakers and moods from the sheet.
+		[Fact]
+		public void LocalizationAndDialoguesAreUpdatedFromTheSpreadsheets()
+		{
+			const string folder = "HiddenGame%2FStory%2BArtContent%2FLocalization";
+			Episode episode = World.Get<Player>().CurrentEpisode;
+			World.Admin("PUT", "/_admin/sheets?folder=" + folder + "&spreadsheet=General_Localization&worksheet=Sheet1",
+				"key,en\nmainmenuscene.bottombar.shopbutton,Shop (sheet)\n");
+			World.Admin("PUT", "/_admin/sheets?folder=" + folder + "%2Foberon_part1&spreadsheet=oberon_part1.general&worksheet=Sheet1",
+				"key,en\nfind_vine.Name,Search the garden (sheet)\n");
+			World.Admin("PUT", "/_admin/sheets?folder=" + folder + "%2Foberon_part1&spreadsheet=oberon_part1.dialogue&worksheet=Dialogues",
+				"Key,Left,Left Mood,Right,Right Mood,Speaker,EN\nfind_vine.dialogue_start,ben,Angry,alice,Happy,ben,\"Well, Alice, \"\"sheet\"\" text\"\n");
+			foreach (Scene scene in episode.FindAllItems<Scene>())
+			{
+				World.Admin("PUT", "/_admin/sheets?folder=" + folder + "%2Foberon_part1&spreadsheet=oberon_part1.objects&worksheet=Scene" + scene.Number, "key,en\n");
+			}
+			Dialogue dialogue = episode.Tasks.First(t => t.Id == "find_vine").DialogueStart;
+			try
+			{
+				World.Get<UpdateLocalisationSignal>().Dispatch(null);
+				Assert.True(World.Until(() => Localization.GetText("oberon_part1.find_vine.Name") == "Search the garden (sheet)"), "the episode texts were not updated");
+				Assert.Equal("Shop (sheet)", Localization.GetText("mainmenuscene.bottombar.shopbutton"));
+				Assert.Equal("Well, Alice, \"sheet\" text", Localization.GetText(dialogue.Id));
+				DialogueLine line = Assert.Single(dialogue.Lines);
+				Assert.Equal(new object[] { "ben", Speaker.MoodType.Angry, "alice", Speaker.MoodType.Happy, 0 },
+					new object[] { line.Speakers[0].Id, line.Speakers[0].Mood, line.Speakers[3].Id, line.Speakers[3].Mood, line.ActiveSpeakerIndex });
+			}
+			finally
+			{
+				Localization.LoadGeneral();
+				Localization.LoadEpisode(episode.Id);
+			}
 		}
 
 		// The Facebook association and the Open Graph relay, which no game screen calls, work on their stand-ins once

@@ -213,11 +213,11 @@ namespace HiddenGame.Tests
 			try
 			{
 				Assert.Equal(entry.product.priceText, Text(FirstCard + "BuyButton/Price"));
+				UnityBridge.NextPurchase = PurchaseOutcome.Cancelled;
 				Host("tap " + FirstCard + "BuyButton");
 				Assert.Null(Find(Shop + "Loading"));
 				Assert.Null(Find(Shop + "TransactionFailedMessage"));
 
-				UnityBridge.NextPurchase = PurchaseOutcome.Failed;
 				Host("tap " + FirstCard + "BuyButton");
 				Assert.Equal("The purchase did not go through.", Text(Shop + "TransactionFailedMessage/Message"));
 				Host("tap " + Shop + "TransactionFailedMessage");
@@ -503,8 +503,8 @@ namespace HiddenGame.Tests
 		}
 
 		// The rating filter asks whether the player likes the game: yes leads to the rating question, whose answer is
-		// kept and not asked again in the session; no leads to the feedback form in the web view, which closes it as
-		// declined when the page cannot load.
+		// kept and not asked again in the session; no leads to the feedback page from the game's server in the web
+		// view, and closing it leaves the popup with the answer declined.
 		[Fact]
 		public void RatingFilterKeepsTheAnswer()
 		{
@@ -526,6 +526,9 @@ namespace HiddenGame.Tests
 			RunCommand<Alsanor.HiddenGame.Controller.Common.TryTriggerRatingFlowCommand>();
 			Shows(Rating + "Love/NoButton");
 			Host("tap " + Rating + "Love/NoButton");
+			Shows(Rating + "Feedback/HiddenWebView/CloseButton");
+			Assert.StartsWith(SbsConstants.HIDDEN_SERVER + "/support?", Find(Rating + "Feedback/HiddenWebView/WebView").GetComponent<UniWebView>().url);
+			Host("tap " + Rating + "Feedback/HiddenWebView/CloseButton");
 			Gone("RatingFilterScene");
 			Assert.Equal(RateApp.No, Player.RateApp);
 			Player.RateApp = RateApp.Later;
@@ -640,7 +643,8 @@ namespace HiddenGame.Tests
 		}
 
 		// The settings menu: the music and sound toggles mute their playlists and the mobile-download toggle is kept,
-		// all saved; the debug code is refused in a production build; a language reloads the texts.
+		// all saved; the support page is asked of the game's server; the debug code is refused in a production build; a
+		// language reloads the texts.
 		[Fact]
 		public void SettingsMenuTogglesLanguageAndTheDebugCode()
 		{
@@ -659,6 +663,9 @@ namespace HiddenGame.Tests
 			Host("tap " + Settings + "SoundEffects");
 			Host("tap " + Settings + "MobileDownloads");
 			Assert.False(settings.MuteMusic || settings.MuteSFX || PlaylistController.InstanceByName("Music").isMuted);
+
+			Host("tap " + Settings + "SupportButton");
+			Assert.StartsWith(SbsConstants.HIDDEN_SERVER + "/support?game=aaa&", Find("MainMenuScene/MainMenu/HiddenWebView/WebView").GetComponent<UniWebView>().url);
 
 			Host("tap " + Settings + "PasswordProtectedView");
 			TouchScreenKeyboard.Current.Submit("25423");

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Alsanor.HiddenGame.Controller;
 using Alsanor.HiddenGame.Model.Player;
 using Alsanor.HiddenGame.Model.Player.Progress;
@@ -60,20 +59,6 @@ namespace HiddenGame.Tests
 		static void Gone(string path)
 		{
 			Assert.True(World.Until(() => Find(path) == null, 30), path + " did not go");
-		}
-
-		// The scene file's brush is blank art, and a blank texture is clear; the brush art is a solid square.
-		static void PaintBrush(string scene)
-		{
-			Dictionary<string, AssetBundle> files = (Dictionary<string, AssetBundle>)typeof(HiddenHost.SceneBuilder)
-				.GetField("SceneFiles", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-			AssetBundle bundle;
-			if (!files.TryGetValue(scene, out bundle))
-			{
-				files[scene] = bundle = AssetBundle.LoadFromFile(Path.Combine(Application.RootPath, "host", "Scenes", scene + ".json"));
-			}
-			Texture2D brush = bundle.LoadAsset<Texture2D>("brush");
-			brush.SetPixels(Enumerable.Repeat(Color.white, brush.width * brush.height).ToArray());
 		}
 
 		// A puzzle task with the tasks it needs behind the player and a badge to pay for it, started as the journal starts
@@ -163,7 +148,8 @@ namespace HiddenGame.Tests
 			}
 		}
 
-		// Lock pick: the pins go up in the lock's secret order; a wrong pin drops them all and the order starts over.
+		// Lock pick: the pins go up in the lock's secret order; a wrong pin drops them all and the order starts over. The end
+		// screen then counts the puzzle's energy, one by one, into the task's energy reward.
 		[Fact]
 		public void LockPickOpensWhenThePinsAreRaisedInTheLocksOrder()
 		{
@@ -183,6 +169,9 @@ namespace HiddenGame.Tests
 				Assert.False(run.Task.Progress.Completed);
 				Host("tap " + Pins + order[3]);
 				run.Won();
+				Func<string, string> text = path => Find("EndRoundScene/EndRoundView/Stage2/Rewards/" + path).GetComponent<Text>().text;
+				Assert.True(World.Until(() => text("EnergyAmount") == "x0" && text("Reward0/Label") == "Energy: " + (Player.Energy - run.Energy), 30),
+					"the end screen did not count the puzzle's energy into the task's");
 			}
 		}
 
@@ -214,7 +203,6 @@ namespace HiddenGame.Tests
 		public void TakeFingerprintsIsDoneWhenEveryUncoveredPrintIsHeldUntilTaken()
 		{
 			const string View = "TakeFingerprintsPuzzleScene/TakeFingerprintsPuzzleView";
-			PaintBrush("TakeFingerprintsPuzzleScene");
 			using (PuzzleRun run = new PuzzleRun("puzzle_takefingerprints", "TakeFingerprintsPuzzleScene/TutorialPanel", "TakeFingerprintsPuzzleScene/Screen"))
 			{
 				Assert.Null(Find(View + "/Highlights/Highlight"));
@@ -236,7 +224,6 @@ namespace HiddenGame.Tests
 		[Fact]
 		public void SwipeIsDoneOnceMostOfTheMaskIsWipedAway()
 		{
-			PaintBrush("SwipePuzzleScene");
 			using (PuzzleRun run = new PuzzleRun("puzzle_swipe", "SwipePuzzleScene/TutorialPanel", "SwipePuzzleScene/Screen"))
 			{
 				Host("drag SwipePuzzleScene/Screen 470 230");
@@ -272,24 +259,34 @@ namespace HiddenGame.Tests
 			}
 		}
 
-		// Timing: a tap while the crosshair is on the target hits it; the second hit destroys it and the next target
-		// comes. Done when the last target is destroyed.
+		// Timing: the crosshair's line sweeps to and fro over the target; a tap while it is on the target hits it, a tap
+		// off it misses. The second hit destroys the target and the next one comes. Done when the last is destroyed.
 		[Fact]
 		public void TimingIsDoneWhenTheLastTargetIsDestroyed()
 		{
 			const string View = "TimingPuzzleScene/TimingPuzzleView";
 			using (PuzzleRun run = new PuzzleRun("puzzle_timing", "TimingPuzzleScene/TutorialPanel", "TimingPuzzleScene/Screen"))
 			{
+				Func<string, bool> onTarget = line => Math.Abs(Find(View + "/Crosshair/" + line).transform.localPosition[line == "Line1" ? 0 : 1]) < 50f;
+				Action<string> fire = line =>
+				{
+					Assert.True(World.Until(() => onTarget(line)), line + " did not come over the target");
+					HiddenHost.Program.Execute("tap " + View, TextWriter.Null);
+				};
 				Shows(View + "/Crosshair/Line1");
-				Host("tap " + View);
+				Assert.True(World.Until(() => !onTarget("Line1")));
+				HiddenHost.Program.Execute("tap " + View, TextWriter.Null);
+				Assert.Null(Find(View + "/Crosshair/Line2"));
+				Host("wait 1");
+				fire("Line1");
 				Shows(View + "/Crosshair/Line2");
-				Host("tap " + View);
+				fire("Line2");
 				Shows(View + "/Targets/TimingPuzzleTargetView/CanvasGroup/bottle_broken");
 				Host("wait 1");
 				Assert.False(run.Task.Progress.Completed);
-				Host("tap " + View);
+				fire("Line1");
 				Shows(View + "/Crosshair/Line2");
-				Host("tap " + View);
+				fire("Line2");
 				run.Won();
 			}
 		}

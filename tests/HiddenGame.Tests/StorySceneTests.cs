@@ -24,6 +24,8 @@ namespace HiddenGame.Tests
 		const string Dialogue = "DialogueScene/DialogueSceneView/";
 		const string Gate = "EpisodeGateScene/EpisodeGateSceneView/";
 		const string Thoughts = "GatherYourThoughtsScene/GatherYourThoughtsView/";
+		const string Cutscene = "Cutscene/CutsceneView/VideoPlayer/Subtitle";
+		const string Map = "GlobalMapScene/GlobalMapView/Episodes/Content/";
 
 		public StorySceneTests()
 		{
@@ -272,6 +274,43 @@ namespace HiddenGame.Tests
 				Assert.Contains("question_nephew", Saved.CompletedTasks);
 				Assert.DoesNotContain("search_greenhouse", Saved.CompletedTasks);
 				story.Continue();
+			}
+		}
+
+		// The cinematic task plays its cutscene through the video player with its subtitles in turn, then its closing
+		// dialogue; it completes and is saved, and gather your thoughts, which starts at once, follows.
+		[Fact]
+		public void CinematicPlaysItsCutsceneWithSubtitles()
+		{
+			using (new Story("find_vine", "follow_blood", "find_blood", "find_corpse", "talk_gardener"))
+			{
+				Shows(Journal + "Title", "The boathouse at night");
+				Tap(Journal + "Button");
+				Shows(Cutscene, "Midnight. A boat leaves the manor's jetty.");
+				Shows(Cutscene, "Only one shadow returns.");
+				Shows(Dialogue + "TextPanel/Text", "Someone rowed across the lake at midnight.");
+				Tap(Dialogue + "Screen");
+				Shows(Dialogue + "TextPanel/Text", "And came back alone.");
+				Tap(Dialogue + "Screen");
+				Assert.True(World.Until(() => Saved.CompletedTasks.Contains("cinematic_boathouse")), "the task was not saved");
+				Shows(Thoughts + "ForegroundFrame/Text", "The vines were torn by someone running.");
+			}
+		}
+
+		// With the story finished, the global map shows the episode's cell with its stars and the next one behind its
+		// gate's timer; the next episode's cell opens the gate.
+		[Fact]
+		public void GlobalMapOpensTheGateFromTheNextEpisodesCell()
+		{
+			using (new Story(Player.CurrentEpisode.Tasks.Select(t => t.Id).ToArray()))
+			{
+				Player.CurrentEpisode.Progress.DateFinished = World.Get<ITimeService>().CurrentTime;
+				Tap("MainMenuScene/MainMenu/TopStatusBarView/GlobalMapButton");
+				Shows(Map + "Episode1/Button/Title", "Episode 1");
+				Shows(Map + "Episode1/Button/InProgress/Badges", "3 / 24");
+				Shows(Map + "Episode2/Button/EpisodeGate/Timer/Days/Value", "02");
+				Tap(Map + "Episode2/Button");
+				Shows(Gate + "PanelUnlock/buttonUnlock/Label", "250");
 			}
 		}
 	}

@@ -594,6 +594,61 @@ namespace HiddenGame.Tests
 			}
 		}
 
+		// While a piece hunt is open, a round in its scene may drop a puzzle piece, by the first episode's own drop
+		// chances: after three rounds without a piece the fourth chance is sure.
+		[Fact]
+		public void PieceHuntRoundDropsAPiece()
+		{
+			using (FreshEpisode s = new FreshEpisode())
+			{
+				int rounds = s.Player.RoundsWithoutGettingPuzzlePieceReward;
+				bool roundStarted = false;
+				Action started = () => roundStarted = true;
+				World.Get<HOStartGameSignal>().AddListener(started);
+				try
+				{
+					s.Player.RoundsWithoutGettingPuzzlePieceReward = 3;
+					s.Add<FindPuzzlePiecesTask>("test_pieces", s.Item<Scene>("scene1")).PuzzlePiecesToFind = 6;
+					Start(s.Episode.Tasks.Last());
+					Assert.True(World.Until(() => roundStarted, 30), "no round");
+					Assert.Contains(s.GameState.HOGameModel.Rewards, r => r.Type == PlayerItem.PuzzlePiece);
+					MapLoadedAgain(() => World.Get<HOQuitSignal>().Dispatch());
+				}
+				finally
+				{
+					World.Get<HOStartGameSignal>().RemoveListener(started);
+					s.Player.RoundsWithoutGettingPuzzlePieceReward = rounds;
+				}
+			}
+		}
+
+		// A timer task first in the journal: the tutorial points at it over the journal to start its timer, then, once
+		// it runs, to skip it; each tap on the hint does what it points at.
+		[Fact]
+		public void TimerTutorialsPointAtTheJournalTaskInTurn()
+		{
+			const string Hint = "MainMenuScene/MainMenu/TutorialJournal/Hint";
+			using (FreshEpisode s = new FreshEpisode())
+			{
+				TimerClueTask timer = (TimerClueTask)s.Open("analyse_knife");
+				// A map loaded with every step done first ends what the boot's map left waiting.
+				MapLoadedAgain(() => World.Get<LoadEpisodeSignal>().Dispatch(s.Episode.Id));
+				s.Player.DoneTutorialSteps[TutorialStep.TimerTaskStart] = 0;
+				s.Player.DoneTutorialSteps[TutorialStep.TimerTaskSkip] = 0;
+				MapLoadedAgain(() => World.Get<LoadEpisodeSignal>().Dispatch(s.Episode.Id));
+				Assert.True(World.Until(() => GameObject.Find(Hint) != null), "no hint to start the timer");
+				HiddenHost.Program.Execute("tap " + Hint + "/TaskButton", TextWriter.Null);
+				Assert.True(timer.Progress.Started);
+				Assert.True(World.Until(() => GameObject.Find(Hint) != null), "no hint to skip the timer");
+				HiddenHost.Program.Execute("tap " + Hint + "/TaskButton", TextWriter.Null);
+				Assert.True(World.Until(() => timer.Progress.Completed, 30), "the timer was not skipped");
+				TutorialConfigManager tutorials = World.Get<TutorialConfigManager>();
+				Assert.False(tutorials.HasOpenStep(TutorialStep.TimerTaskStart) || tutorials.HasOpenStep(TutorialStep.TimerTaskSkip));
+				LeaveEndRound();
+				FinishMapSequence(s);
+			}
+		}
+
 		// Scene accesses: the last completed lock or unlock of a scene decides whether it can be played, and likewise
 		// expansion and contraction, also when the player's save is loaded again.
 		[Fact]

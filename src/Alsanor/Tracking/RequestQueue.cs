@@ -25,7 +25,9 @@ namespace Alsanor.Tracking
 				{
 					if (Alsanor.Services.Utilities.RetryIO.FileExists(path))
 					{
-						_urls.AddRange(Alsanor.Services.Utilities.RetryIO.ReadAllText(path).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries));
+						// A url queued before a restart goes to the server HIDDEN_SERVER names now.
+						_urls.AddRange(Array.ConvertAll(Alsanor.Services.Utilities.RetryIO.ReadAllText(path).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries),
+							Alsanor.HiddenGame.Constants.SbsConstants.Server));
 					}
 				}
 				catch (Exception ex)

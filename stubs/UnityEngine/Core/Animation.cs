@@ -1,5 +1,7 @@
 // Stand-in for Unity's legacy Animation, AnimationState, AnimationClip, AnimationCurve (not Unity's code).
-// A clip "plays" for its length in game seconds (blank clips last AnimationClip.BlankLength); nothing is animated.
+// A clip "plays" for its length in game seconds (blank clips last AnimationClip.BlankLength); only the curves a clip is
+// given (its "curves": path below the animated object, propertyName "localPosition.x" or "localScale.y" and the like,
+// curve) move anything; a clip without curves animates nothing.
 // A state named in Play/CrossFade/Blend/this[name] that the component does not hold gets a blank clip of that name.
 using System;
 using System.Collections;
@@ -48,13 +50,34 @@ namespace UnityEngine
 		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
 		public Bounds localBounds { get; set; }
 
+		AnimationClipCurveData[] _curves;
+
 		public AnimationClipCurveData[] curves
 		{
-			get { return new[] { new AnimationClipCurveData { curve = AnimationCurve.Linear(0f, 0f, length, 1f) } }; }
+			get { return _curves ?? new[] { new AnimationClipCurveData { curve = AnimationCurve.Linear(0f, 0f, length, 1f) } }; }
+			set { _curves = value; }
 		}
 
 		public void SampleAnimation(GameObject go, float time)
 		{
+			foreach (AnimationClipCurveData c in _curves ?? Array.Empty<AnimationClipCurveData>())
+			{
+				Transform t = string.IsNullOrEmpty(c.path) ? go.transform : go.transform.Find(c.path);
+				string[] p = c.propertyName.Split('.');
+				if (t != null && p.Length == 2)
+				{
+					Vector3 v = p[0] == "localScale" ? t.localScale : t.localPosition;
+					v["xyz".IndexOf(p[1])] = c.curve.Evaluate(time);
+					if (p[0] == "localScale")
+					{
+						t.localScale = v;
+					}
+					else
+					{
+						t.localPosition = v;
+					}
+				}
+			}
 		}
 
 		public void AddEvent(AnimationEvent evt)
@@ -232,6 +255,12 @@ namespace UnityEngine
 			set { speed = value * length; }
 		}
 
+		internal float SampleTime(WrapMode fallback)
+		{
+			WrapMode mode = wrapMode == WrapMode.Default ? fallback : wrapMode;
+			return length <= 0f ? 0f : mode == WrapMode.Loop ? Mathf.Repeat(time, length) : mode == WrapMode.PingPong ? Mathf.PingPong(time, length) : Mathf.Clamp(time, 0f, length);
+		}
+
 		internal void Advance(float dt, WrapMode fallback)
 		{
 			if (!enabled)
@@ -378,6 +407,7 @@ namespace UnityEngine
 			s.enabled = true;
 			s._playing = true;
 			s.weight = 1f;
+			s.clip?.SampleAnimation(gameObject, s.SampleTime(wrapMode));
 			if (s.length <= 0f && s.wrapMode != WrapMode.Loop && wrapMode != WrapMode.Loop)
 			{
 				s.Advance(0f, wrapMode);
@@ -537,6 +567,7 @@ namespace UnityEngine
 					float before = s.time;
 					s.Advance(deltaTime, wrapMode);
 					FireEvents(s, before, s.time);
+					s.clip?.SampleAnimation(gameObject, s.SampleTime(wrapMode));
 				}
 			}
 		}

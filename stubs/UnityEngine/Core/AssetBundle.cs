@@ -3,6 +3,7 @@
 //   "name": "oberon_part1",                                   optional; a bundle of that name can be loaded once at a time
 //   "assets": [
 //     { "name": "bg_forest", "type": "Sprite", "width": 2048, "height": 1536 },          blank sprite (also "Texture2D")
+//     { "name": "brush", "type": "Texture2D", "width": 32, "height": 32, "color": [1, 1, 1, 1] }   filled with a colour (r, g, b[, a])
 //     { "name": "intro", "type": "TextAsset", "text": "..." },
 //     { "name": "clip", "type": "AnimationClip", "fields": { "length": 1.5 } },
 //     { "name": "data", "type": "Full.Type.Name, Assembly-CSharp", "fields": { ... } },     ScriptableObject-like asset
@@ -161,6 +162,11 @@ namespace UnityEngine
 				int w = def.TryGetProperty("width", out JsonElement we) ? we.GetInt32() : 4;
 				int h = def.TryGetProperty("height", out JsonElement he) ? he.GetInt32() : 4;
 				Sprite s = Sprite.Blank(assetName, w, h);
+				if (def.TryGetProperty("color", out JsonElement ce))
+				{
+					float[] c = ce.EnumerateArray().Select(e => e.GetSingle()).ToArray();
+					s.texture.SetPixels(Enumerable.Repeat(new Color(c[0], c[1], c[2], c.Length > 3 ? c[3] : 1f), w * h).ToArray());
+				}
 				o = type == typeof(Sprite) ? (Object)s : s.texture;
 			}
 			else if (type == typeof(GameObject))

@@ -147,13 +147,13 @@ namespace UnityEngine
 					PlayerLoop.Report(e);
 					moved = false;
 				}
-				if (Done)
-				{
-					return;
-				}
 				if (!moved)
 				{
 					Finish();
+					return;
+				}
+				if (Done)
+				{
 					return;
 				}
 				ResumeFrame = Time.frameCount + 1;

@@ -272,7 +272,7 @@ namespace UnityEngine.Java
 		Paid
 	}
 
-	// The Google Play billing bridge. It answers unpaid: a purchase is cancelled (or fails) unless a test sets
+	// The Google Play billing bridge. It answers unpaid: a purchase fails (or is cancelled) unless a test sets
 	// NextPurchase = PurchaseOutcome.Paid before buying. Answers go to the game object named at Initialize by
 	// UnitySendMessage (ProductsLoaded, PaymentSucceeded, TransactionSucceeded, TransactionCancelled, TransactionFailed).
 	public static class UnityBridge
@@ -287,7 +287,7 @@ namespace UnityEngine.Java
 
 		public static readonly Dictionary<string, ProductListing> Catalogue = new Dictionary<string, ProductListing>();
 		public static int QueryState = 1;
-		public static PurchaseOutcome DefaultOutcome = PurchaseOutcome.Cancelled;
+		public static PurchaseOutcome DefaultOutcome = PurchaseOutcome.Failed;
 		public static PurchaseOutcome? NextPurchase;
 		public static readonly List<string> Consumed = new List<string>();
 		public static readonly List<string> Purchases = new List<string>();

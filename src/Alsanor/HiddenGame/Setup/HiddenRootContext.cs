@@ -387,6 +387,7 @@ namespace Alsanor.HiddenGame.Setup
 			commandBinder.Bind<AddMasteryToSceneProgressSignal>().To<AddMasteryToSceneProgressCommand>();
 			commandBinder.Bind<ToggleDebugMenuSignal>().To<ToggleDebugMenuCommand>();
 			commandBinder.Bind<ToggleAllowMobileDownloadsSignal>().To<ToggleAllowMobileDownloadsCommand>();
+			commandBinder.Bind<UpdateLocalisationSignal>().To<UpdateLocalisationCommand>();
 		}
 
 		void BindAudioCommands()
@@ -413,12 +414,13 @@ namespace Alsanor.HiddenGame.Setup
 
 		void BindTaskCommands()
 		{
-			// The tutorial step waiting for a journal click is performed by starting the task.
+			// The tutorial step waiting for a journal click is performed by starting the task; the later
+			// steps go first, so the step that click leads to (a timer's skip after its start) stays shown.
 			commandBinder.Bind<ProcessTaskSignal>()
 				.To<ProcessTaskCommand>()
-				.To<TriggerBadgeTaskTutorialCompletedCommand>()
+				.To<TriggerTimerTaskSkipTutorialCompletedCommand>()
 				.To<TriggerTimerTaskStartTutorialCompletedCommand>()
-				.To<TriggerTimerTaskSkipTutorialCompletedCommand>();
+				.To<TriggerBadgeTaskTutorialCompletedCommand>();
 
 			// Free play: the first three commands pay and load the scene, as in every HO task.
 			commandBinder.Bind<TryPlayHOSceneSignal>()

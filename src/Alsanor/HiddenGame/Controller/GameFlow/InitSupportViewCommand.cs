@@ -83,7 +83,7 @@ namespace Alsanor.HiddenGame.Controller.GameFlow
                 urlParameters["user_id"] = userId;
             }
 
-            UrlBuilder builder = new UrlBuilder(SUPPORT_HOST);
+            UrlBuilder builder = new UrlBuilder(Constants.SbsConstants.Server("https://" + SUPPORT_HOST));
 
             return builder.BuildUrl(SUPPORT_CALL_NAME, urlParameters);
         }

@@ -71,7 +71,7 @@ namespace Alsanor.HiddenGame.Service.Configuration
 
         public int[] GetDropChancesForEpisodeId(string episodeId)
         {
-            return GetDropChancesForEpisodeIndex(EpisodeManager.GetEpisodeIndex(episodeId));
+            return GetDropChancesForEpisodeIndex(EpisodeManager.GetEpisodeIndex(episodeId) + 1);
         }
 
         public int[] GetDropChancesForEpisodeIndex(int episodeIndex)
