@@ -143,7 +143,13 @@ namespace HiddenHost
 			{
 				if (!UIInput.Click(go))
 				{
-					Console.WriteLine("not delivered: " + UIInput.LastRefusal);
+					// A touch on a picture that takes no clicks still reaches the game as a touch of the screen.
+					bool screen = UIInput.LastRefusal.StartsWith("no") && UIInput.LastRefusal.Contains("handler");
+					Console.WriteLine("not delivered: " + UIInput.LastRefusal + (screen ? " (a touch of the screen)" : ""));
+					if (screen)
+					{
+						Input.Tap(ScreenPoint(go));
+					}
 				}
 			}
 			else

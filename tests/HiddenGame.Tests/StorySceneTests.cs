@@ -205,25 +205,25 @@ namespace HiddenGame.Tests
 				{
 					Player.DoneTutorialSteps[TutorialStep.EpisodeGateSkip] = 0;
 					World.Get<FinishEpisodeSignal>().Dispatch();
-					Shows(Gate + "PanelUnlock/buttonUnlock/Label", "250");
+					Shows(Gate + "PanelUnlock/buttonUnlock/Label", "120");
 					Assert.Equal(new[] { "02", "23" }, new[] { Text(Gate + "PanelUnlock/Timer/Days/Value"), Text(Gate + "PanelUnlock/Timer/Hours/Value") });
 					Shows("EpisodeGateScene/TutorialEpisodeGateSkip/Hint/Label", "Unlock now");
-					Player.Cash = 249;
+					Player.Cash = 119;
 					Tap(Gate + "PanelUnlock/buttonUnlock");
 					Shows("ItemShopScene/ItemShopView/Tabs/Cash/Selected");
-					Assert.Equal(249, Player.Cash);
+					Assert.Equal(119, Player.Cash);
 					Assert.False(Player.CurrentEpisode.Progress.HasSkippedTimerForNextEpisode);
 					Tap("ItemShopScene/ItemShopView/CloseButton");
 					Assert.True(World.Until(() => Find("ItemShopScene") == null), "the shop did not close");
 
 					World.Admin("POST", "/_test/time?offset=216000");
 					time.UpdateAsync(10).Await();
-					// 12 of the 72 hours left: ceil(720 / 4320 * 250) coins.
-					Shows(Gate + "PanelUnlock/buttonUnlock/Label", "42");
+					// 12 of the 72 hours left: ceil(720 / 4320 * 120) coins.
+					Shows(Gate + "PanelUnlock/buttonUnlock/Label", "20");
 					Player.Cash = 50;
 					Tap(Gate + "PanelUnlock/buttonUnlock");
 					Shows(Gate + "PanelAvailable/buttonPlay/Label", "Play");
-					Assert.Equal(8, Player.Cash);
+					Assert.Equal(30, Player.Cash);
 					Assert.Null(Find("EpisodeGateScene/TutorialEpisodeGateSkip/Hint"));
 					Assert.True(World.Until(() => Saved.HasSkippedTimerForNextEpisode), "the unlock was not saved");
 				}
@@ -310,7 +310,7 @@ namespace HiddenGame.Tests
 				Shows(Map + "Episode1/Button/InProgress/Badges", "3 / 24");
 				Shows(Map + "Episode2/Button/EpisodeGate/Timer/Days/Value", "02");
 				Tap(Map + "Episode2/Button");
-				Shows(Gate + "PanelUnlock/buttonUnlock/Label", "250");
+				Shows(Gate + "PanelUnlock/buttonUnlock/Label", "120");
 			}
 		}
 	}
