@@ -72,6 +72,20 @@ namespace HiddenHost
 					case "tree":
 						output.Write(Tree(parts.Length > 1 ? Find(parts[1]) : null));
 						break;
+					case "pause":
+					case "resume":
+						// The app sent to the background, or brought back.
+						if (verb == "pause")
+						{
+							PlayerLoop.Focus(false);
+						}
+						PlayerLoop.Pause(verb == "pause");
+						if (verb == "resume")
+						{
+							PlayerLoop.Focus(true);
+						}
+						PlayerLoop.Run(0.5f);
+						break;
 					case "back":
 						Input.PressKey(KeyCode.Escape);
 						PlayerLoop.Run(0.5f);
