@@ -86,6 +86,15 @@ namespace HiddenHost
 						}
 						PlayerLoop.Run(0.5f);
 						break;
+					case "type":
+						// Text typed on the open on-screen keyboard, and sent.
+						if (!TouchScreenKeyboard.visible)
+						{
+							throw new ArgumentException("no keyboard is open");
+						}
+						TouchScreenKeyboard.Current.Submit(line.Trim().Substring(4).Trim());
+						PlayerLoop.Run(0.5f);
+						break;
 					case "back":
 						Input.PressKey(KeyCode.Escape);
 						PlayerLoop.Run(0.5f);
