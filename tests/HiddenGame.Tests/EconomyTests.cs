@@ -22,6 +22,7 @@ using UnityEngine;
 using UnityEngine.Java;
 using UnityEngine.UI;
 using Xunit;
+using static HiddenGame.Tests.World;
 
 namespace HiddenGame.Tests
 {
@@ -70,25 +71,6 @@ namespace HiddenGame.Tests
 				Console.SetOut(console);
 			}
 			Assert.False(output.ToString().Contains("no object at") || output.ToString().Contains("not delivered"), line + ": " + output);
-		}
-
-		static GameObject Find(string path)
-		{
-			try
-			{
-				GameObject go = HiddenHost.Program.Find(path);
-				return go.activeInHierarchy ? go : null;
-			}
-			catch (ArgumentException)
-			{
-				return null;
-			}
-		}
-
-		static string Text(string path)
-		{
-			GameObject go = Find(path);
-			return go != null ? go.GetComponent<Text>().text : null;
 		}
 
 		// The object is on the screen, and a moment passes before a person would touch it.

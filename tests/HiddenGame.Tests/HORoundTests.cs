@@ -21,6 +21,7 @@ using strange.extensions.context.impl;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static HiddenGame.Tests.World;
 
 namespace HiddenGame.Tests
 {
@@ -50,34 +51,6 @@ namespace HiddenGame.Tests
 		static HOGameModel Round
 		{
 			get { return World.Get<GameState>().HOGameModel; }
-		}
-
-		// A line of the host's input, as a person types it, once the screen has settled.
-		static void Host(string line)
-		{
-			HiddenHost.Program.Execute("wait 0.5", TextWriter.Null);
-			StringWriter output = new StringWriter();
-			HiddenHost.Program.Execute(line, output);
-			Assert.True(output.ToString().Length == 0, line + ": " + output);
-		}
-
-		static GameObject Find(string path)
-		{
-			try
-			{
-				GameObject go = HiddenHost.Program.Find(path);
-				return go.activeInHierarchy ? go : null;
-			}
-			catch (ArgumentException)
-			{
-				return null;
-			}
-		}
-
-		static string Text(string path)
-		{
-			GameObject go = Find(path);
-			return go != null ? go.GetComponent<Text>().text : null;
 		}
 
 		static void Shows(string path, string text = null)

@@ -14,6 +14,7 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static HiddenGame.Tests.World;
 
 namespace HiddenGame.Tests
 {
@@ -27,28 +28,6 @@ namespace HiddenGame.Tests
 		static Player Player
 		{
 			get { return World.Get<Player>(); }
-		}
-
-		// A line of the host's input, as a person types it, once the screen has settled.
-		static void Host(string line)
-		{
-			HiddenHost.Program.Execute("wait 0.5", TextWriter.Null);
-			StringWriter output = new StringWriter();
-			HiddenHost.Program.Execute(line, output);
-			Assert.True(output.ToString().Length == 0, line + ": " + output);
-		}
-
-		static GameObject Find(string path)
-		{
-			try
-			{
-				GameObject go = HiddenHost.Program.Find(path);
-				return go.activeInHierarchy ? go : null;
-			}
-			catch (ArgumentException)
-			{
-				return null;
-			}
 		}
 
 		static void Shows(string path)
@@ -117,9 +96,9 @@ namespace HiddenGame.Tests
 					World.Get<QuitPuzzleSignal>().Dispatch();
 				}
 				GameObject end = null;
-				if (World.Until(() => (end = Continue()) != null, Task.Progress.Completed ? 30 : 0))
+				if (World.Until(() => (end = EndRoundContinueButton()) != null, Task.Progress.Completed ? 30 : 0))
 				{
-					Host("tap " + Path(end));
+					Host("tap " + PathOf(end.transform));
 				}
 				_episode.SetProgressAndTriggerRelinkOfSubProgresses(JsonMapper.ToObject<EpisodeProgress>(_progress));
 				Player.EpisodeProgresses[_episode.Id] = _episode.Progress;
@@ -136,16 +115,6 @@ namespace HiddenGame.Tests
 				World.Get<SaveEpisodeProgressSignal>().Dispatch(_episode.Progress);
 			}
 
-			static GameObject Continue()
-			{
-				GameObject end = Find("EndRoundScene");
-				return end == null ? null : end.GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "ContinueButton")?.gameObject;
-			}
-
-			static string Path(GameObject go)
-			{
-				return go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
-			}
 		}
 
 		// Lock pick: the pins go up in the lock's secret order; a wrong pin drops them all and the order starts over. The end

@@ -15,6 +15,7 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static HiddenGame.Tests.World;
 
 namespace HiddenGame.Tests
 {
@@ -44,25 +45,6 @@ namespace HiddenGame.Tests
 			HiddenHost.Program.Execute("wait 1", output);
 			HiddenHost.Program.Execute("tap " + path, output);
 			Assert.True(output.ToString().Length == 0, path + ": " + output);
-		}
-
-		static GameObject Find(string path)
-		{
-			try
-			{
-				GameObject go = HiddenHost.Program.Find(path);
-				return go.activeInHierarchy ? go : null;
-			}
-			catch (ArgumentException)
-			{
-				return null;
-			}
-		}
-
-		static string Text(string path)
-		{
-			GameObject go = Find(path);
-			return go != null ? go.GetComponent<Text>().text : null;
 		}
 
 		static void Shows(string path, string text = null)
@@ -117,8 +99,8 @@ namespace HiddenGame.Tests
 			public void Continue()
 			{
 				GameObject end = null;
-				Assert.True(World.Until(() => (end = ContinueButton()) != null, 30), "the task's end did not show");
-				Tap(Path(end));
+				Assert.True(World.Until(() => (end = EndRoundContinueButton()) != null, 30), "the task's end did not show");
+				Tap(PathOf(end.transform));
 				Assert.True(World.Until(() => Find("EndRoundScene") == null && Find("MainMenuScene/MainMenu") != null, 30), "the main menu did not come back");
 			}
 
@@ -140,16 +122,6 @@ namespace HiddenGame.Tests
 				World.Get<SaveEpisodeProgressSignal>().Dispatch(_episode.Progress);
 			}
 
-			static GameObject ContinueButton()
-			{
-				GameObject end = Find("EndRoundScene");
-				return end == null ? null : end.GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "ContinueButton")?.gameObject;
-			}
-
-			static string Path(GameObject go)
-			{
-				return go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
-			}
 		}
 
 		// The journal's task opens its dialogue over the main menu: each tap shows the next line with its speakers

@@ -18,6 +18,7 @@ using Alsanor.HiddenGame.Views.PlayerItemPopup;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static HiddenGame.Tests.World;
 
 namespace HiddenGame.Tests
 {
@@ -187,11 +188,6 @@ namespace HiddenGame.Tests
 		static string SavedPlayer()
 		{
 			return JsonMapper.ToJson(World.Get<IStorageService>().LoadPlayerState());
-		}
-
-		static string PathOf(Transform t)
-		{
-			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 		}
 
 		// A story task from the journal: its badge is paid, it completes with its rewards and scene accesses and is

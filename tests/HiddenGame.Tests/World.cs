@@ -3,6 +3,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
@@ -18,6 +19,7 @@ using Alsanor.HiddenGame.Service.Configuration;
 using Alsanor.HiddenGame.Setup;
 using strange.extensions.context.impl;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The engine, the SDK and the game keep static state: the tests run one at a time.
@@ -95,6 +97,48 @@ namespace HiddenGame.Tests
 			}
 			Assert.True(Until(atMainMenu, 60), "the game did not start");
 			_started = true;
+		}
+
+		// The object at a host path, if it is on the screen.
+		public static GameObject Find(string path)
+		{
+			try
+			{
+				GameObject go = HiddenHost.Program.Find(path);
+				return go.activeInHierarchy ? go : null;
+			}
+			catch (ArgumentException)
+			{
+				return null;
+			}
+		}
+
+		public static string Text(string path)
+		{
+			GameObject go = Find(path);
+			return go != null ? go.GetComponent<Text>().text : null;
+		}
+
+		// The host path of an object.
+		public static string PathOf(Transform t)
+		{
+			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+		}
+
+		// A line of the host's input, as a person types it, once the screen has settled.
+		public static void Host(string line)
+		{
+			HiddenHost.Program.Execute("wait 0.5", TextWriter.Null);
+			StringWriter output = new StringWriter();
+			HiddenHost.Program.Execute(line, output);
+			Assert.True(output.ToString().Length == 0, line + ": " + output);
+		}
+
+		// The end-round screen's continue button, once it shows.
+		public static GameObject EndRoundContinueButton()
+		{
+			GameObject end = Find("EndRoundScene");
+			return end == null ? null : end.GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "ContinueButton")?.gameObject;
 		}
 
 		public static T Get<T>()
