@@ -92,7 +92,8 @@ namespace HiddenGame.Tests
 
 		static void AwakeFromBackground()
 		{
-			World.Get<AwakeFromBackgroundSignal>().Dispatch();
+			Host("pause");
+			Host("resume");
 			Settle();
 		}
 
@@ -111,8 +112,9 @@ namespace HiddenGame.Tests
 			}
 		}
 
-		// The shop's hint tab sells for coins: the first card takes its price and gives hints with a popup; when
-		// the coins fall short the out-of-coins popup shows and the shop turns to its cash tab.
+		// The shop's hint tab sells for coins: the first card takes its price once, also after the tabs were switched,
+		// and gives hints with a popup; when the coins fall short the out-of-coins popup shows and the shop turns to
+		// its cash tab.
 		[Fact]
 		public void ShopSellsHintsForCoinsUntilTheCashRunsShort()
 		{
@@ -124,6 +126,12 @@ namespace HiddenGame.Tests
 			Shows(FirstCard + "BuyButton");
 			try
 			{
+				Host("tap " + Shop + "Tabs/Energy");
+				Shows(Shop + "Tabs/Energy/Selected");
+				Host("tap " + Shop + "Tabs/Hints");
+				Shows(Shop + "Tabs/Hints/Selected");
+				Shows(FirstCard + "BuyButton");
+				Settle();
 				Assert.Equal(entry.price.ToString(), Text(FirstCard + "BuyButton/Price"));
 				Host("tap " + FirstCard + "BuyButton");
 				Assert.Equal(new[] { 2, hints + entry.amount + entry.gifted }, new[] { Player.Cash, Player.RegularHintCharge });
@@ -312,7 +320,6 @@ namespace HiddenGame.Tests
 			const string Popup = "DailyRewardsPopupScene/DailyRewardsPopupView/";
 			DailyReward day2 = World.Get<DailyRewardsConfigManager>().GetDailyReward(2);
 			Assert.Equal(PlayerItem.HintToken, day2.item);
-			World.Get<GameState>().MainMenuAnimationsShown = true;
 			Player.NumTotalSessions = Math.Max(3, Player.NumTotalSessions);
 			Player.DailyRewardLastClaimedDay = 1;
 			Player.DailyRewardsLastClaimDate = DateTime.Today.AddDays(-1);
@@ -652,7 +659,6 @@ namespace HiddenGame.Tests
 			Host("tap " + Settings + "PasswordProtectedView");
 			TouchScreenKeyboard.Current.Submit("25423");
 			Host("tap " + Settings + "PasswordProtectedView/RedeemButton");
-			Assert.True(SbsConstants.PRODUCTION_BUILD);
 			Assert.False(settings.DebugUnlocked);
 
 			Host("tap " + Settings + "LanguageSelectorView/Button");

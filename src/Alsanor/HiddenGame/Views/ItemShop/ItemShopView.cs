@@ -198,6 +198,7 @@ namespace Alsanor.HiddenGame.Views.ItemShop
 						foreach (BaseShopItemView item in _currentContentItems)
 						{
 								item.animation.Stop();
+								item.OnClick -= HandleItemClicked;
 								item.Reset();
 								// The pooled object is the card's parent, because CreateShopItem
 								// takes the view from the children of the pooled instance.
