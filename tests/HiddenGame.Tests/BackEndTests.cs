@@ -277,25 +277,34 @@ namespace HiddenGame.Tests
 			}
 		}
 
-		// A config from the CDN is taken when its signature verifies with the stand-in's public key; with the
+		// A config from the CDN is taken when its signature verifies with the stand-in's public key; a saved copy
+		// changed on the device is dropped at the next start, whose fetch takes the server's configs again; with the
 		// placeholder key the game carries by default, the fetch is refused and the bundled configs stay.
 		[Fact]
 		public void FetchedConfigIsTakenOnlyWithAVerifiedSignature()
 		{
 			World.Admin("PUT", "/_admin/ab_config/test_probe", "{\"fetched\":true}");
+			string storage = null;
+			SbsCore core = null;
 			Func<string, SbsConfigService> service = key =>
 			{
-				SbsCore core = new SbsCore(SbsConstants.SBS_ENVIRONMENT_ID,
-					new SbsBasePathStorage(Path.Combine(World.Dir, Guid.NewGuid().ToString("N")), new SbsFileStorage()), new SbsCertificateValidator());
+				storage = Path.Combine(World.Dir, Guid.NewGuid().ToString("N"));
+				core = new SbsCore(SbsConstants.SBS_ENVIRONMENT_ID, new SbsBasePathStorage(storage, new SbsFileStorage()), new SbsCertificateValidator());
 				SbsConfigService configs = new SbsConfigService(core, Version.Load().ToString());
 				configs.Init(key);
 				Assert.False(configs.GetConfig("test_probe")["fetched"].AsBool);
 				return configs;
 			};
 
-			SbsConfigService verified = service(((string)World.Admin("GET", "/_admin/config-public-key")).Trim());
+			string publicKey = ((string)World.Admin("GET", "/_admin/config-public-key")).Trim();
+			SbsConfigService verified = service(publicKey);
 			Assert.Equal(SbsConfigLoader.FetchResult.Success, verified.Fetch());
 			Assert.True(verified.GetConfig("test_probe")["fetched"].AsBool);
+			File.AppendAllText(Directory.GetFiles(storage, "sbs-configs-*.json").Single(), " ");
+			SbsConfigService restarted = new SbsConfigService(core, Version.Load().ToString());
+			restarted.Init(publicKey);
+			Assert.False(restarted.GetConfig("test_probe")["fetched"].AsBool);
+			Assert.Equal(SbsConfigLoader.FetchResult.Success, restarted.Fetch());
 
 			SbsConfigService placeholder = service("SBS_CONFIG_PUBLIC_KEY_PLACEHOLDER");
 			Assert.Contains("Validation Error", Assert.ThrowsAny<Exception>(() => placeholder.Fetch()).Message);

@@ -145,7 +145,7 @@ namespace Alsanor.Services.ConfigService {
         // Clear the cached configurations.
         public virtual void ClearDiskCache () {
             _storage.Delete(filename);
-            _core.ETags.SetEtagForPath(filename, null);
+            _core.ETags.SetEtagForPath(GetPath(), null);
         }
 
         /// <summary>
