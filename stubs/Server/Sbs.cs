@@ -1,5 +1,5 @@
-// Stand-in for the game's servers (not the real servers): the SBS API as the client in src/Alsanor/Services calls it
-// (see /work/tools/SBS-PROTOCOL.md): devices, login, key-value buckets with ETags, payment validation and history,
+// Stand-in for the game's servers (not the real servers): the SBS API as the client in src/Alsanor/Services calls it:
+// devices, login, key-value buckets with ETags, payment validation and history,
 // social links and Open Graph stories. Signed calls are checked with the per-device password it issued.
 using System;
 using System.Collections.Generic;

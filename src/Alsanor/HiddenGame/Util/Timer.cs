@@ -2,15 +2,13 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-namespace Alsanor.HiddenGame.Util
-{
+namespace Alsanor.HiddenGame.Util {
 	/// <summary>
 	/// Countdown in game time, run as a coroutine on its owner or, without one, on a shared object
 	/// that lives across scenes. Starting again or stopping ends the previous run without calling
 	/// its callbacks.
 	/// </summary>
-	public class Timer
-	{
+	public class Timer {
 		private static MonoBehaviour _sharedRunner;
 
 		private readonly MonoBehaviour _owner;
@@ -19,12 +17,10 @@ namespace Alsanor.HiddenGame.Util
 		private float _elapsed;
 		private bool _running;
 
-		public Timer()
-		{
+		public Timer() {
 		}
 
-		public Timer(MonoBehaviour owner)
-		{
+		public Timer(MonoBehaviour owner) {
 			_owner = owner;
 		}
 
@@ -32,8 +28,7 @@ namespace Alsanor.HiddenGame.Util
 		/// Can be moved forward while running; the timer is up on the next frame once it reaches the
 		/// duration.
 		/// </summary>
-		public float ElapsedTimeInSeconds
-		{
+		public float ElapsedTimeInSeconds {
 			get { return _elapsed; }
 			set { _elapsed = Mathf.Max(0f, value); }
 		}
@@ -41,16 +36,14 @@ namespace Alsanor.HiddenGame.Util
 		/// <summary>
 		/// Zero when the timer is not running.
 		/// </summary>
-		public TimeSpan RemainingTime
-		{
+		public TimeSpan RemainingTime {
 			get { return _running ? TimeSpan.FromSeconds(Mathf.Max(0f, _duration - _elapsed)) : TimeSpan.Zero; }
 		}
 
 		/// <summary>
 		/// Share of the duration that has passed, 0 to 1.
 		/// </summary>
-		public float Progress
-		{
+		public float Progress {
 			get { return _duration > 0 ? Mathf.Clamp01(_elapsed / _duration) : 1f; }
 		}
 
@@ -58,29 +51,24 @@ namespace Alsanor.HiddenGame.Util
 		/// onUpdate is called every frame when updateAsFraction is set, otherwise once per whole
 		/// second.
 		/// </summary>
-		public void StartTimer(int seconds, Action<Timer> onUpdate, Action onTimedUp, bool updateAsFraction)
-		{
+		public void StartTimer(int seconds, Action<Timer> onUpdate, Action onTimedUp, bool updateAsFraction) {
 			Begin(seconds, onUpdate, onTimedUp, updateAsFraction ? 0f : 1f);
 		}
 
-		public void StartTimer(int seconds, Action onTimedUp, bool updateAsFraction = false)
-		{
+		public void StartTimer(int seconds, Action onTimedUp, bool updateAsFraction = false) {
 			Begin(seconds, null, onTimedUp, updateAsFraction ? 0f : 1f);
 		}
 
-		public void StartTimer(int seconds, Action onTimedUp, int updateIntervalInSeconds)
-		{
+		public void StartTimer(int seconds, Action onTimedUp, int updateIntervalInSeconds) {
 			Begin(seconds, null, onTimedUp, updateIntervalInSeconds);
 		}
 
-		public void StopTimer()
-		{
+		public void StopTimer() {
 			_run++;
 			_running = false;
 		}
 
-		private void Begin(int seconds, Action<Timer> onUpdate, Action onTimedUp, float updateInterval)
-		{
+		private void Begin(int seconds, Action<Timer> onUpdate, Action onTimedUp, float updateInterval) {
 			StopTimer();
 			_duration = seconds;
 			_elapsed = 0f;
@@ -88,17 +76,13 @@ namespace Alsanor.HiddenGame.Util
 			Runner.StartCoroutine(Run(_run, onUpdate, onTimedUp, updateInterval));
 		}
 
-		private MonoBehaviour Runner
-		{
-			get
-			{
-				if (!ReferenceEquals(_owner, null))
-				{
+		private MonoBehaviour Runner {
+			get {
+				if (!ReferenceEquals(_owner, null)) {
 					return _owner;
 				}
 
-				if (_sharedRunner == null)
-				{
+				if (_sharedRunner == null) {
 					var go = new GameObject(typeof(Timer).Name);
 					UnityEngine.Object.DontDestroyOnLoad(go);
 					_sharedRunner = go.AddComponent<TimerRunner>();
@@ -107,16 +91,13 @@ namespace Alsanor.HiddenGame.Util
 			}
 		}
 
-		private IEnumerator Run(int run, Action<Timer> onUpdate, Action onTimedUp, float updateInterval)
-		{
+		private IEnumerator Run(int run, Action<Timer> onUpdate, Action onTimedUp, float updateInterval) {
 			var sinceUpdate = 0f;
 
-			while (true)
-			{
+			while (true) {
 				yield return null;
 
-				if (run != _run)
-				{
+				if (run != _run) {
 					yield break;
 				}
 
@@ -124,22 +105,18 @@ namespace Alsanor.HiddenGame.Util
 				sinceUpdate += Time.deltaTime;
 
 				var timedUp = _elapsed >= _duration;
-				if (timedUp)
-				{
+				if (timedUp) {
 					_running = false;
 					_run++;
 				}
 
-				if (onUpdate != null && (timedUp || sinceUpdate >= updateInterval))
-				{
+				if (onUpdate != null && (timedUp || sinceUpdate >= updateInterval)) {
 					sinceUpdate = updateInterval > 0 ? sinceUpdate % updateInterval : 0f;
 					onUpdate(this);
 				}
 
-				if (timedUp)
-				{
-					if (onTimedUp != null)
-					{
+				if (timedUp) {
+					if (onTimedUp != null) {
 						onTimedUp();
 					}
 					yield break;
@@ -147,8 +124,7 @@ namespace Alsanor.HiddenGame.Util
 			}
 		}
 
-		private sealed class TimerRunner : MonoBehaviour
-		{
+		private sealed class TimerRunner : MonoBehaviour {
 		}
 	}
 }

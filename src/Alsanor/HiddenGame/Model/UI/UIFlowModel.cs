@@ -35,9 +35,9 @@ namespace Alsanor.HiddenGame.Model.UI
 			get {
 				if (MainViewToLoad.HasValue) {
 					var mainView = MainViewToLoad.Value;
-					// The scene view and any view whose name ends in "PuzzleScene" block the
-					// database loading view; other views show normal loading, and no pending view
-					// means loading has ended.
+					// The scene view and any view whose name ends in "PuzzleScene" fade to black;
+					// other views fade to the loading menu, and no pending view means loading has
+					// ended.
 					return (mainView == MainView.HOScene || mainView.ToString ().EndsWith (PUZZLE_SCENE))
                         ? LoadingState.FadeToBlack
                         : LoadingState.FadeToLoadingMenu;
