@@ -31,6 +31,7 @@ namespace HiddenGame.Tests
 		const string Hud = "HOScene/HUD/HOHudView/";
 		const string Objects = "HOScene/HOSceneView/HO_SCENE_ROOT/";
 		const string Background = "HOScene/HOSceneView/oberon_part1.scene1.background";
+		const string Blocker = "HOScene/HOSceneView/oberon_part1.scene1.blocker";
 		const string End = "EndRoundScene/EndRoundView/Stage2/";
 
 		public HORoundTests()
@@ -129,10 +130,11 @@ namespace HiddenGame.Tests
 			return round.ActiveObjects.Single(o => o != null && Localization.GetText(Scene1.CompleteId + "." + o.GetItemId(), true) == label);
 		}
 
-		// From the map: the round picks one object per spot of the sets open at the scene's mastery, none twice, and the HUD
-		// names four of them. Each tapped object is found and its slot takes the next one; a tap on the background is a
-		// missed click. When all are found the end-round screen shows the round's scores and the scene's new mastery, the
-		// save holds them, and back on the map the scene's button shows the mastery.
+		// From the map: the round picks one object per spot of the sets open at the scene's mastery, none twice, but none
+		// from the blocked spot, which the blocker layer covers until the scene is expanded; the HUD names four of them.
+		// Each tapped object is found and its slot takes the next one; a tap on the background is a missed click. When all
+		// are found the end-round screen shows the round's scores and the scene's new mastery, the save holds them, and
+		// back on the map the scene's button shows the mastery.
 		[Fact]
 		public void ARoundFromTheMapEndsWithItsScoresAndTheNewMasterySaved()
 		{
@@ -142,7 +144,9 @@ namespace HiddenGame.Tests
 				HOGameModel round = free.Start();
 				Assert.Equal(energy - 10, Player.Energy);
 				SceneLayout layout = UnityEngine.Object.FindObjectOfType<SceneLayoutComponent>().sceneLayout;
-				Assert.Equal(layout.Spots.Where(s => s.Set == 0).SelectMany(s => s.HOContainers).OrderBy(o => o.Id), round.HiddenObjectsToFind.OrderBy(o => o.Id));
+				Assert.Equal(layout.Spots.Where(s => s.Set == 0 && s.Type != SpotType.Blocked).SelectMany(s => s.HOContainers).OrderBy(o => o.Id), round.HiddenObjectsToFind.OrderBy(o => o.Id));
+				Assert.NotNull(Find(Blocker));
+				Assert.Null(Find(Objects + layout.Spots.Single(s => s.Type == SpotType.Blocked).HOContainers.Single().Id));
 				Assert.Equal(4, round.ActiveObjects.Select(o => o.Id).Distinct().Count());
 
 				Host("tap " + Background);
@@ -155,7 +159,7 @@ namespace HiddenGame.Tests
 					Assert.True(World.Until(() => round.FoundObjects.Contains(item) && Text(Hud + slot + "/Label") != Localization.GetText(Scene1.CompleteId + "." + item.GetItemId(), true)
 						|| Find("EndRoundScene") != null), item.Id + " was not found");
 				}
-				Assert.Equal(8, round.FoundObjects.Distinct().Count());
+				Assert.Equal(7, round.FoundObjects.Distinct().Count());
 
 				Shows(End + "HighScore/Value", string.Format("{0:n0}", round.LastPlayScore));
 				HOBonusSettingsManager.HOBonusSettings bonus = World.Get<HOBonusSettingsManager>().Settings;
@@ -170,6 +174,22 @@ namespace HiddenGame.Tests
 
 				Host("tap " + End + "CloseButton");
 				Shows(Map + "/Progress", mastery + "/8");
+			}
+		}
+
+		// The lock-pick task's expansion of the scene, granted as a completed task grants it: the blocker layer is gone and
+		// the blocked spot's object shows among the objects to find.
+		[Fact]
+		public void TheExpandedSceneOffersTheBlockedSpotWithoutItsBlocker()
+		{
+			using (FreeRound free = new FreeRound())
+			{
+				World.Get<GrantSceneAccessesSignal>().Dispatch(Player.CurrentEpisode.Tasks.First(t => t.Id == "puzzle_lockpick").SceneAccesses);
+				HOGameModel round = free.Start();
+				HOContainer blocked = UnityEngine.Object.FindObjectOfType<SceneLayoutComponent>().sceneLayout.Spots.Single(s => s.Type == SpotType.Blocked).HOContainers.Single();
+				Assert.Null(Find(Blocker));
+				Assert.Contains(blocked, round.HiddenObjectsToFind);
+				Assert.NotNull(Find(Objects + blocked.Id));
 			}
 		}
 

@@ -185,7 +185,8 @@ namespace UnityEngine
 
 		internal Object FindAsset(string assetName, Type type)
 		{
-			foreach (KeyValuePair<string, JsonElement> d in _assetDefs)
+			// The exact name first: "a.b.blocker" matches "a.b.background" too once both lose their "extension".
+			foreach (KeyValuePair<string, JsonElement> d in _assetDefs.OrderBy(a => !string.Equals(a.Key, assetName, StringComparison.OrdinalIgnoreCase)))
 			{
 				if (NameMatches(d.Key, assetName))
 				{
