@@ -40,8 +40,9 @@ namespace HiddenGame.Tests
 			Assert.True(World.Until(() => Find(path) == null, 30), path + " did not go");
 		}
 
-		// A puzzle task with the tasks it needs behind the player and a badge to pay for it, started as the journal starts
-		// it, its tutorial shown and tapped away; on Dispose the player goes back as they were and the main menu shows again.
+		// A puzzle task with the tasks it needs behind the player, a badge to pay for it and the rating question asked
+		// already, started as the journal starts it, its tutorial shown and tapped away; on Dispose the player goes back as
+		// they were and the main menu shows again.
 		sealed class PuzzleRun : IDisposable
 		{
 			readonly Episode _episode = Player.CurrentEpisode;
@@ -61,6 +62,7 @@ namespace HiddenGame.Tests
 					_episode.FindItem<Scene>("scene1").Progress.Mastery += Task.BadgesCost;
 				}
 				Energy = Player.Energy = Player.MaxEnergy;
+				Player.AskedForRatingInSession = true;
 				World.Get<ProcessTaskSignal>().Dispatch(Task);
 				Shows(tutorial + "/TapToPlay");
 				Host("tap " + screen);

@@ -222,6 +222,37 @@ namespace HiddenGame.Tests
 			}
 		}
 
+		// With the rating question due, it shows on the map before the journal offers the task just opened, so a quick
+		// tap on that task starts nothing beside it; once the question is answered, the task plays from the journal.
+		[Fact]
+		public void RatingQuestionComesBeforeTheJournalOffersTheNextTask()
+		{
+			const string Rating = "RatingFilterScene/RatingFilterView/";
+			using (FreshEpisode s = new FreshEpisode())
+			{
+				ExamineClueTask examine = s.Add<ExamineClueTask>("test_examine", s.Item<Clue>("blood"));
+				ExamineClueTask next = s.Add<ExamineClueTask>("test_next", s.Item<Clue>("blood"), examine);
+				examine.BadgesCost = next.BadgesCost = 0;
+				Func<string> nextButton = () => PathOf(UnityEngine.Object.FindObjectOfType<JournalView>().TaskItems.First(v => v.Task == next).transform) + "/Button";
+				// The map's sequence since the boot is over: the map takes taps.
+				Assert.True(World.Until(() => UI.CurrentMainView.Started && Find("MainMenuScene/MainMenu/Map/MainMenuView").GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled, 30));
+				s.Player.AskedForRatingInSession = s.Player.QuitGameplayInCurrentSession = false;
+
+				Start(examine);
+				LeaveEndRound();
+				Assert.True(World.Until(() => Find(Rating) != null || Find(nextButton()) != null), "neither the question nor the task showed");
+				HiddenHost.Program.Execute("tap " + nextButton(), TextWriter.Null);
+				Assert.False(next.Progress.Completed);
+				Host("tap " + Rating + "Love/YesButton");
+				Host("tap " + Rating + "Rate/LaterButton");
+				Assert.True(World.Until(() => Find(nextButton()) != null), "the journal did not offer the task");
+				Host("tap " + nextButton());
+				LeaveEndRound();
+				FinishMapSequence(s);
+				Assert.True(next.Progress.Completed);
+			}
+		}
+
 		// A cinematic starts by itself once the task it needs is done, and completes without the end-round screen and
 		// without rewards.
 		[Fact]

@@ -117,7 +117,8 @@ namespace Alsanor.HiddenGame.Setup
 			typeof(ProcessNewTaskImmediateCommand), typeof(CheckEpisodeEndCommand), typeof(CheckEpisodeBonusTasksCompletedCommand),
 		};
 
-		// Each animation waits for the main menu to report it finished.
+		// Each animation waits for the main menu to report it finished. The journal offers the opened tasks and the
+		// input comes back with the last ones, so what a sequence loads over the main menu comes before them.
 		static readonly Type[] MainMenuAnimations =
 		{
 			typeof(StartMainMenuAnimationsSequenceCommand), typeof(ShowSceneProgressCommand), typeof(ShowSceneStatusChangeCommand),
@@ -432,8 +433,8 @@ namespace Alsanor.HiddenGame.Setup
 				.To<DestroyHOSceneBundleForLowRamDevicesCommand>()
 				.To<ProcessNewTaskImmediateCommand>()
 				.To<TriggerShowMainMenuCommand>()
-				.ToCommands(MainMenuAnimations)
 				.To<TryTriggerRatingFlowCommand>()
+				.ToCommands(MainMenuAnimations)
 				.ToCommands(MainMenuTutorials)
 				.InSequence();
 
@@ -469,8 +470,8 @@ namespace Alsanor.HiddenGame.Setup
 				.To<CompleteTaskCommand>()
 				.ToCommands(AfterTaskCompleted)
 				.To<TriggerShowMainMenuCommand>()
-				.ToCommands(MainMenuAnimations)
 				.To<TryTriggerRatingFlowCommand>()
+				.ToCommands(MainMenuAnimations)
 				.ToCommands(MainMenuTutorials)
 				.InSequence();
 
@@ -482,8 +483,8 @@ namespace Alsanor.HiddenGame.Setup
 				.To<CompleteTaskCommand>()
 				.ToCommands(AfterTaskCompleted)
 				.To<TriggerShowMainMenuCommand>()
-				.ToCommands(MainMenuAnimations)
 				.To<TryTriggerRatingFlowCommand>()
+				.ToCommands(MainMenuAnimations)
 				.ToCommands(MainMenuTutorials)
 				.InSequence();
 
@@ -523,8 +524,8 @@ namespace Alsanor.HiddenGame.Setup
 				.To<DestroyHOSceneBundleForLowRamDevicesCommand>()
 				.ToCommands(AfterTaskCompleted)
 				.To<TriggerShowMainMenuCommand>()
-				.ToCommands(MainMenuAnimations)
 				.To<TryTriggerRatingFlowCommand>()
+				.ToCommands(MainMenuAnimations)
 				.ToCommands(MainMenuTutorials)
 				.InSequence();
 		}
@@ -540,8 +541,8 @@ namespace Alsanor.HiddenGame.Setup
 				.To<DestroyHOSceneBundleForLowRamDevicesCommand>()
 				.ToCommands(AfterTaskCompleted)
 				.To<TriggerShowMainMenuCommand>()
-				.ToCommands(MainMenuAnimations)
 				.To<TryTriggerRatingFlowCommand>()
+				.ToCommands(MainMenuAnimations)
 				.ToCommands(MainMenuTutorials)
 				.InSequence();
 		}
@@ -559,8 +560,8 @@ namespace Alsanor.HiddenGame.Setup
 				.To<CompleteTaskCommand>()
 				.ToCommands(AfterTaskCompleted)
 				.To<TriggerShowMainMenuCommand>()
-				.ToCommands(MainMenuAnimations)
 				.To<TryTriggerRatingFlowCommand>()
+				.ToCommands(MainMenuAnimations)
 				.ToCommands(MainMenuTutorials)
 				.InSequence();
 		}
@@ -583,8 +584,8 @@ namespace Alsanor.HiddenGame.Setup
 				.To<CompleteTaskCommand>()
 				.ToCommands(AfterTaskCompleted)
 				.To<TriggerShowMainMenuCommand>()
-				.ToCommands(MainMenuAnimations)
 				.To<TryTriggerRatingFlowAfterPuzzleCommand>()
+				.ToCommands(MainMenuAnimations)
 				.ToCommands(MainMenuTutorials)
 				.InSequence();
 		}
