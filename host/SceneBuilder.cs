@@ -55,7 +55,8 @@ namespace HiddenHost
 			boot.SetActive(false);
 			services.transform.SetParent(boot.transform);
 			boot.AddComponent<EventSystem>();
-			boot.AddComponent<Canvas>();
+			// The popups and the loading screen of the boot scene are drawn over every scene.
+			boot.AddComponent<Canvas>().sortingOrder = 100;
 			boot.AddComponent<GraphicRaycaster>();
 			HiddenRootContextView root = boot.AddComponent<HiddenRootContextView>();
 			UnityEngine.Object.DestroyImmediate(GetField(root, "ServicesGO") as GameObject);

@@ -19,6 +19,7 @@ using Alsanor.InAppPurchase;
 using strange.extensions.context.impl;
 using strange.extensions.signal.impl;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.Java;
 using UnityEngine.UI;
 using Xunit;
@@ -150,6 +151,26 @@ namespace HiddenGame.Tests
 				Host("tap " + Shop + "CloseButton");
 				Gone("ItemShopScene");
 			}
+		}
+
+		// The open shop covers the map: a tap on a scene's button beneath it is refused and the scene's info stays
+		// closed; once the shop is closed the same tap opens it.
+		[Fact]
+		public void TheOpenShopTakesTapsMeantForTheMapBeneath()
+		{
+			const string Scene1 = "MainMenuScene/MainMenu/Map/MainMenuView/EpisodeMap/Scene1/Button";
+			Button investigate = Find("MainMenuScene/MainMenu/SceneInfoView/Panel/buttonInvestigate").GetComponent<Button>();
+			Host("tap MainMenuScene/MainMenu/BottomBarView/ShopButton");
+			Shows(FirstCard + "BuyButton");
+			HiddenHost.Program.Execute("tap " + Scene1, TextWriter.Null);
+			Assert.Equal("covered by ItemShopScene/ItemShopView", UIInput.LastRefusal);
+			Settle();
+			Assert.False(investigate.enabled);
+			Host("tap " + Shop + "CloseButton");
+			Gone("ItemShopScene");
+			Host("tap " + Scene1);
+			Assert.True(World.Until(() => investigate.enabled), "the scene's info did not open");
+			Host("tap MainMenuScene/MainMenu/SceneInfoView/Panel/buttonCloseSceneInfo");
 		}
 
 		// A coin price may take the last coin; energy bought goes past the maximum; an energy bar extension raises
@@ -320,6 +341,9 @@ namespace HiddenGame.Tests
 			const string Popup = "DailyRewardsPopupScene/DailyRewardsPopupView/";
 			DailyReward day2 = World.Get<DailyRewardsConfigManager>().GetDailyReward(2);
 			Assert.Equal(PlayerItem.HintToken, day2.item);
+			// Coming back checks the reward only once the main menu's animations, which end with the journal, were shown.
+			Shows("MainMenuScene/MainMenu/JournalView/Tasks/0");
+			Settle();
 			Player.NumTotalSessions = Math.Max(3, Player.NumTotalSessions);
 			Player.DailyRewardLastClaimedDay = 1;
 			Player.DailyRewardsLastClaimDate = DateTime.Today.AddDays(-1);

@@ -19,13 +19,21 @@ namespace UnityEngine
 	{
 		private bool _driving;
 		private float _scaleFactor = 1f;
+		private int _sortingOrder;
 
 		public RenderMode renderMode { get; set; }
 		public Camera worldCamera { get; set; }
 		public float planeDistance { get; set; } = 100f;
 		public bool overrideSorting { get; set; }
 		public bool pixelPerfect { get; set; }
-		public int sortingOrder { get; set; }
+
+		// A nested canvas that does not override sorting is drawn with its root canvas, at the root's order.
+		public int sortingOrder
+		{
+			get { return overrideSorting || isRootCanvas ? _sortingOrder : rootCanvas.sortingOrder; }
+			set { _sortingOrder = value; }
+		}
+
 		public int sortingLayerID { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
 		public float referencePixelsPerUnit { get; set; } = 100f;
@@ -72,9 +80,10 @@ namespace UnityEngine
 			get { return new Rect(0f, 0f, Screen.width, Screen.height); }
 		}
 
+		// Canvases of one sorting order are drawn in hierarchy order, the later on top.
 		public int renderOrder
 		{
-			get { return sortingOrder; }
+			get { return transform.root.GetSiblingIndex(); }
 		}
 
 		internal bool IsScreenSpace

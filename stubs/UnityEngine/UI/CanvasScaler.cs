@@ -145,7 +145,8 @@ namespace UnityEngine.UI
 			}
 		}
 
-		// Graphics of this canvas (not of nested canvases) under the point, topmost first.
+		// Graphics of this canvas (not of nested canvases) under the point, topmost first; depth is the drawing order
+		// in the root canvas, nested canvases included.
 		public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
 		{
 			Canvas c = canvas;
@@ -159,13 +160,13 @@ namespace UnityEngine.UI
 			Vector3 forward = cam != null ? cam.transform.rotation * Vector3.forward : Vector3.forward;
 			List<KeyValuePair<Graphic, int>> hits = new List<KeyValuePair<Graphic, int>>();
 			int depth = 0;
-			foreach (Graphic g in c.GetComponentsInChildren<Graphic>())
+			foreach (Graphic g in c.rootCanvas.GetComponentsInChildren<Graphic>())
 			{
+				int d = depth++;
 				if (g.canvas != c)
 				{
 					continue;
 				}
-				int d = depth++;
 				if (!g.raycastTarget || g.canvasRenderer.cull || g.rectTransform == null)
 				{
 					continue;

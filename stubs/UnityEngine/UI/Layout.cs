@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI layout: LayoutElement, HorizontalLayoutGroup, LayoutUtility
+// Stand-in for Unity's UnityEngine.UI layout: LayoutElement, HorizontalLayoutGroup, VerticalLayoutGroup, LayoutUtility
 // (not Unity's code). Groups lay out their children every LateUpdate, as Unity's canvas update does before a frame is drawn.
 using System;
 using System.Collections.Generic;
@@ -383,6 +383,30 @@ namespace UnityEngine.UI
 		public override void SetLayoutVertical()
 		{
 			SetChildrenAlongAxis(1, false);
+		}
+	}
+
+	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+	{
+		public override void CalculateLayoutInputHorizontal()
+		{
+			base.CalculateLayoutInputHorizontal();
+			CalcAlongAxis(0, true);
+		}
+
+		public override void CalculateLayoutInputVertical()
+		{
+			CalcAlongAxis(1, true);
+		}
+
+		public override void SetLayoutHorizontal()
+		{
+			SetChildrenAlongAxis(0, true);
+		}
+
+		public override void SetLayoutVertical()
+		{
+			SetChildrenAlongAxis(1, true);
 		}
 	}
 }

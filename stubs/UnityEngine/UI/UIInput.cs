@@ -1,8 +1,9 @@
 // Host hooks for UI input (stand-in machinery, not Unity's code): deliver a click, hold or drag to a named
 // object as Unity's EventSystem would once its raycast had found that object. Each call refuses (returns false,
 // reason in LastRefusal) when Unity would not have delivered anything: no enabled EventSystem, the object inactive,
-// a disabled Canvas or GraphicRaycaster over it, a CanvasGroup that does not block raycasts, no pointer handler,
-// or a Selectable handler that is not interactable.
+// a disabled Canvas or GraphicRaycaster over it, a CanvasGroup that does not block raycasts, something else on top
+// at its point (the event system's sorted raycast does not find the object or a child of it first), no pointer
+// handler, or a Selectable handler that is not interactable.
 using System.Collections.Generic;
 using UnityEngine.UI;
 
@@ -59,6 +60,18 @@ namespace UnityEngine.EventSystems
 				}
 				if (reason == null)
 				{
+					GameObject top = EventSystem.current.FirstRaycast(ScreenPositionOf(go)).gameObject;
+					if (top == null)
+					{
+						reason = "nothing at its point takes raycasts";
+					}
+					else if (!top.transform.IsChildOf(go.transform))
+					{
+						reason = "covered by " + PathOf(top.transform);
+					}
+				}
+				if (reason == null)
+				{
 					GameObject handler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go)
 						?? ExecuteEvents.GetEventHandler<IPointerDownHandler>(go)
 						?? ExecuteEvents.GetEventHandler<IPointerUpHandler>(go)
@@ -82,6 +95,11 @@ namespace UnityEngine.EventSystems
 			}
 			LastRefusal = reason;
 			return reason == null;
+		}
+
+		private static string PathOf(Transform t)
+		{
+			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 		}
 
 		// A UI object: a RectTransform under a Canvas.
