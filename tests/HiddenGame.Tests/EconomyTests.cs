@@ -443,6 +443,7 @@ namespace HiddenGame.Tests
 		{
 			Player.Cheated = false;
 			Player.MaxEnergyModDate = ServerNow + 500;
+			Player.DailyRewardsLastClaimDate = DateTime.Today; // no reward popup on resume
 			AwakeFromBackground();
 			Assert.False(Player.Cheated);
 
@@ -572,6 +573,7 @@ namespace HiddenGame.Tests
 		{
 			int energy = Player.Energy;
 			Player.NumTotalSessions = Math.Max(3, Player.NumTotalSessions);
+			Player.DailyRewardsLastClaimDate = DateTime.Today; // no reward popup on resume
 			World.Get<ModifyPlayerEnergySignal>().Dispatch(10 - energy);
 			try
 			{
