@@ -1,7 +1,9 @@
 // The start: does what the Unity player and the boot scene do, then runs frames and reads a person's input,
 // one command a line, from standard input or from a file named on the command line:
-//   wait SECONDS | tap PATH | drag PATH X Y | hold PATH SECONDS | back | tree [PATH] | quit
-// Options: --data DIR (persistent data path; default .persistent under the project root).
+//   wait SECONDS | tap PATH | drag PATH X Y | hold PATH SECONDS | back | pause | resume | type TEXT | lowmemory |
+//   trim LEVEL | network wifi|mobile|none | notifications | tree [PATH] | quit
+// Options: --data DIR (persistent data path; default .persistent under the project root); --low-ram (the device
+// reports low RAM).
 // With the server stand-in: host/start.sh (starts stubs/Server, runs this host against it, stops the server).
 using System;
 using System.Collections.Generic;
@@ -11,6 +13,7 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Java;
 using UnityEngine.UI;
 
 namespace HiddenHost
@@ -26,6 +29,10 @@ namespace HiddenHost
 				if (args[i] == "--data" && i + 1 < args.Length)
 				{
 					dataPath = args[++i];
+				}
+				else if (args[i] == "--low-ram")
+				{
+					LowMemoryWarningService.LowRamDevice = 1;
 				}
 				else
 				{
@@ -94,6 +101,28 @@ namespace HiddenHost
 						}
 						TouchScreenKeyboard.Current.Submit(line.Trim().Substring(4).Trim());
 						PlayerLoop.Run(0.5f);
+						break;
+					case "lowmemory":
+						// The system's low-memory call, and its trim-memory call with a level.
+						LowMemoryWarningService.SendLowMemory();
+						PlayerLoop.Run(0.5f);
+						break;
+					case "trim":
+						LowMemoryWarningService.SendTrimMemory(int.Parse(parts[1], CultureInfo.InvariantCulture));
+						PlayerLoop.Run(0.5f);
+						break;
+					case "network":
+						// The device's connection: wifi, mobile data or none.
+						Application.internetReachability = parts[1] == "wifi" ? NetworkReachability.ReachableViaLocalAreaNetwork
+							: parts[1] == "mobile" ? NetworkReachability.ReachableViaCarrierDataNetwork
+							: parts[1] == "none" ? NetworkReachability.NotReachable : throw new ArgumentException("network wifi|mobile|none");
+						break;
+					case "notifications":
+						// The local notifications scheduled on the device, with the time each would show.
+						foreach (EtceteraAndroid.Notification n in EtceteraAndroid.ScheduledNotifications)
+						{
+							output.WriteLine(n.requestCode + " \"" + n.title + "\" \"" + n.subtitle + "\" at " + n.fireTimeUtc.ToString("u") + " (in " + (n.fireTimeUtc - DateTime.UtcNow).ToString(@"d\.hh\:mm\:ss") + ")");
+						}
 						break;
 					case "back":
 						Input.PressKey(KeyCode.Escape);
@@ -166,18 +195,14 @@ namespace HiddenHost
 			{
 				if (!UIInput.Click(go))
 				{
-					// A touch on a picture that takes no clicks still reaches the game as a touch of the screen.
-					bool screen = UIInput.LastRefusal.StartsWith("no") && UIInput.LastRefusal.Contains("handler");
-					Console.WriteLine("not delivered: " + UIInput.LastRefusal + (screen ? " (a touch of the screen)" : ""));
-					if (screen)
-					{
-						Input.Tap(ScreenPoint(go));
-					}
+					// A touch the UI there does not take still reaches the game as a touch of the screen, as on a device.
+					Console.WriteLine("not delivered: " + UIInput.LastRefusal + " (a touch of the screen)");
+					Input.Tap(UIInput.ScreenPositionOf(go));
 				}
 			}
 			else
 			{
-				Input.Tap(ScreenPoint(go));
+				Input.Tap(UIInput.ScreenPositionOf(go));
 			}
 		}
 
@@ -192,7 +217,7 @@ namespace HiddenHost
 			}
 			else
 			{
-				Input.Press(ScreenPoint(go));
+				Input.Press(UIInput.ScreenPositionOf(go));
 				PlayerLoop.Run(0.2f);
 				Input.Move(to);
 				PlayerLoop.Run(0.2f);
@@ -211,16 +236,10 @@ namespace HiddenHost
 			}
 			else
 			{
-				Input.Press(ScreenPoint(go));
+				Input.Press(UIInput.ScreenPositionOf(go));
 				PlayerLoop.Run(seconds);
 				Input.Release();
 			}
-		}
-
-		static Vector2 ScreenPoint(GameObject go)
-		{
-			Camera camera = Camera.main;
-			return camera != null ? (Vector2)camera.WorldToScreenPoint(go.transform.position) : (Vector2)go.transform.position;
 		}
 
 		// The screen: the active hierarchy, with each Text's text and each Toggle's state.

@@ -2,8 +2,9 @@
 # The start with the server stand-in: starts stubs/Server in the background, waits for its ready line, runs the host
 # against it (HIDDEN_SERVER; HIDDEN_CONFIG_PUBLIC_KEY, the key its configs are signed with) with the input given
 # (a file, or standard input), then stops the server by its PID.
-# Usage: host/start.sh [--data DIR] [--server-data DIR] [--port N] [--no-build] [INPUT_FILE]
+# Usage: host/start.sh [--data DIR] [--server-data DIR] [--port N] [--no-build] [--low-ram] [INPUT_FILE]
 #   --data DIR         the game's persistent data path (default .persistent under the project root)
+#   --low-ram          passed to the host: the device reports low RAM
 #   --server-data DIR  what the server keeps: accounts, buckets, received tracking (default .server-data)
 #   --port N           the server's port (default 5080; 0 picks a free one)
 # The server's request log is left in <server-data>/server.log.
@@ -15,6 +16,7 @@ data="$root/.persistent"
 server_data="$root/.server-data"
 port=5080
 build=1
+low_ram=""
 input=""
 while [ $# -gt 0 ]; do
 	case "$1" in
@@ -22,6 +24,7 @@ while [ $# -gt 0 ]; do
 		--server-data) server_data="$2"; shift 2 ;;
 		--port) port="$2"; shift 2 ;;
 		--no-build) build=0; shift ;;
+		--low-ram) low_ram="--low-ram"; shift ;;
 		*) input="$1"; shift ;;
 	esac
 done
@@ -71,8 +74,8 @@ export HIDDEN_CONFIG_PUBLIC_KEY="$(curl -sf "$url/_admin/config-public-key")"
 
 status=0
 if [ -n "$input" ]; then
-	HIDDEN_SERVER="$url" dotnet run --project "$root/host" --no-build -- --data "$data" "$input" || status=$?
+	HIDDEN_SERVER="$url" dotnet run --project "$root/host" --no-build -- --data "$data" $low_ram "$input" || status=$?
 else
-	HIDDEN_SERVER="$url" dotnet run --project "$root/host" --no-build -- --data "$data" || status=$?
+	HIDDEN_SERVER="$url" dotnet run --project "$root/host" --no-build -- --data "$data" $low_ram || status=$?
 fi
 exit "$status"
