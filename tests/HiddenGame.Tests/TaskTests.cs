@@ -406,6 +406,11 @@ namespace HiddenGame.Tests
 						{
 							HiddenHost.Program.Execute("tap " + PathOf(item), TextWriter.Null);
 						}
+						// The found clue's popup waits for a touch of the screen.
+						if (Find("HOScene/HUD/HOHudView/ClueFoundView/Frame") != null)
+						{
+							HiddenHost.Program.Execute("tap HOScene/HUD/HOHudView/ClueFoundView/Frame/Continue", TextWriter.Null);
+						}
 					}
 					return find.Progress.Completed;
 				}, 60), "the round was not won");
