@@ -3,7 +3,7 @@
 //   wait SECONDS | tap PATH | drag PATH X Y | hold PATH SECONDS | back | pause | resume | type TEXT | lowmemory |
 //   trim LEVEL | network wifi|mobile|none | notifications | tree [PATH] | quit
 // Options: --data DIR (persistent data path; default .persistent under the project root); --low-ram (the device
-// reports low RAM).
+// reports low RAM); --network wifi|mobile|none (the device's connection from the first frame).
 // With the server stand-in: host/start.sh (starts stubs/Server, runs this host against it, stops the server).
 using System;
 using System.Collections.Generic;
@@ -33,6 +33,10 @@ namespace HiddenHost
 				else if (args[i] == "--low-ram")
 				{
 					LowMemoryWarningService.LowRamDevice = 1;
+				}
+				else if (args[i] == "--network" && i + 1 < args.Length)
+				{
+					Application.internetReachability = Reachability(args[++i]);
 				}
 				else
 				{
@@ -113,9 +117,7 @@ namespace HiddenHost
 						break;
 					case "network":
 						// The device's connection: wifi, mobile data or none.
-						Application.internetReachability = parts[1] == "wifi" ? NetworkReachability.ReachableViaLocalAreaNetwork
-							: parts[1] == "mobile" ? NetworkReachability.ReachableViaCarrierDataNetwork
-							: parts[1] == "none" ? NetworkReachability.NotReachable : throw new ArgumentException("network wifi|mobile|none");
+						Application.internetReachability = Reachability(parts[1]);
 						break;
 					case "notifications":
 						// The local notifications scheduled on the device, with the time each would show.
@@ -150,6 +152,13 @@ namespace HiddenHost
 				output.WriteLine(e.Message);
 			}
 			return true;
+		}
+
+		static NetworkReachability Reachability(string name)
+		{
+			return name == "wifi" ? NetworkReachability.ReachableViaLocalAreaNetwork
+				: name == "mobile" ? NetworkReachability.ReachableViaCarrierDataNetwork
+				: name == "none" ? NetworkReachability.NotReachable : throw new ArgumentException("network wifi|mobile|none");
 		}
 
 		static float Number(string[] parts, int index)

@@ -2,9 +2,10 @@
 # The start with the server stand-in: starts stubs/Server in the background, waits for its ready line, runs the host
 # against it (HIDDEN_SERVER; HIDDEN_CONFIG_PUBLIC_KEY, the key its configs are signed with) with the input given
 # (a file, or standard input), then stops the server by its PID.
-# Usage: host/start.sh [--data DIR] [--server-data DIR] [--port N] [--no-build] [--low-ram] [INPUT_FILE]
+# Usage: host/start.sh [--data DIR] [--server-data DIR] [--port N] [--no-build] [--low-ram] [--network wifi|mobile|none] [INPUT_FILE]
 #   --data DIR         the game's persistent data path (default .persistent under the project root)
 #   --low-ram          passed to the host: the device reports low RAM
+#   --network NAME     passed to the host: the device's connection from its first frame (wifi, mobile or none)
 #   --server-data DIR  what the server keeps: accounts, buckets, received tracking (default .server-data)
 #   --port N           the server's port (default 5080; 0 picks a free one)
 # The server's request log is left in <server-data>/server.log.
@@ -17,6 +18,7 @@ server_data="$root/.server-data"
 port=5080
 build=1
 low_ram=""
+network=""
 input=""
 while [ $# -gt 0 ]; do
 	case "$1" in
@@ -25,6 +27,7 @@ while [ $# -gt 0 ]; do
 		--port) port="$2"; shift 2 ;;
 		--no-build) build=0; shift ;;
 		--low-ram) low_ram="--low-ram"; shift ;;
+		--network) network="--network $2"; shift 2 ;;
 		*) input="$1"; shift ;;
 	esac
 done
@@ -74,8 +77,8 @@ export HIDDEN_CONFIG_PUBLIC_KEY="$(curl -sf "$url/_admin/config-public-key")"
 
 status=0
 if [ -n "$input" ]; then
-	HIDDEN_SERVER="$url" dotnet run --project "$root/host" --no-build -- --data "$data" $low_ram "$input" || status=$?
+	HIDDEN_SERVER="$url" dotnet run --project "$root/host" --no-build -- --data "$data" $low_ram $network "$input" || status=$?
 else
-	HIDDEN_SERVER="$url" dotnet run --project "$root/host" --no-build -- --data "$data" $low_ram || status=$?
+	HIDDEN_SERVER="$url" dotnet run --project "$root/host" --no-build -- --data "$data" $low_ram $network || status=$?
 fi
 exit "$status"
