@@ -121,6 +121,8 @@ public static class UiExtensions
 			var image = imageObject.AddComponent<Image>();
 			image.sprite = layerSprite.Sprite;
 			image.rectTransform.sizeDelta = new Vector2(layer.Width, layer.Height);
+			// The layout's origins count from the scene's lower left corner, which is the container's.
+			image.rectTransform.anchorMin = image.rectTransform.anchorMax = Vector2.zero;
 			image.rectTransform.anchoredPosition = layer.Origin;
 		}
 

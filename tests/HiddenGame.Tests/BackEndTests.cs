@@ -404,7 +404,7 @@ namespace HiddenGame.Tests
 			{
 				World.Get<LoadEpisodeSignal>().Dispatch(episode);
 				Assert.True(World.Until(() => player.CurrentEpisode.Id == episode && ui.AllMainViewsStarted
-					&& Screen("MainMenuScene/MainMenu/JournalView").Contains("Search the chapel"), 60), "the second episode did not load");
+					&& Screen("MainMenuScene/MainMenu/Map/MainMenuView/JournalView").Contains("Search the chapel"), 60), "the second episode did not load");
 			}
 			finally
 			{

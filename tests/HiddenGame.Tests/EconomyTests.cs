@@ -44,7 +44,9 @@ namespace HiddenGame.Tests
 		static void MainMenu()
 		{
 			World.Boot();
-			Assert.True(World.Until(() => World.Get<UIFlowModel>().AllMainViewsStarted), "the main menu did not start");
+			// The main menu takes taps once its animations are over.
+			Assert.True(World.Until(() => World.Get<UIFlowModel>().AllMainViewsStarted
+				&& Find("MainMenuScene/MainMenu/Map/MainMenuView").GetComponent<GraphicRaycaster>().enabled), "the main menu did not start");
 		}
 
 		static Player Player
@@ -123,7 +125,7 @@ namespace HiddenGame.Tests
 			Player.Cash = entry.price + 2;
 			int hints = Player.RegularHintCharge;
 
-			Host("tap MainMenuScene/MainMenu/BottomBarView/ShopButton");
+			Host("tap MainMenuScene/MainMenu/Map/MainMenuView/BottomBarView/ShopButton");
 			Shows(FirstCard + "BuyButton");
 			try
 			{
@@ -154,13 +156,14 @@ namespace HiddenGame.Tests
 		}
 
 		// The open shop covers the map: a tap on a scene's button beneath it is refused and the scene's info stays
-		// closed; once the shop is closed the same tap opens it.
+		// closed; once the shop is closed the same tap opens it, and once the info is closed (it moves out) it opens
+		// it again.
 		[Fact]
 		public void TheOpenShopTakesTapsMeantForTheMapBeneath()
 		{
 			const string Scene1 = "MainMenuScene/MainMenu/Map/MainMenuView/EpisodeMap/Scene1/Button";
-			Button investigate = Find("MainMenuScene/MainMenu/SceneInfoView/Panel/buttonInvestigate").GetComponent<Button>();
-			Host("tap MainMenuScene/MainMenu/BottomBarView/ShopButton");
+			Button investigate = Find("MainMenuScene/MainMenu/Map/MainMenuView/SceneInfoView/Panel/buttonInvestigate").GetComponent<Button>();
+			Host("tap MainMenuScene/MainMenu/Map/MainMenuView/BottomBarView/ShopButton");
 			Shows(FirstCard + "BuyButton");
 			HiddenHost.Program.Execute("tap " + Scene1, TextWriter.Null);
 			Assert.Equal("covered by ItemShopScene/ItemShopView", UIInput.LastRefusal);
@@ -170,7 +173,42 @@ namespace HiddenGame.Tests
 			Gone("ItemShopScene");
 			Host("tap " + Scene1);
 			Assert.True(World.Until(() => investigate.enabled), "the scene's info did not open");
-			Host("tap MainMenuScene/MainMenu/SceneInfoView/Panel/buttonCloseSceneInfo");
+			Host("tap MainMenuScene/MainMenu/Map/MainMenuView/SceneInfoView/Panel/buttonCloseSceneInfo");
+			Settle();
+			Host("tap " + Scene1);
+			Assert.True(World.Until(() => investigate.enabled), "the scene's info did not open again");
+			Host("tap MainMenuScene/MainMenu/Map/MainMenuView/SceneInfoView/Panel/buttonCloseSceneInfo");
+		}
+
+		// What lies over the main menu takes a tap meant for its journal: the loading panel, a popup of the boot scene,
+		// and the main menu's own canvas, whose input is off while its animations run.
+		[Fact]
+		public void LoadingPanelPopupsAndMenuAnimationsTakeTapsMeantForTheJournal()
+		{
+			const string Task = "MainMenuScene/MainMenu/Map/MainMenuView/JournalView/Tasks/0/Button";
+			World.Get<ShowLoadingMenuSignal>().Dispatch(LoadingState.FadeToLoadingMenu);
+			HiddenHost.Program.Execute("tap " + Task, TextWriter.Null);
+			Assert.Equal("covered by HiddenRoot/LoadingMenuView/Panel", UIInput.LastRefusal);
+			World.Get<ShowLoadingMenuSignal>().Dispatch(LoadingState.End);
+			Gone("HiddenRoot/LoadingMenuView/Panel");
+
+			World.Get<ShowDiskErrorPopUpSignal>().Dispatch(new IOException("Disk full"));
+			Shows(Popups + "GenericPopup/Panel/Body");
+			HiddenHost.Program.Execute("tap " + Task, TextWriter.Null);
+			Assert.Equal("covered by HiddenRoot/Popups/GenericPopup", UIInput.LastRefusal);
+			World.Get<ShowGenericPopupSignal>().Dispatch(false, Alsanor.HiddenGame.Views.Common.PopupConfig.DiskIOError);
+			Gone(Popups + "GenericPopup");
+
+			World.Get<DisableInputSignal>().Dispatch(true);
+			try
+			{
+				HiddenHost.Program.Execute("tap " + Task, TextWriter.Null);
+				Assert.Equal("GraphicRaycaster on MainMenuView is disabled", UIInput.LastRefusal);
+			}
+			finally
+			{
+				World.Get<DisableInputSignal>().Dispatch(false);
+			}
 		}
 
 		// A coin price may take the last coin; energy bought goes past the maximum; an energy bar extension raises
@@ -219,7 +257,7 @@ namespace HiddenGame.Tests
 			Assert.IsType<GooglePlayStore>(Store.GetStore());
 			ShopEntry entry = World.Get<IPaymentService>().GetValidPurchases()[0];
 			int cash = Player.Cash;
-			Host("tap MainMenuScene/MainMenu/TopStatusBarView/CashButton");
+			Host("tap MainMenuScene/MainMenu/Map/MainMenuView/TopStatusBarView/CashButton");
 			Shows(FirstCard + "BuyButton");
 			try
 			{
@@ -342,7 +380,7 @@ namespace HiddenGame.Tests
 			DailyReward day2 = World.Get<DailyRewardsConfigManager>().GetDailyReward(2);
 			Assert.Equal(PlayerItem.HintToken, day2.item);
 			// Coming back checks the reward only once the main menu's animations, which end with the journal, were shown.
-			Shows("MainMenuScene/MainMenu/JournalView/Tasks/0");
+			Shows("MainMenuScene/MainMenu/Map/MainMenuView/JournalView/Tasks/0");
 			Settle();
 			Player.NumTotalSessions = Math.Max(3, Player.NumTotalSessions);
 			Player.DailyRewardLastClaimedDay = 1;
@@ -665,7 +703,7 @@ namespace HiddenGame.Tests
 		{
 			GameSettings settings = World.Get<GameSettings>();
 			bool downloads = settings.AllowMobileDownloads;
-			Host("tap MainMenuScene/MainMenu/TopStatusBarView/OptionsButton");
+			Host("tap MainMenuScene/MainMenu/Map/MainMenuView/TopStatusBarView/OptionsButton");
 			Shows(Settings + "Music");
 			Host("tap " + Settings + "Music");
 			Host("tap " + Settings + "SoundEffects");
@@ -692,18 +730,18 @@ namespace HiddenGame.Tests
 			try
 			{
 				Assert.Equal(AlsanorSystemLanguage.German, settings.Language);
-				Assert.True(World.Until(() => Text("MainMenuScene/MainMenu/JournalView/Tasks/0/Title") == Localization.GetText(Player.CurrentEpisode.OpenTasks.First().NameKey, true)));
+				Assert.True(World.Until(() => Text("MainMenuScene/MainMenu/Map/MainMenuView/JournalView/Tasks/0/Title") == Localization.GetText(Player.CurrentEpisode.OpenTasks.First().NameKey, true)));
 			}
 			finally
 			{
 				MainMenu();
-				Host("tap MainMenuScene/MainMenu/TopStatusBarView/OptionsButton");
+				Host("tap MainMenuScene/MainMenu/Map/MainMenuView/TopStatusBarView/OptionsButton");
 				Shows(Settings + "LanguageSelectorView/Button");
 				Host("tap " + Settings + "LanguageSelectorView/Button");
 				Host("tap " + Settings + "LanguageSelectorView/List/Content/en");
 				MainMenu();
 			}
-			Assert.Equal(Localization.GetText(Player.CurrentEpisode.OpenTasks.First().NameKey, true), Text("MainMenuScene/MainMenu/JournalView/Tasks/0/Title"));
+			Assert.Equal(Localization.GetText(Player.CurrentEpisode.OpenTasks.First().NameKey, true), Text("MainMenuScene/MainMenu/Map/MainMenuView/JournalView/Tasks/0/Title"));
 			Assert.Equal(AlsanorSystemLanguage.English, settings.Language);
 		}
 	}

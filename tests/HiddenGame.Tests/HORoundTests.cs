@@ -88,7 +88,7 @@ namespace HiddenGame.Tests
 			// map takes taps once its animations after the last round are over, so a person taps again until it does.
 			public HOGameModel Start()
 			{
-				const string title = "MainMenuScene/MainMenu/SceneInfoView/Panel/Title";
+				const string title = "MainMenuScene/MainMenu/Map/MainMenuView/SceneInfoView/Panel/Title";
 				Shows(Map);
 				for (int i = 0; i < 30 && Text(title) != "Manor Garden"; i++)
 				{
@@ -96,7 +96,7 @@ namespace HiddenGame.Tests
 					World.Until(() => Text(title) == "Manor Garden", 1);
 				}
 				Shows(title, "Manor Garden");
-				Host("tap MainMenuScene/MainMenu/SceneInfoView/Panel/buttonInvestigate");
+				Host("tap MainMenuScene/MainMenu/Map/MainMenuView/SceneInfoView/Panel/buttonInvestigate");
 				Shows(Hud + "Slot3/Label");
 				Assert.True(World.Until(() => Round != null && Round.Scene == Scene1), "the round did not start");
 				return Round;

@@ -21,7 +21,7 @@ namespace HiddenGame.Tests
 {
 	public class StorySceneTests
 	{
-		const string Journal = "MainMenuScene/MainMenu/JournalView/Tasks/0/";
+		const string Journal = "MainMenuScene/MainMenu/Map/MainMenuView/JournalView/Tasks/0/";
 		const string Dialogue = "DialogueScene/DialogueSceneView/";
 		const string Gate = "EpisodeGateScene/EpisodeGateSceneView/";
 		const string Thoughts = "GatherYourThoughtsScene/GatherYourThoughtsView/";
@@ -277,7 +277,7 @@ namespace HiddenGame.Tests
 			using (new Story(Player.CurrentEpisode.Tasks.Select(t => t.Id).ToArray()))
 			{
 				Player.CurrentEpisode.Progress.DateFinished = World.Get<ITimeService>().CurrentTime;
-				Tap("MainMenuScene/MainMenu/TopStatusBarView/GlobalMapButton");
+				Tap("MainMenuScene/MainMenu/Map/MainMenuView/TopStatusBarView/GlobalMapButton");
 				Shows(Map + "Episode1/Button/Title", "Episode 1");
 				Shows(Map + "Episode1/Button/InProgress/Badges", "3 / 24");
 				Shows(Map + "Episode2/Button/EpisodeGate/Timer/Days/Value", "02");

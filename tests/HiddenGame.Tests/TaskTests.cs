@@ -659,7 +659,7 @@ namespace HiddenGame.Tests
 		[Fact]
 		public void TimerTutorialsPointAtTheJournalTaskInTurn()
 		{
-			const string Hint = "MainMenuScene/MainMenu/TutorialJournal/Hint";
+			const string Hint = "MainMenuScene/MainMenu/Map/MainMenuView/TutorialJournal/Hint";
 			using (FreshEpisode s = new FreshEpisode())
 			{
 				TimerClueTask timer = (TimerClueTask)s.Open("analyse_knife");
