@@ -181,7 +181,8 @@ namespace HiddenGame.Tests
 		}
 
 		// What lies over the main menu takes a tap meant for its journal: the loading panel, a popup of the boot scene,
-		// and the main menu's own canvas, whose input is off while its animations run.
+		// and the main menu's own canvas, whose input is off while its animations run. A popup shown during a loading
+		// lies over the loading panel and takes the player's answer.
 		[Fact]
 		public void LoadingPanelPopupsAndMenuAnimationsTakeTapsMeantForTheJournal()
 		{
@@ -189,15 +190,17 @@ namespace HiddenGame.Tests
 			World.Get<ShowLoadingMenuSignal>().Dispatch(LoadingState.FadeToLoadingMenu);
 			HiddenHost.Program.Execute("tap " + Task, TextWriter.Null);
 			Assert.Equal("covered by HiddenRoot/LoadingMenuView/Panel", UIInput.LastRefusal);
-			World.Get<ShowLoadingMenuSignal>().Dispatch(LoadingState.End);
-			Gone("HiddenRoot/LoadingMenuView/Panel");
 
-			World.Get<ShowDiskErrorPopUpSignal>().Dispatch(new IOException("Disk full"));
-			Shows(Popups + "GenericPopup/Panel/Body");
+			World.Get<ShowStorageErrorPopupSignal>().Dispatch(new IOException("read failed"), () => { });
+			Shows(Popups + "GenericPopup/Panel/Button1");
 			HiddenHost.Program.Execute("tap " + Task, TextWriter.Null);
 			Assert.Equal("covered by HiddenRoot/Popups/GenericPopup", UIInput.LastRefusal);
-			World.Get<ShowGenericPopupSignal>().Dispatch(false, Alsanor.HiddenGame.Views.Common.PopupConfig.DiskIOError);
+			Host("tap " + Popups + "GenericPopup/Panel/Button1");
+			Assert.True(World.Until(() => Text(Popups + "GenericPopup/Panel/Title") == "RESET ALL PROGRESS?"), "the popup took no answer");
+			World.Get<ShowGenericPopupSignal>().Dispatch(false, Alsanor.HiddenGame.Views.Common.PopupConfig.StorageError);
 			Gone(Popups + "GenericPopup");
+			World.Get<ShowLoadingMenuSignal>().Dispatch(LoadingState.End);
+			Gone("HiddenRoot/LoadingMenuView/Panel");
 
 			World.Get<DisableInputSignal>().Dispatch(true);
 			try
