@@ -94,11 +94,12 @@ namespace Alsanor.HiddenGame.Android
 		}
 
 		private static void StopTimer() {
-			// Without a tick service the timer is left running. SetTickServiceAndErrorSignal can
-			// then attach the listener later.
-			if (tickService != null && timePassed != -1) {
+			// Without a tick service no listener is attached yet, so only the count is reset.
+			if (timePassed != -1) {
 				errorLoggedForPeriod = false;
-                tickService.SecondsUpdateSignal.RemoveListener (HandleSecondsUpdate);
+                if (tickService != null) {
+                    tickService.SecondsUpdateSignal.RemoveListener (HandleSecondsUpdate);
+                }
                 AddBreadcrumb(string.Format("[{0}] ProgressSpinner stopped{1} after {2:0.00} seconds.",
                                             Time.Now ().ToLongTimeString(), isVisible && !allSuppressors.IsNullOrEmptyCollection() ? " (supressed by " + AlsanorDebug.EnumerableToString(allSuppressors) + ")" : string.Empty, 
                                             timePassed));
