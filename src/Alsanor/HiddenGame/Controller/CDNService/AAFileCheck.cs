@@ -55,15 +55,15 @@ namespace Alsanor.HiddenGame.Controller.CDNService
         }
 
         /// <summary>
-        /// Unlike download, missing progress or a shared set means delete, while an unmatched path
-        /// means keep.
+        /// As with download, missing progress, a shared set or an unmatched path means the file
+        /// is kept.
         /// </summary>
         public static bool ShouldDeleteFile(string file, EpisodeProgress episodeProgress, bool startedNextEpisode)
         {
             if (episodeProgress == null || episodeProgress.Id == "aa_bundled" ||
                 episodeProgress.Id == "aa_general")
             {
-                return true;
+                return false;
             }
 
             string assetDir;
