@@ -44,7 +44,7 @@ namespace Alsanor.HiddenGame.Controller.CDNService
 		{
 			// Bundled episodes ship with the app, so nothing is fetched for them and the command
 			// finishes at once.
-			get { return !GameConstants.IsBundledEpisode(Player.CurrentEpisodeId); }
+			get { return !GameConstants.IsBundledEpisode(EpisodeId); }
 		}
 
 		protected override PopupConfig popup {
