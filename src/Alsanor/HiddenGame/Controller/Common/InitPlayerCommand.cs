@@ -136,7 +136,7 @@ namespace Alsanor.HiddenGame.Controller.Common
                 var ep = StorageService.Load<EpisodeProgress>("EpisodeProgress_" + epId, false);
                 if (ep == null || !globalProgress.ContainsKey(epId))
                 {
-                    return;
+                    continue;
                 }
 
                 ep.PlayableScenes = globalProgress[epId].PlayableScenes;
