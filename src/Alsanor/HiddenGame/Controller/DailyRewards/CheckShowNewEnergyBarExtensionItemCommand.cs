@@ -98,7 +98,7 @@ namespace Alsanor.HiddenGame.Controller.DailyRewards
         {
             // On a miss, the store is reinitialised and the lookup is tried once more when
             // products finish loading; a second miss leaves the price unset.
-            if(TryToShowRealValue() == false)
+            if(_rewardEntry != null && TryToShowRealValue() == false)
             {
                 StoreProductsLoadedSignal.AddListener(HandleStoreProductsLoadedSignal);
                 ReinitializeStoreSignal.Dispatch();
