@@ -122,11 +122,14 @@ namespace Alsanor.HiddenGame.Controller.HO
 		private void AssignRandomRewardToHiddenObject()
 		{
 			// Several rewards may pick the same object. A later non-puzzle reward overwrites an
-			// earlier one's object id. If no non-clue object exists, RandomElement is called on an
-			// empty list.
+			// earlier one's object id. If no non-clue object exists, no reward object id is
+			// assigned.
 			var hiddenObjects = HOGameModel.HiddenObjectsToFind
 				.Where(obj => !(obj is ClueContainer)) // clues will never get a reward
 				.ToList();
+			if (hiddenObjects.Count == 0) {
+				return;
+			}
 			foreach (var reward in HOGameModel.Rewards) {
 				var randomHiddenObject = hiddenObjects.RandomElement();
 				if (reward.Type == PlayerItem.PuzzlePiece) {
