@@ -51,11 +51,11 @@ namespace Alsanor.HiddenGame.Controller.HiddenDebug
 
         private void AddMasteryToSceneProgresses(Model.Player.Setting.Episode episode)
         {
-            // After loading another episode, its stored progress is attached to the current
+            // After loading another episode, its stored progress is attached to the loaded
             // episode so the mastery lands in saved progress.
             if (Player.CurrentEpisode != episode)
             {
-                Player.CurrentEpisode.SetProgressAndTriggerRelinkOfSubProgresses(this.EpisodeProgress);
+                episode.SetProgressAndTriggerRelinkOfSubProgresses(this.EpisodeProgress);
             }
 
             // Each point goes to the first incomplete scene found at that moment, so points move
