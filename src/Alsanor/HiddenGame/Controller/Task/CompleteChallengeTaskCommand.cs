@@ -51,6 +51,7 @@ namespace Alsanor.HiddenGame.Controller.Task
 		{
 			// Clears the chosen scene so the next attempt picks a scene again.
 			Player.CurrentTask.Item = null;
+			CleanUpSignalsAndSound();
 			base.Release ();
 		}
 	}
