@@ -42,6 +42,9 @@ namespace Alsanor.HiddenGame.Controller
 					// Reached only when both updates resolve, so the loading screen stays up until
 					// every dictionary is set.
 					Finish ();		
+				}, (error) => {
+					AlsanorDebug.Log ("update localisation failed: " + error);
+					Finish ();
 				});
 			});
 		}
