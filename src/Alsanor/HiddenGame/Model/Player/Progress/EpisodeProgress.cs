@@ -181,8 +181,8 @@ namespace Alsanor.HiddenGame.Model.Player.Progress
                 int tempPlayableScenes = 0;
                 foreach (var scene in _episode.FindAllItems<Setting.Scene>())
                 {
-                    // Throws later if a scene has no saved progress entry, because Find returns
-                    // null.
+                    // A scene with no saved progress entry gets null here, and Scene.Progress then
+                    // makes a new one when it is read.
                     scene.Progress = _sceneProgress.Find(progress => progress.Id == scene.Id);
                     tempTotalBadges += scene.MaxPossibleMastery;
 
