@@ -273,12 +273,17 @@ namespace Alsanor.HiddenGame.Model.Player.Progress
             DailyRewardLastClaimedDay = 0;
             Inventory = new List<string>();
             // When a linked episode matches the reset id, its progress is cleared so the runtime
-            // tasks and scenes drop their old state.
+            // tasks and scenes drop their old state. Otherwise the link is dropped so the reset id
+            // is the current one.
             if(CurrentEpisode != null)
             {
-                if(CurrentEpisodeId == CurrentEpisode.Id)
+                if(_currentEpisodeId == CurrentEpisode.Id)
                 {
                     CurrentEpisode.SetProgressAndTriggerRelinkOfSubProgresses(null);
+                }
+                else
+                {
+                    _currentEpisode = null;
                 }
             }
         }
