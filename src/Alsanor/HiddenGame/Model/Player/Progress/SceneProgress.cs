@@ -51,7 +51,7 @@ namespace Alsanor.HiddenGame.Model.Player.Progress
         {
             get
             {
-                if(Scene != null && !_expanded.HasValue)
+                if(Scene != null && Scene.Episode != null && !_expanded.HasValue)
                 {
                     // The last matching access in completed task order decides the state, so
                     // expand then contract reads false.
