@@ -58,7 +58,7 @@ namespace Alsanor.HiddenGame.Model.Player.Setting
             }
 
             // Value is passed through the clamping setter.
-            return new SceneAccess { Type = newType, Value = Value * -1, Scene = Scene };
+            return new SceneAccess { Type = newType, Value = Value, Scene = Scene };
         }
     }
 }
