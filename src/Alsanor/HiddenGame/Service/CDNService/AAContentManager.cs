@@ -162,9 +162,11 @@ namespace Alsanor.HiddenGame.Service.CDNService
 		private void HandleProgressUpdate (string episodeId, VersionEntry file, float normalizedProgress, DownloadHelper dls)
 		{
 			// Bytes received is estimated from the file size; e.g. a 2000-byte file at 0.25 counts
-			// 500. This throws if the episode entry was already removed by a finished or aborted
-			// download.
-			pendingFiles [episodeId] [file] = (int)(file.fileSize * normalizedProgress);
+			// 500. Nothing is recorded if the episode entry was already removed by a finished or
+			// aborted download.
+			if (pendingFiles.ContainsKey (episodeId)) {
+				pendingFiles [episodeId] [file] = (int)(file.fileSize * normalizedProgress);
+			}
 			if (!dls.IsStopped) {
 				SendProgressUpdated (episodeId);
 			}
