@@ -207,7 +207,7 @@ namespace Alsanor.HiddenGame.Service.CDNService
             {
                 // When the file is already cached, completion runs synchronously before this
                 // method returns.
-                completion(relativePath);
+                completion(GetLocalPath(relativePath));
             }
         }
 
