@@ -220,9 +220,14 @@ namespace Alsanor.HiddenGame.Service.CDNService
 					}
 					else
 					{
-						// An empty download drops every queued request without calling their
-						// callbacks; only this request gets null.
+						// An empty download fails every queued request; each of their callbacks
+						// and this request's callback get null.
+						var dropped = new List<PendingDownload>(queue);
 						queue.Clear();
+						foreach (var pending in dropped)
+						{
+							pending.callback(null);
+						}
 						callback(null);
 					}
 				});
