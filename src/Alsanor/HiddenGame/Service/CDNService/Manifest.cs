@@ -144,9 +144,9 @@ namespace Alsanor.HiddenGame.Service.CDNService
             get
             {
                 var name = Path.GetFileNameWithoutExtension(url);
-                // Takes the file name from its last underscore onward, underscore included. A name
-                // without an underscore makes Substring throw.
-                return name.Substring(name.LastIndexOf("_"));
+                // Takes the part of the file name after its last underscore. A name without an
+                // underscore is returned whole.
+                return name.Substring(name.LastIndexOf("_") + 1);
             }
         }
 
