@@ -93,7 +93,7 @@ namespace Alsanor.HiddenGame.Service.Configuration
         //Used for determining the current state of the mask
         public bool DefaultGateTimerIsLongerThanReleaseDateTimer(string episodeId)
         {
-            var releaseDate = EpisodeManager.GetNextEpisodeReleaseDate(Player.CurrentEpisodeId);
+            var releaseDate = EpisodeManager.GetNextEpisodeReleaseDate(episodeId);
 
             var episodeFinished = Player.EpisodeProgresses[episodeId].DateFinished;
 
