@@ -88,7 +88,7 @@ namespace Alsanor.HiddenGame.Service.Configuration
         {
             var state = new EpisodeGateState();
 
-            var hasNextEpisode = GetNextEpisodeIsEarlyAccess(this.Player.CurrentEpisodeId);
+            var hasNextEpisode = HasNextEpisode(this.Player.CurrentEpisodeId) && GetNextEpisodeIsEarlyAccess(this.Player.CurrentEpisodeId);
             var nextEpisodeIsReleased = GetNextEpisodeIsReleased(this.Player.CurrentEpisodeId);
             var timerGateLongerThanReleaseDateTimer = this.EpisodeGateConfigManager.DefaultGateTimerIsLongerThanReleaseDateTimer(this.Player.CurrentEpisodeId);
             var nextEpisodeUnlocked = this.NextEpisodeUnlocked(this.Player.CurrentEpisodeId);
