@@ -12,7 +12,7 @@ namespace Alsanor.HiddenGame.Views.Common
     public class GenericContextView : GenericContextViewGenerated
     {
         [SerializeField, HideInInspector]
-        private string _contextTypeName = typeof(HiddenRootContext).Name;
+        private string _contextTypeName = typeof(HiddenRootContext).FullName;
 
         [SerializeField]
         private bool _autoStartup = true;
