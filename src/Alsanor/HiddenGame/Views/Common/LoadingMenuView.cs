@@ -44,9 +44,9 @@ namespace Alsanor.HiddenGame.Views.Common {
 		#endregion
 
         public void ShowLoading (LoadingState loadingState, Action loadingFadeinCompleted) {
-			// If the panel is up and not fading in, the screen is treated as already covered and
+			// If the panel is up and not fading in or out, the screen is treated as already covered and
 			// the callback fires at once.
-			if (_panelFullLoad.activeSelf && !IsAnimationPlaying(_fadeToBlack)) {
+			if (_panelFullLoad.activeSelf && !IsAnimationPlaying(_fadeToBlack) && !IsAnimationPlaying(_fadeToClear)) {
                 loadingFadeinCompleted();
 				return;
 			}
