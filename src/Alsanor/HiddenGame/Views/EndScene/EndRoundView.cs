@@ -672,7 +672,7 @@ namespace Alsanor.HiddenGame.Views.EndScene {
         }
 
         private void SkipPuzzleAnimations() {
-            if (_endRoundData.IsPuzzle && _puzzleRewardAnimation.enabled) {
+            if (_endRoundData.IsPuzzle && _additionalEnergy > 0 && _puzzleRewardAnimation.enabled) {
                 _puzzleRewardAnimation.SkipAnimation();
                 // After a skip, no extra energy is left to fly, so the counter is forced to x0.
                 UpdateAdditionalAmount(0);
