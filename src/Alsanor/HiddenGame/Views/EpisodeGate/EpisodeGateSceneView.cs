@@ -61,7 +61,7 @@ namespace Alsanor.HiddenGame.Views.EpisodeGate
 		void UpdateState(EpisodeGateState state)
 		{
 			//early out if state does not change
-			if ( _cachedState == state.state )
+			if ( _cachedState == state.state && _activeTimerDisplay != null )
 			{
 				return;
 			}
