@@ -40,8 +40,8 @@ namespace Alsanor.HiddenGame.Views.GatherYourThoughts
 					taskText = Localization.GetText(followupTask.NameKey);
 				}
 				_taskButtons[i].SetText(taskText);
-				// Listeners are added on every Show and never removed, so repeated calls stack
-				// handlers on the same button.
+				// Listeners from a previous Show are removed before the current task's handler is added.
+				_taskButtons[i].onClick.RemoveAllListeners();
 				_taskButtons[i].onClick.AddListener(() =>
 				{
 					handleTaskSelected(followupTask);
