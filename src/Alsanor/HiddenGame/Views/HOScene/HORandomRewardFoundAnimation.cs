@@ -70,7 +70,7 @@ public class HORandomRewardFoundAnimation : MonoBehaviour {
         var state = animation[animation.clip.name];
         // Scales the move clip to last exactly as long as the position tween, e.g. a 2 s clip with
         // a 1 s tween plays at speed 2.
-        state.normalizedSpeed = state.length / tweenDuration;
+        state.speed = state.length / tweenDuration;
         animation.Rewind();
         animation.Play();
 		yield return tween.WaitForCompletion();
