@@ -448,7 +448,7 @@ namespace Alsanor.HiddenGame.Views.ItemShop
 								// bought card plays its own animation instead.
 								foreach (var otherItem in _currentContentItems.Where(i => i is EnergyBarExtensionView && i != item))
 								{
-										(otherItem as EnergyBarExtensionView).SetValues(player.MaxEnergy, player.MaxEnergy + entry.amount);
+										(otherItem as EnergyBarExtensionView).SetValues(player.MaxEnergy, player.MaxEnergy + otherItem.Entry.amount);
 								}
 						}
 				}
