@@ -52,6 +52,8 @@ namespace Alsanor.HiddenGame.Views.MainMenu
 		/// </summary>
 		private bool _journalAnimating;
 
+		private bool _journalOpen;
+
 		private List<ITimedTask> _runningTimerTasks;
 
 		public override void OnRegister()
@@ -104,6 +106,7 @@ namespace Alsanor.HiddenGame.Views.MainMenu
 				return;
 			}
 			_journalAnimating = true;
+			_journalOpen = status;
 
 			View.MoveJournal(status, HandleJournalAnimated);
 
@@ -184,7 +187,7 @@ namespace Alsanor.HiddenGame.Views.MainMenu
 
 		public void MainMenuSubviewShown(System.Type viewType)
 		{
-			if (viewType != View.GetType())
+			if (viewType != View.GetType() && _journalOpen)
 			{
 				// Any other subview being shown closes the journal.
 				MoveJournal(false);
