@@ -159,12 +159,16 @@ namespace Alsanor.HiddenGame.Views.MainMenu
 			// Lazy query, so it is evaluated again both by Count and by the loop.
 			IEnumerable<TaskItemView> taskViews = TaskItems.Where(tiv => tiv.Task != null && newTasks.Contains(tiv.Task));
 			int amount = taskViews.Count();
+			if (amount == 0 && shown != null)
+			{
+				shown();
+			}
 
 			foreach(var taskView in taskViews)
 			{
 				taskView.gameObject.SetActive(true);
 				// The callback fires once, after the last animation ends; with no matching views
-				// it never fires.
+				// it fires at once above.
 				taskView.PlayNewTaskAnimation( () => { if (--amount <= 0 && shown != null) { shown(); };});
 			}
 		}
