@@ -116,7 +116,7 @@ namespace Alsanor.HiddenGame.Views.MainMenu
             // Another main-menu subview opening closes this one, so only one subview is shown at a
             // time.
             if (viewType != View.GetType())
-                MoveMenu(false);
+                ShowMenu(false);
         }
 
         void MoveMenu(bool status)
