@@ -408,7 +408,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle
             // Moves the container so this piece sits at its solved position. Subtracting the
             // piece's local offset inside the container aligns the whole group to the layout.
             Vector3 position = (new Vector3(piece.positionX, piece.positionY, 0) - pieceView.transform.localPosition) * scaleFactor;
-            pieceView.Container.DOMove(position, movingTime).OnComplete(callback);
+            pieceView.Container.DOLocalMove(position, movingTime).OnComplete(callback);
         }
 
         public void AutoComplete()
