@@ -231,11 +231,12 @@ namespace Alsanor.HiddenGame.Views.Puzzle
             // no gaps.
             if (_lastPaintPosition != ZERO_POSITION)
             {
-                Vector2 directionVec = (newPaintPos - _lastPaintPosition).normalized * _paintDistance;
+                Vector2 startPosition = _lastPaintPosition;
+                Vector2 directionVec = (newPaintPos - startPosition).normalized * _paintDistance;
                 int painted = 1;
-                while (painted < (newPaintPos - _lastPaintPosition).magnitude / directionVec.magnitude)
+                while (painted < (newPaintPos - startPosition).magnitude / directionVec.magnitude)
                 {
-                    Paint(_lastPaintPosition + painted * directionVec);
+                    Paint(startPosition + painted * directionVec);
                     painted++;
                 }
             }
