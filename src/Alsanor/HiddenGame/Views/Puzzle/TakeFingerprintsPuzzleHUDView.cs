@@ -38,7 +38,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle
         {
             GameObject returnValue = null;
 
-            if (_icons.Count > 0)
+            if (_icons != null && _icons.Count > 0)
             {
                 returnValue = _icons[0];
                 _icons.RemoveAt(0);
@@ -50,6 +50,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle
         {
             // Activated in both cases because a coroutine cannot start on an inactive object.
             gameObject.SetActive(true);
+            StopAllCoroutines();
             StartCoroutine(HudAnimationCoroutine(status));
         }
 
