@@ -240,10 +240,11 @@ namespace Alsanor.HiddenGame.Views.Puzzle
             {
                 var diff = newPaintPos - _lastPaintPosition;
                 var direction = diff.normalized * _paintDistance;
+                var startPosition = _lastPaintPosition;
 
                 for (var i = 1; i < diff.magnitude / direction.magnitude; ++i)
                 {
-                    Paint(_lastPaintPosition + i * direction);
+                    Paint(startPosition + i * direction);
                 }
             }
 
