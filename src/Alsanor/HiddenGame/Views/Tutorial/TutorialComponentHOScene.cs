@@ -105,7 +105,7 @@ namespace Alsanor.HiddenGame.Views.Tutorial {
         tutorialHoContainer = (HOContainer)HOGameModel.ActiveObjects[index].Clone();
       }
       else {
-        tutorialHoContainer = (HOContainer)HOGameModel.ActiveObjects.RandomElement().Clone();
+        tutorialHoContainer = (HOContainer)HOGameModel.ActiveObjects.Where(hoc => hoc != null).ToArray().RandomElement().Clone();
       }
 
       String tutorialHOObjectName = Localization.GetText(HOGameModel.Scene.CompleteId + '.' + tutorialHoContainer.GetItemId());
