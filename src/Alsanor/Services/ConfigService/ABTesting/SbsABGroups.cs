@@ -226,7 +226,7 @@ public class SbsABGroups {
             for (int index = 0; index < abConfig.Count; index++) {
                 JSONNode abTest = abConfig[index];
                 JSONArray groups = abTest[AB_GROUPS_TEST_GROUPS_KEY].AsArray;
-                string groupName = _abGroups[abTest[AB_GROUPS_TEST_POSITION_KEY].AsInt];
+                string groupName = _abGroups[getTestPosition(index, abTest)];
                 patchGameConfigForGroupName(gameConfig, groups, groupName);
             }
         }
