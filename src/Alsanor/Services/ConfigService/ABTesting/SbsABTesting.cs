@@ -55,7 +55,7 @@ namespace Alsanor.Services.ConfigService.ABTesting {
         }
 
         public string GetAllGroupsAsString() {
-            return string.Join(string.Empty, GetAllGroups());
+            return string.Join(string.Empty, GetAllGroups() ?? new string[0]);
         }
 
         public string GetGroupForABTest (string abTestname) {
