@@ -103,6 +103,8 @@ namespace Alsanor.Services.ConfigService {
             if ((configs[CONFIG_KEY_ABTESTS] as SimpleJSON.JSONArray) != null) {
                 _abTestsConfig = configs[CONFIG_KEY_ABTESTS].AsArray;
                 _abTesting.Setup(_gameConfig, _abTestsConfig);
+            } else {
+                _abTestsConfig = null;
             }
         }
 
