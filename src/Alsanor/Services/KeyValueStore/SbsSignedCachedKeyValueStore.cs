@@ -5,10 +5,13 @@ namespace Alsanor.Services.KeyValueStore
     public class SbsSignedCachedKeyValueStore : SbsCachedKeyValueStore
     {
         string _hashingKey;
+        SbsSignedStorage _signedStorage;
 
         public SbsSignedCachedKeyValueStore(SbsKeyValueStore kvs, string applicationDataPath, string hashingKey) : base(kvs, applicationDataPath)
         {
             _hashingKey = hashingKey;
+            // The base constructor made the storage before the key was set here.
+            _signedStorage.hashingKey = hashingKey;
         }
 
         /// <summary>
@@ -17,7 +20,7 @@ namespace Alsanor.Services.KeyValueStore
         /// </summary>
         protected override ISbsStorage CreateStorage(string path)
         {
-            return new SbsSignedStorage(new SbsFileStorage(path), _hashingKey);
+            return _signedStorage = new SbsSignedStorage(new SbsFileStorage(path), _hashingKey);
         }
     }
 }
