@@ -101,12 +101,14 @@ namespace Alsanor.Tracking
                 // 23 s * 1000 = 23000 ms.
                 request.Timeout = NETWORK_REQUEST_TIMEOUT_SECONDS * 1000; // timeout in mseconds
 
-                HttpWebResponse response = request.GetResponse() as HttpWebResponse;
-                // Only 200 and 202 count. Other 2xx codes are retried, and 4xx/5xx make
-                // GetResponse throw into the catch.
-                if (response != null && (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.Accepted))
+                using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
                 {
-                    return true;
+                    // Only 200 and 202 count. Other 2xx codes are retried, and 4xx/5xx make
+                    // GetResponse throw into the catch.
+                    if (response != null && (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.Accepted))
+                    {
+                        return true;
+                    }
                 }
             }
             catch (Exception ex)
