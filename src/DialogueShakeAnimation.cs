@@ -48,8 +48,8 @@ public class DialogueShakeAnimation : MonoBehaviour
     {
         _running = true;
 
-        // duration is changed in place: every first-line shake multiplies it again. For example, 1
-        // becomes 1.5 and then 2.25, and it never resets.
+        // duration is scaled for this shake only and restored once the tweens are created.
+        float baseDuration = duration;
         duration *= firstLine ? multiplyDurationIfFirstLine : 1f;
 
         foreach (var characterView in _characterGroupView.characterViews)
@@ -66,6 +66,7 @@ public class DialogueShakeAnimation : MonoBehaviour
         }
 
         _runningTweens.Add(ShakeObj(_background.transform.GetComponent<RectTransform>(), rangeBackground));
+        duration = baseDuration;
         // _running is cleared in the same frame the tweens are created, so StopAnimationRoutine
         // waits a frame only if it runs while this flag is still true.
         _running = false;
