@@ -46,6 +46,10 @@ public class HOSuperHintCommand : Command
             return;
         }  
 
+        if (!HOGameModel.ActiveObjects.Any ((HOContainer o) => o != null)) {
+            return;
+        }
+
         Retain ();
 
         PlaySFXSignal.Dispatch ("super_hint");
