@@ -33,7 +33,7 @@ public class ProductLabelView : MonoBehaviour
                 }
                 else
                 {
-                        GiftedText.gameObject.SetActive(false);
+                        if (GiftedText) GiftedText.gameObject.SetActive(false);
                         Banner.gameObject.SetActive(false);
                 }
         }
