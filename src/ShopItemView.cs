@@ -17,14 +17,20 @@ public class ShopItemView : BaseShopItemView
 		[SerializeField] private Animation _bestPriceAnimation;
 
 		/// <summary>
-		/// Must run after Setup, since the label reads Entry; each call adds another
-		/// AnimationCompleted forwarder.
+		/// Must run after Setup, since the label reads Entry; the AnimationCompleted
+		/// forwarder is attached once no matter how often it is called.
 		/// </summary>
 		public void SetupStyle(Sprite image, Color textColor, Color bannerColor, Sprite icon)
 		{
 				ProductLabel.Setup(Entry.amount, Entry.gifted, textColor, bannerColor, icon);
-				ProductLabel.AnimationCompleted += () => AnimationCompleted();
+				ProductLabel.AnimationCompleted -= HandleLabelAnimationCompleted;
+				ProductLabel.AnimationCompleted += HandleLabelAnimationCompleted;
 				_image.sprite = image;
+		}
+
+		private void HandleLabelAnimationCompleted()
+		{
+				AnimationCompleted();
 		}
 
 		public override void Setup(ShopEntry entry)
