@@ -45,7 +45,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle
             AnimationState clipState = _energyIconAnimation[_energyIconAnimation.clip.name];
             // Stretches one clip cycle over the time one energy unit takes, e.g. a 0.5 s clip with
             // 2 s per energy gives speed 0.25.
-            clipState.normalizedSpeed = clipState.length / timePerEnergy;
+            clipState.speed = clipState.length / timePerEnergy;
             _energyIconAnimation.playAutomatically = false;
         }
     }
