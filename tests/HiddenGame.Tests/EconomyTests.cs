@@ -746,6 +746,19 @@ namespace HiddenGame.Tests
 			}
 			Assert.Equal(Localization.GetText(Player.CurrentEpisode.OpenTasks.First().NameKey, true), Text("MainMenuScene/MainMenu/Map/MainMenuView/JournalView/Tasks/0/Title"));
 			Assert.Equal(AlsanorSystemLanguage.English, settings.Language);
+
+			// The journal opened over the settings closes them with their back handler: a back closes the journal,
+			// the next asks to quit.
+			Host("tap MainMenuScene/MainMenu/Map/MainMenuView/TopStatusBarView/OptionsButton");
+			Shows(Settings + "Music");
+			Host("tap MainMenuScene/MainMenu/Map/MainMenuView/JournalView/JournalButton");
+			Gone(Settings + "Music");
+			Host("back");
+			Settle();
+			Host("back");
+			Shows(Popups + "ConfirmQuit");
+			Host("tap " + Popups + "ConfirmQuit/Panel/Button2");
+			Gone(Popups + "ConfirmQuit");
 		}
 	}
 

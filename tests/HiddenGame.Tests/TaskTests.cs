@@ -509,6 +509,27 @@ namespace HiddenGame.Tests
 			}
 		}
 
+		// A task opened below the journal's three rows gets no row to show, and the map's sequence still ends.
+		[Fact]
+		public void TaskOpenedBelowTheJournalsRowsLeavesTheMapSequenceEnding()
+		{
+			using (FreshEpisode s = new FreshEpisode())
+			{
+				for (int i = 0; i < 3; i++)
+				{
+					s.Add<FindClueInSceneTask>("test_open" + i, s.Item<Scene>("scene1"));
+				}
+				ExamineClueTask examine = s.Add<ExamineClueTask>("test_examine", s.Item<Clue>("blood"));
+				examine.BadgesCost = 0;
+				FindClueInSceneTask next = s.Add<FindClueInSceneTask>("test_next", s.Item<Scene>("scene1"), examine);
+				Start(examine);
+				LeaveEndRound();
+				FinishMapSequence(s);
+				Assert.Contains(next, s.Episode.OpenTasks);
+				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<TaskItemView>(), v => v.Task == next);
+			}
+		}
+
 		// A badge trade turns each unused badge into the trade's reward, completes the bonus task and saves it.
 		[Fact]
 		public void TradeBadgesTurnsEachBadgeIntoItsReward()
