@@ -499,8 +499,9 @@ namespace HiddenGame.Tests
 			try
 			{
 				World.Get<UpdateLocalisationSignal>().Dispatch(null);
-				Assert.True(World.Until(() => Localization.GetText("oberon_part1.find_vine.Name") == "Search the garden (sheet)"), "the episode texts were not updated");
-				Assert.Equal("Shop (sheet)", Localization.GetText("mainmenuscene.bottombar.shopbutton"));
+				// The two sheets are read apart, so either may come first.
+				Assert.True(World.Until(() => Localization.GetText("oberon_part1.find_vine.Name") == "Search the garden (sheet)"
+					&& Localization.GetText("mainmenuscene.bottombar.shopbutton") == "Shop (sheet)"), "the texts were not updated");
 				Assert.Equal("Well, Alice, \"sheet\" text", Localization.GetText(dialogue.Id));
 				DialogueLine line = Assert.Single(dialogue.Lines);
 				Assert.Equal(new object[] { "ben", Speaker.MoodType.Angry, "alice", Speaker.MoodType.Happy, 0 },
