@@ -35,7 +35,7 @@ public class HOHudView : BaseView
     internal Signal         QuitSignal              = new Signal();
 
     private System.Action<string> _clueFoundCallback;
-    private string _clueId;
+    private string _hiddenObjectId;
 
     private Clue _currentClue;
 
@@ -121,7 +121,7 @@ public class HOHudView : BaseView
         _clueFoundView.StartClueFoundEffect();
         _clueFoundView.SetupClue( Model.Localization.Localization.GetText(HOGameModel.Scene.CompleteId + "." + info.clue.Id, true), info.clue.Sprite, (int) info.clue.AnimationType );
 
-        _clueId = info.ho.Id;
+        _hiddenObjectId = info.ho.Id;
 
         _currentClue = info.clue;
         _clueFoundCallback = callback;
@@ -183,8 +183,7 @@ public class HOHudView : BaseView
             _clueFoundView.ShowFrame(false);
             if(_clueFoundCallback != null)
             {
-                // Passes the found item's id, not the clue id, despite the field name.
-                _clueFoundCallback(_clueId);
+                _clueFoundCallback(_hiddenObjectId);
             }
         }
     }

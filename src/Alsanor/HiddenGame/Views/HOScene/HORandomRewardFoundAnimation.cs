@@ -20,7 +20,7 @@ public class HORandomRewardFoundAnimation : MonoBehaviour {
 
 	private void Start()
 	{
-		GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+		GetComponent<RectTransform>().localScale = Vector3.one;
 	}
 
 	public void Setup(HOItemFoundAnimationInfo info)

@@ -179,10 +179,10 @@ namespace Alsanor.HiddenGame.Views.HOScene
             HORandomRewardFoundAnimation animation = PoolManager.Get<HORandomRewardFoundAnimation>(RANDOM_REWARD_FOUND_FOUND_ANIMATION_PREFAB);
             info.spritePosition = SceneToCanvasPoint(info.spritePosition, Vector2.one);
             // Canvas point is anchored at the top-right (Vector2.one), so x is negative. Points
-            // less than half the width from the right edge are treated as hidden.
-            bool animationHidden = info.spritePosition.x > -screenWidth / 2;
+            // less than half the width from the right edge drop to the left.
+            bool dropLeft = info.spritePosition.x > -screenWidth / 2;
             animation.Setup(info);
-            animation.PlayAnimation(info.label, animationHidden);
+            animation.PlayAnimation(info.label, dropLeft);
         }
 
         internal void PlayItemFoundAnimation(HOItemFoundAnimationInfo info, Action<string> callback)

@@ -183,38 +183,38 @@ namespace Alsanor.HiddenGame.Views.Puzzle
             List<AssemblyPieceView> attachedPieceViews = pieceView.AttachedPieces;
             // Restores the sorting orders saved by the previous highlight before new ones are
             // applied.
-            foreach (var msl in _currentlyHighlightedPieces.Keys)
+            foreach (var highlightedPiece in _currentlyHighlightedPieces.Keys)
             {
-                msl.SortingOrder = _currentlyHighlightedPieces[msl];
+                highlightedPiece.SortingOrder = _currentlyHighlightedPieces[highlightedPiece];
             }
             _currentlyHighlightedPieces.Clear();
 
             if (pieceView.IsPossibleMatch)
             {
-                var pieceView1 = _pieceViews[_currentMatchingPiece.Name];
-                var attachedPieceViews2 = pieceView1.AttachedPieces;
+                var candidateView = _pieceViews[_currentMatchingPiece.Name];
+                var candidatePieceViews = candidateView.AttachedPieces;
                 // Pivots the candidate group at its current position so its zoom stays in place
                 // while it is highlighted.
-                ChangePivot(pieceView1, pieceView1.transform.position);
-                foreach (var msh in attachedPieceViews2)
+                ChangePivot(candidateView, candidateView.transform.position);
+                foreach (var candidatePiece in candidatePieceViews)
                 {
                     // This appends to the dragged piece's own attached list, which AttachedPieces
                     // returns.
-                    attachedPieceViews.Add(msh);
-                    _currentlyHighlightedPieces[msh] = msh.SortingOrder;
+                    attachedPieceViews.Add(candidatePiece);
+                    _currentlyHighlightedPieces[candidatePiece] = candidatePiece.SortingOrder;
                     // Candidate pieces are drawn at the dragged group's level so they appear
                     // together with it.
-                    msh.SortingOrder = pieceView.SortingOrder;
+                    candidatePiece.SortingOrder = pieceView.SortingOrder;
                 }
-                ZoomUpPiece(pieceView1, true);
+                ZoomUpPiece(candidateView, true);
             }
 
             attachedPieceViews.ForEach(view => view.IsPossibleMatch = (_currentMatchingPiece != null));
 
-            foreach (var msh in _pieceViews.Values.Where(p => !attachedPieceViews.Contains(p)))
+            foreach (var otherPiece in _pieceViews.Values.Where(p => !attachedPieceViews.Contains(p)))
             {
-                msh.IsPossibleMatch = false;
-                ZoomUpPiece(msh, false);
+                otherPiece.IsPossibleMatch = false;
+                ZoomUpPiece(otherPiece, false);
             }
         }
 

@@ -15,7 +15,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle
         /// <summary>
         /// Starts at -1 so the first update always counts as a change.
         /// </summary>
-        int _animating = -1;
+        int _shownEnergyAmount = -1;
 
         public void UpdateEnergy(float amount)
         {
@@ -24,10 +24,10 @@ namespace Alsanor.HiddenGame.Views.Puzzle
             SetEnergyAmount(newEnergyAmount);
             // The icon pulses once per whole energy step, only when the rounded-up amount changes
             // and stays above zero.
-            if (_animating != newEnergyAmount)
+            if (_shownEnergyAmount != newEnergyAmount)
             {
-				_animating = newEnergyAmount;
-                if (_animating > 0)
+				_shownEnergyAmount = newEnergyAmount;
+                if (_shownEnergyAmount > 0)
                 {
                     _energyIconAnimation.Rewind();
                     _energyIconAnimation.Play();

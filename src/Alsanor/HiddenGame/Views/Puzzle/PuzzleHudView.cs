@@ -82,12 +82,11 @@ namespace Alsanor.HiddenGame.Views.Puzzle
 		}
 
 		/// <summary>
-		/// Despite the name, the value passed is elapsed seconds; the skip button turns it into a
-		/// fill fraction.
+		/// The skip button turns the elapsed seconds into a fill fraction.
 		/// </summary>
-		internal void UpdateSkipButtonView(float progress)
+		internal void UpdateSkipButtonView(float timeElapsedInSeconds)
         {
-            PuzzleSkipButtonView.SetProgress(progress);
+            PuzzleSkipButtonView.SetProgress(timeElapsedInSeconds);
 		}
 
 		internal void TogglePauseMenu(bool status)

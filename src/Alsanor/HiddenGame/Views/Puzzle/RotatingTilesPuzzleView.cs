@@ -207,7 +207,6 @@ namespace Alsanor.HiddenGame.Views.Puzzle
 			_bgCovers = new List<Image>();
 
 			string tileName = "bg_";
-			int index = 0;
 
 			for (int i = 0; i < bgTileRects.Count; ++i)
 			{
@@ -215,8 +214,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle
 
 				GameObject bgTile = transform.CreateEmptyChildGameObject();
 				bgTile.transform.SetParent(BackgroundContainer);
-				bgTile.name = tileName + index;
-				index++;
+				bgTile.name = tileName + i;
 
 				Image bgCover = bgTile.AddComponent<Image>();
 				bgCover.color = Color.black;

@@ -56,7 +56,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle
         private Texture2D _swipeMaskTexture;
         private Color[] _swipeMaskColorData;
         private Rect _swipeBounds;
-        private List<FingerprintData> _fingerprintDates = new List<FingerprintData>();
+        private List<FingerprintData> _fingerprints = new List<FingerprintData>();
         private float[] _brushAlphaData;
         private Vector2 _lastPaintPosition = ZERO_POSITION;
         private float _inputToTexturePosition;
@@ -72,7 +72,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle
             _brushSize = (int) (_brushSize / scaleFactor);
             _paintDistance = (int) (_paintDistance / scaleFactor);
             // Mathf.Min caps the delta at 1 or less, whatever is serialized.
-            _minPaintPositionDelta = Mathf.Min(1, (int)((float)_minPaintPositionDelta / scaleFactor));
+            _minPaintPositionDelta = Mathf.Min(1, (int)(_minPaintPositionDelta / scaleFactor));
 
             var referenceResolution = GetComponent<CanvasScaler>().referenceResolution / scaleFactor;
 
@@ -112,8 +112,8 @@ namespace Alsanor.HiddenGame.Views.Puzzle
                 _brushAlphaData[i] = colors[pos].a;
             }
 
-            var nextSwipeCanvasWidth = Mathf.NextPowerOfTwo((int)textureWidth);
-            var nextSwipeCanvasHeight = Mathf.NextPowerOfTwo((int)textureHeight);
+            var nextSwipeCanvasWidth = Mathf.NextPowerOfTwo(textureWidth);
+            var nextSwipeCanvasHeight = Mathf.NextPowerOfTwo(textureHeight);
 
             // Keeps the painted area within the power-of-two texture so SetPixels stays in range.
             _swipeBounds.width = Mathf.Min(nextSwipeCanvasWidth, _swipeBounds.width);
@@ -169,29 +169,29 @@ namespace Alsanor.HiddenGame.Views.Puzzle
 
             for (var i = 0; i < config.Fingerprints.Count; ++i)
             {
-                var pair = config.Fingerprints[i];
+                var fingerprintLayout = config.Fingerprints[i];
 
                 // Print bounds are in mask pixels relative to the lowest tile corner, matching the
                 // mask array.
-                var fingerprintBounds = new Rect(Mathf.Floor(pair.TopLeft.x * _swipeMaskTextureScale - minSwipeTilesPosition.x * _swipeMaskTextureScale),
-                                                 Mathf.Floor(pair.BottomLeft.y * _swipeMaskTextureScale - minSwipeTilesPosition.y * _swipeMaskTextureScale),
-                                                 Mathf.Ceil(pair.Width * _swipeMaskTextureScale),
-                                                 Mathf.Ceil(pair.Height * _swipeMaskTextureScale));
+                var fingerprintBounds = new Rect(Mathf.Floor(fingerprintLayout.TopLeft.x * _swipeMaskTextureScale - minSwipeTilesPosition.x * _swipeMaskTextureScale),
+                                                 Mathf.Floor(fingerprintLayout.BottomLeft.y * _swipeMaskTextureScale - minSwipeTilesPosition.y * _swipeMaskTextureScale),
+                                                 Mathf.Ceil(fingerprintLayout.Width * _swipeMaskTextureScale),
+                                                 Mathf.Ceil(fingerprintLayout.Height * _swipeMaskTextureScale));
 
                 var data = new FingerprintData
                 {
-                    Id = pair.Id,
+                    Id = fingerprintLayout.Id,
                     Bounds = fingerprintBounds,
                     TotalPixels = (int) (fingerprintBounds.width * fingerprintBounds.height)
                 };
 
-                _fingerprintDates.Add(data);
-                var image = CreateGameObjectAndAttachImage(pair, sprites, _fingerprintContainer);
+                _fingerprints.Add(data);
+                var image = CreateGameObjectAndAttachImage(fingerprintLayout, sprites, _fingerprintContainer);
                 data.Image = image;
 
                 // The serialized view serves the first print; every further print gets a copy
                 // under the same parent.
-                if (_fingerprintDates.Count > 1)
+                if (_fingerprints.Count > 1)
                 {
                     var currentFingerprintView = (GameObject) Instantiate(_highlightedFingerprintView.gameObject);
                     currentFingerprintView.transform.SetParent(_highlightedFingerprintView.transform.parent);
@@ -205,7 +205,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle
                 data.HighlightView.SetFingerprintImage(data.Image);
             }
 
-            _fingerprintsPuzzleHudView.SetupFingerprintIcons(_fingerprintDates.Count);
+            _fingerprintsPuzzleHudView.SetupFingerprintIcons(_fingerprints.Count);
         }
 
         public override void StartPuzzle()
@@ -260,7 +260,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle
         public void SetFingerprintUncovered(string Id)
         {
             // An unknown id is ignored.
-            var data = _fingerprintDates.FirstOrDefault(d => d.Id == Id);
+            var data = _fingerprints.FirstOrDefault(d => d.Id == Id);
             if (data != null)
             {
                 data.Uncovered = true;
@@ -302,7 +302,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle
 
             var width = (int) _swipeBounds.width;
 
-            foreach (var fingerprintData in _fingerprintDates.Where(d => !d.Uncovered))
+            foreach (var fingerprintData in _fingerprints.Where(d => !d.Uncovered))
             {
                 var bounds = fingerprintData.Bounds;
                 var uncoveredPixels = 0;
@@ -392,7 +392,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle
 
         private IEnumerator AutoCompleteCoroutine()
         {
-            foreach (var fingerprintData in _fingerprintDates)
+            foreach (var fingerprintData in _fingerprints)
             {
                 fingerprintData.HighlightView.BlockInput = true;
             }
@@ -407,7 +407,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle
                 yield return null;
             }
 
-            foreach (var fingerprintData in _fingerprintDates)
+            foreach (var fingerprintData in _fingerprints)
             {
                 if (!fingerprintData.Uncovered)
                 {

@@ -274,7 +274,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle.Timing{
 			if (OnTarget) {
 				// A hit moves Start to Hit and Hit to End, so each target takes two on-target
 				// taps.
-				Stage = (CrosshairStage)Stage + 1;
+				Stage = Stage + 1;
 			} else {
 				StartCoroutine(ResetActiveCrosshairCoroutine());
 				// Each miss multiplies the grow speed; with 1.5, two misses make it 2.25 times the
@@ -294,7 +294,7 @@ namespace Alsanor.HiddenGame.Views.Puzzle.Timing{
 				while (!OnTarget) {
 					yield return null;
 				}
-				Stage = (CrosshairStage)Stage + 1;
+				Stage = Stage + 1;
 				OnTarget = false;
 			}
 		}
