@@ -124,7 +124,7 @@ namespace Alsanor.HiddenGame.Views.DailyRewardsPopup
     private bool ShouldDisplayClaimInView()
     {
       //7 because we want those day 7 items displayed as non-claimed on the DailyRewards popup
-      return (rewardToBeClaimedDay % 7 != 0);
+      return (rewardToBeClaimedDay % Constants.GameConstants.DAILY_REWARDS_CYCLE != 0);
     }
 
     private void ClosePopup()

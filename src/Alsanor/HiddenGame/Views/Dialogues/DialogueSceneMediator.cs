@@ -341,9 +341,9 @@ namespace Alsanor.HiddenGame.Views.Dialogues
 
                     View.ShowClue(clueSprite);
 
-                // Speakers, criteria and needsAnimation line up by slot index, so line.Speakers
+                // Speakers, characterDatas and needsAnimation line up by slot index, so line.Speakers
                 // sets the slot count.
-                var criteria = new CharacterData[line.Speakers.Length];
+                var characterDatas = new CharacterData[line.Speakers.Length];
 
                 var needsAnimation = new bool[CurrentLine.Speakers.Length];
                 // On the first line every slot stays false here; ShowSpeakers receives firstLine =
@@ -376,20 +376,20 @@ namespace Alsanor.HiddenGame.Views.Dialogues
                     }
                 }
 
-                for (var i = 0; i < criteria.Length; i++)
+                for (var i = 0; i < characterDatas.Length; i++)
                 {
                     // An id missing from the character dictionary leaves a null entry; lookups
                     // ignore case because of the dictionary's comparer.
                     if (line.Speakers[i] != null && _speakerDataDict.ContainsKey(line.Speakers[i].Id))
                     {
-                        criteria[i] = _speakerDataDict[line.Speakers[i].Id];
+                        characterDatas[i] = _speakerDataDict[line.Speakers[i].Id];
                     }
                 }
 
                 View.ShowSpeakers(
                     line.Speakers,
                     line.ActiveSpeaker,
-                    criteria,
+                    characterDatas,
                     needsAnimation,
                     line.playEffect,
                     Player.CurrentEpisodeId.IsBundledEpisode(),

@@ -172,8 +172,7 @@ namespace Alsanor.HiddenGame.Views.Dialogues
         {
             for (var b = 0; b < _optionButtons.Length; b++)
             {
-                var buttonIndex = b;
-                _optionButtons[buttonIndex].onClick.RemoveAllListeners();
+                _optionButtons[b].onClick.RemoveAllListeners();
             }
 
             _skipButton.onClick.RemoveListener(HandleSkipButton);

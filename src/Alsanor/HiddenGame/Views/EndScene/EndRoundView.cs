@@ -220,8 +220,7 @@ namespace Alsanor.HiddenGame.Views.EndScene {
             if (_endRoundData.HOGameModel.CanDoTaskGrindedFor) {
                 _continueButtonExplanation.text = Localization.GetText(nextTask.NameKey, true);
             } else {
-                string locaKey = nextTask.GrindKey;
-                _continueButtonExplanation.text = Localization.GetFormattedText(locaKey, new object[] { _endRoundData.HOGameModel.MissingGrindForNextTask });
+                _continueButtonExplanation.text = Localization.GetFormattedText(nextTask.GrindKey, new object[] { _endRoundData.HOGameModel.MissingGrindForNextTask });
                 DisableContinueButton();
             }
         }

@@ -111,12 +111,12 @@ namespace Alsanor.HiddenGame.Views.EpisodeGate
 				{
 					_internetRequiredPopup = PopupConfig.InternetRequired;
 					_internetRequiredPopup.buttonCallbacks = new UnityEngine.Events.UnityAction[]{
-						(UnityEngine.Events.UnityAction)TriggerCheckConnection
+						TriggerCheckConnection
 					};
 					_internetRequiredPopup.toggleCallbacks = new UnityEngine.Events.UnityAction<bool>[]{
 						HandlePopupToggleChanged
 					};
-					_internetRequiredPopup.closeButtonCallback = (UnityEngine.Events.UnityAction)HandlePopupCancel;
+					_internetRequiredPopup.closeButtonCallback = HandlePopupCancel;
 				}
 
 				// Button and toggle states are refreshed on every read so the toggle mirrors the
@@ -320,8 +320,8 @@ namespace Alsanor.HiddenGame.Views.EpisodeGate
 		{
 			// One is subtracted for the next episode; with 4 left the count becomes 3 and the
 			// finale teaser shows, with 1 left it becomes 0 and it does not.
-			int episodesLeft = EpisodeManager.GetEpisodesLeftCount(Player.CurrentEpisodeIndex) - 1/*(Next Episode)*/;
-			bool gameFinaleWarningShown = episodesLeft <= 3 && episodesLeft > 0;
+			int episodesLeft = EpisodeManager.GetEpisodesLeftCount(Player.CurrentEpisodeIndex) - EPISODE_GATE_FINALE_TEASER_OFFSET;
+			bool gameFinaleWarningShown = episodesLeft <= GameConstants.GAME_FINALE_TEASER_EPISODES_COUNT && episodesLeft > 0;
 			View.ShowGameFinaleTeaser(gameFinaleWarningShown, episodesLeft);
 		}
 	}

@@ -238,15 +238,15 @@ namespace Alsanor.HiddenGame.Views.GatherYourThoughts
 		/// </summary>
 		private float GetRotation(Vector2 pointA, Vector2 pointB)
 		{
-			var normalized = pointB - pointA;
-			var div = normalized.y/normalized.magnitude;
+			var direction = pointB - pointA;
+			var sine = direction.y/direction.magnitude;
 
 			if (pointB.x > pointA.x)
 			{
-				return Mathf.Rad2Deg * Mathf.Asin(div);
+				return Mathf.Rad2Deg * Mathf.Asin(sine);
 			}
 
-			return 180 - Mathf.Rad2Deg * Mathf.Asin(div);
+			return 180 - Mathf.Rad2Deg * Mathf.Asin(sine);
 		}
 
 		private IEnumerator HighlightBackgroundFrames()

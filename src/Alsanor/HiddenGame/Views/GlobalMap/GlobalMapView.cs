@@ -147,9 +147,7 @@ namespace Alsanor.HiddenGame.Views.GlobalMap
 			var cellLeft = _cellCorners[0].x;
 			var cellRight = _cellCorners[2].x;
 			// Compares world corners with screen pixels, so this relies on a screen-space canvas.
-			var rightVisible = cellRight > 0 && cellLeft < Screen.width;
-
-			return rightVisible;
+			return cellRight > 0 && cellLeft < Screen.width;
 		}
 	}
 }

@@ -306,7 +306,7 @@ namespace Alsanor.HiddenGame.Views.MainMenu
 			int episodesLeftCount = EpisodeManager.GetEpisodesLeftCount(Player.CurrentEpisodeIndex);
 			// The teaser shows only with 1 to 3 episodes left, so it stays hidden with zero
 			// (finale reached) or four or more.
-			bool statusShown = episodesLeftCount <= 3 && episodesLeftCount > 0;
+			bool statusShown = episodesLeftCount <= Constants.GameConstants.GAME_FINALE_TEASER_EPISODES_COUNT && episodesLeftCount > 0;
 			View.ShowGameFinaleTeaser(statusShown, episodesLeftCount);
 		}
 	}

@@ -119,11 +119,11 @@ namespace Alsanor.HiddenGame.Views.MainMenu
         {
             foreach (String sceneId in scenesToHighlight)
             {
-                var scene = Array.Find(SceneButtons, (b) => b.SceneId == sceneId);
+                var sceneButton = Array.Find(SceneButtons, (b) => b.SceneId == sceneId);
                 // Hidden buttons, such as those with no matching scene, are never highlighted.
-                if (scene != null && scene.gameObject.activeInHierarchy)
+                if (sceneButton != null && sceneButton.gameObject.activeInHierarchy)
                 {
-                    scene.Highlight();
+                    sceneButton.Highlight();
                 }
             }
         }

@@ -36,7 +36,7 @@ namespace Alsanor.HiddenGame.Views.MainMenu
 
 		private void EnteredPasswordsUpdated (string enteredKey)
 		{
-            if (!SbsConstants.PRODUCTION_BUILD && enteredKey == "25423") {
+            if (!SbsConstants.PRODUCTION_BUILD && enteredKey == GameConstants.DEBUG_PASSWORD) {
                 UnlockDebugMenu ();
 			}
             // The field is cleared after every attempt, whether or not the code matched.

@@ -35,8 +35,7 @@ namespace Alsanor.HiddenGame.Views.MainMenu
 			// A new keyboard opens only when none is open, and only on platforms that support one.
 			if (_touchScreenKeyboard == null || !_touchScreenKeyboard.active) {
 				if (TouchScreenKeyboard.isSupported) {
-					var type = TouchScreenKeyboardType.NumberPad;
-					_touchScreenKeyboard = TouchScreenKeyboard.Open(_codeInputField.text, type, false, false, false, false);
+					_touchScreenKeyboard = TouchScreenKeyboard.Open(_codeInputField.text, TouchScreenKeyboardType.NumberPad, false, false, false, false);
 				}
 			}
 		}

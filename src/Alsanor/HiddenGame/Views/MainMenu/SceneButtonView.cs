@@ -196,7 +196,7 @@ namespace Alsanor.HiddenGame.Views.MainMenu
                 // Dividing by the share of the score makes every level's fill take about the same
                 // fraction of one second. Example: fill 0.5 with percent 0.25 gives step 2, so
                 // 0.25 s.
-                float step = progressInThisMastery/(1*percent);
+                float step = progressInThisMastery/(ANIMATION_DURATION*percent);
 
                 int badgesToAnimate = hoGameModel.StartingBadges;
 
@@ -215,7 +215,7 @@ namespace Alsanor.HiddenGame.Views.MainMenu
 
                         // Badges available are the starting badges plus one for each mastery level
                         // gained so far.
-                        int gainedMasteryLevel = level + 1 - (int)hoGameModel.StartingMastery;
+                        int gainedMasteryLevel = level + 1 - hoGameModel.StartingMastery;
                         int newBadgesToUse = hoGameModel.StartingBadges + gainedMasteryLevel;
 
                         if (badgesToAnimate < newBadgesToUse)

@@ -192,9 +192,9 @@ namespace Alsanor.HiddenGame.Views.SceneInfo
 			{
 				// The pointer goes to the right edge of the first unearned star; mastery must be
 				// below the star count.
-				var stars = listStars[scene.Progress.Mastery].rectTransform;
-				var pos = (Vector3)stars.anchoredPosition;
-				pos.x += stars.rect.width / 2; //rect width of the target
+				var star = listStars[scene.Progress.Mastery].rectTransform;
+				var pos = (Vector3)star.anchoredPosition;
+				pos.x += star.rect.width / 2; //rect width of the target
 				pos.y = imageProgressPointer.rectTransform.anchoredPosition.y;
 
 				imageProgressPointer.rectTransform.anchoredPosition = pos;
