@@ -113,8 +113,8 @@ namespace Alsanor.HiddenGame.Controller.Audio
 
         private void LoadMusic(List<string> requiredMusic, List<string> bundledMusic)
         {
-            BaseLoader wwwLdr = new WWWLoader(true);
-            BaseLoader lAssetHelper = new AAContentLoader();
+            BaseLoader bundledLoader = new WWWLoader(true);
+            BaseLoader dynamicLoader = new AAContentLoader();
 
             // Set before any load starts, because a loader that calls back at once must see the
             // right total.
@@ -130,7 +130,7 @@ namespace Alsanor.HiddenGame.Controller.Audio
                     "music", clipName, ".mp3");
                 // Captured per iteration so each callback gets its own clip name.
                 var tempName = clipName;
-                var loader = isBundled ? wwwLdr : lAssetHelper;
+                var loader = isBundled ? bundledLoader : dynamicLoader;
                 loader.LoadAudioClip(clipLoadPath, clip => HandleClipLoaded(clip, tempName));
             }
         }

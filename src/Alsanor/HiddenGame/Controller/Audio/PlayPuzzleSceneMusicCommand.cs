@@ -16,10 +16,10 @@ namespace Alsanor.HiddenGame.Controller.Audio
         {
             var names = Player.CurrentEpisode.EpisodeAudio.PuzzleSceneMusicNames;
             // The current task's item must be a Puzzle, or this cast throws.
-            var setting = (Puzzle) Player.CurrentTask.Item;
-            if (!string.IsNullOrEmpty(setting.VariationName))
+            var puzzle = (Puzzle) Player.CurrentTask.Item;
+            if (!string.IsNullOrEmpty(puzzle.VariationName))
             {
-                PlayMusic(setting.VariationName);
+                PlayMusic(puzzle.VariationName);
             }
             else if (names.Count > 0)
             {

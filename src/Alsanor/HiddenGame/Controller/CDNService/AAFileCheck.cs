@@ -113,9 +113,7 @@ namespace Alsanor.HiddenGame.Controller.CDNService
             }
 
             // During the story a puzzle is needed until its task is completed.
-            var needs = !episodeProgress.CompletedTasks.Select(t => episodeProgress.Id.GetPuzzleDataBundleUrl(t)).Any(url => url == file);
-
-            return needs;
+            return !episodeProgress.CompletedTasks.Select(t => episodeProgress.Id.GetPuzzleDataBundleUrl(t)).Any(url => url == file);
         }
 
         private static bool NeedsCutscene(string file, EpisodeProgress episodeProgress, bool startedNextEpisode)
@@ -128,9 +126,7 @@ namespace Alsanor.HiddenGame.Controller.CDNService
 
             // A cutscene is needed while no completed task's cutscene path is a prefix of the
             // file.
-            var needs = !episodeProgress.CompletedTasks.Select(t => episodeProgress.Id.GetCutsceneFile(episodeProgress.Id + "." + t)).Any(file.StartsWith);
-
-            return needs;
+            return !episodeProgress.CompletedTasks.Select(t => episodeProgress.Id.GetCutsceneFile(episodeProgress.Id + "." + t)).Any(file.StartsWith);
         }
 
         private static bool NeedsCharacter(EpisodeProgress episodeProgress)

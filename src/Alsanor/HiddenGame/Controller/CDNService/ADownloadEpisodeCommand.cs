@@ -218,7 +218,7 @@ namespace Alsanor.HiddenGame.Controller.CDNService
 				var totalBytes = TotalDownloadBytes;
 				// A total of zero means nothing needs downloading, which avoids dividing by zero.
 				if (totalBytes.total > 0) {
-					var progress = (float)(totalBytes.total - totalBytes.left) / (float)totalBytes.total;
+					var progress = (float)(totalBytes.total - totalBytes.left) / totalBytes.total;
 					ShowDownloadProgressSignal.Dispatch(Mathf.Max(0f, progress));
 				}
 			}

@@ -15,8 +15,7 @@ namespace Alsanor.HiddenGame.Controller.Cutscenes
                 var taskState = GameState.TaskState;
                 // Picks the cutscene bound to the current task state. It is null when there is
                 // none, and then nothing plays.
-                var cutscene = Player.CurrentTask.Cutscenes.Find (cs => cs.TaskState == taskState);
-                return cutscene;
+                return Player.CurrentTask.Cutscenes.Find (cs => cs.TaskState == taskState);
             }
         }
     }

@@ -37,7 +37,7 @@ namespace Alsanor.HiddenGame.Controller.DailyRewards
         { 
             // Shown only when the feature flag is on, the player has had at least three sessions
             // and today is a later calendar date than the last claim.
-            if (FeatureABTestConfigManager.FeatureABConfig.dailyRewardsEnabled == true && Player.NumTotalSessions >= 3
+            if (FeatureABTestConfigManager.FeatureABConfig.dailyRewardsEnabled == true && Player.NumTotalSessions >= Constants.GameConstants.MINIMUM_SESSIONS_TO_DAILY_REWARD
                 && DateTime.Today > Player.DailyRewardsLastClaimDate)
             {
                 return true;

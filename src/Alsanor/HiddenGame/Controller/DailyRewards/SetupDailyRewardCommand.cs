@@ -29,9 +29,9 @@ namespace Alsanor.HiddenGame.Controller.DailyRewards
             int currentDay = GameState.DailyRewardDayToClaim;
 
             List<DailyReward> dailyRewards = ConfigManager.GetDailyRewardsToDisplay(currentDay);
-            DailyReward action = ConfigManager.GetNextSpecialReward(currentDay);
+            DailyReward nextSpecialReward = ConfigManager.GetNextSpecialReward(currentDay);
 
-            SetupDailyRewardSignal.Dispatch(currentDay, dailyRewards, action, Player.MaxEnergy);
+            SetupDailyRewardSignal.Dispatch(currentDay, dailyRewards, nextSpecialReward, Player.MaxEnergy);
         }
     }
 }

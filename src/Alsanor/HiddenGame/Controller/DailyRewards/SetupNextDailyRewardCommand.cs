@@ -32,9 +32,9 @@ namespace Alsanor.HiddenGame.Controller.DailyRewards
             currentDay++;
 
             List<DailyReward> dailyRewards = ConfigManager.GetDailyRewardsToDisplay(currentDay);
-            DailyReward action = ConfigManager.GetNextSpecialReward(currentDay);
+            DailyReward nextSpecialReward = ConfigManager.GetNextSpecialReward(currentDay);
 
-            SetupDailyRewardForNextDaySignal.Dispatch(currentDay, dailyRewards, action, Player.MaxEnergy);
+            SetupDailyRewardForNextDaySignal.Dispatch(currentDay, dailyRewards, nextSpecialReward, Player.MaxEnergy);
         }
     }
 }

@@ -47,7 +47,7 @@ public class TryPlayHOSceneCommand : BaseTryPlayHOSceneCommand
 	{
 		var task = Scene.Episode
 			.FindOpenTasks<FindClueInSceneTask> ()
-			.Where (t => (object)t.Item == (object)Scene)
+			.Where (t => t.Item == Scene)
 			.FirstOrDefault ();
 
 		if (task != null) {

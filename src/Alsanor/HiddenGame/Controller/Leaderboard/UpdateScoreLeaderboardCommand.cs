@@ -16,9 +16,9 @@ public class UpdateScoreLeaderboardCommand : Command
 	public override void Execute ()
 	{
         // The scenes-played leaderboard value is the total number of scenes the player has played.
-        long cashScore = Player.TotalScenesPlayed;
+        long scenesPlayed = Player.TotalScenesPlayed;
 
-        SocialHelper.ReportScore (AchievementConstants.leaderboard_scenes_played, cashScore);
+        SocialHelper.ReportScore (AchievementConstants.leaderboard_scenes_played, scenesPlayed);
     }
 }
 }//namespace Alsanor.HiddenGame.Controller.Leaderboard

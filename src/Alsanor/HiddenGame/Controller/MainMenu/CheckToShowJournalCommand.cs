@@ -32,12 +32,12 @@ namespace Alsanor.HiddenGame.Controller.MainMenu
 			}
 
 			// Requires Player.CurrentEpisode to be non-null.
-			foreach (var ogTask in Player.CurrentEpisode.OpenTasks) {
-				if (ogTask.ShowHintInJournal) {
+			foreach (var openTask in Player.CurrentEpisode.OpenTasks) {
+				if (openTask.ShowHintInJournal) {
 					return true;
 				}
-				if (ogTask is ITimedTask &&
-					Player.Cash >= TimerPriceConfigManager.GetSkipPrice ((ITimedTask)ogTask)) {
+				if (openTask is ITimedTask &&
+					Player.Cash >= TimerPriceConfigManager.GetSkipPrice ((ITimedTask)openTask)) {
 					return true;
 				}
 			}

@@ -71,14 +71,14 @@ namespace Alsanor.HiddenGame.Controller.MainMenu
             // Retained until the spend animation reports completion. The listener is removed there
             // so it fires once.
             Retain ();
-            SpendItemAnimationCompletedSignal.AddListener(HandleShowNextMainMenuAnimation);
+            SpendItemAnimationCompletedSignal.AddListener(HandleSpendItemAnimationCompleted);
             ShowSpendItemMenuSignal.Dispatch(playerItem, amount);
             ShowLoadingMenuSignal.Dispatch (LoadingState.FadeToBlack);
         }
 
-        private void HandleShowNextMainMenuAnimation()
+        private void HandleSpendItemAnimationCompleted()
         {
-            SpendItemAnimationCompletedSignal.RemoveListener(HandleShowNextMainMenuAnimation);
+            SpendItemAnimationCompletedSignal.RemoveListener(HandleSpendItemAnimationCompleted);
             Release();
         }
     }

@@ -35,7 +35,7 @@ namespace Alsanor.HiddenGame.Controller.Notifications
 
         public override void Execute()
         {
-            if (FeatureABTestConfigManager.FeatureABConfig.dailyRewardsEnabled && Player.NumTotalSessions >= 3)
+            if (FeatureABTestConfigManager.FeatureABConfig.dailyRewardsEnabled && Player.NumTotalSessions >= Constants.GameConstants.MINIMUM_SESSIONS_TO_DAILY_REWARD)
             {
                 int timeInSeconds = GetSecondsUntilReminding();
 

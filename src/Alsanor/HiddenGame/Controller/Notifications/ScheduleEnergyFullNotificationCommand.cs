@@ -57,7 +57,7 @@ namespace Alsanor.HiddenGame.Controller.Notifications
         {
             // 120 seconds per missing point, e.g. 10 missing gives 1200, minus time since
             // NextEnergyRechargeDate.
-            int rechargeDuration = 120 * MissingEnergy;
+            int rechargeDuration = Constants.GameConstants.RECHARGE_ENERGY_TIME_IN_SECONDS * MissingEnergy;
             int timePassed = Time.EpochTime() - Player.NextEnergyRechargeDate;
             return (rechargeDuration - timePassed);
         }

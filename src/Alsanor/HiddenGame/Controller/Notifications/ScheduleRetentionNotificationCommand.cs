@@ -46,12 +46,12 @@ namespace Alsanor.HiddenGame.Controller.Notifications
                 var offsetIndex = ShuffledOffsets[i];
                 string title = Localization.GetText(RetentionTitles[offsetIndex]);
                 string body = Localization.GetText(RetentionBodies[offsetIndex]);
-                int timeInSeconds = RetentionDelay[i];
+                int delayInDays = RetentionDelay[i];
                 // Assumes the RETENTION ids are consecutive enum values from RETENTION_1.
                 NotificationID notificationID = NotificationID.RETENTIION_1 + i;
 
                 // Days to seconds, e.g. 7 days gives 604800.
-                NotificationHelper.ScheduleNotification(notificationID, title, body, timeInSeconds * 24*60*60);
+                NotificationHelper.ScheduleNotification(notificationID, title, body, delayInDays * 24*60*60);
             }
         }
     }

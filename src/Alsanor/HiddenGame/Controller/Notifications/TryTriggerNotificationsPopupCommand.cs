@@ -107,10 +107,10 @@ namespace Alsanor.HiddenGame.Controller.Notifications
             // and 7 days since the last ask.
             bool triggerBecauseSevenDaysPassedAndTimerTask =
                 (activeTimerTask != null
-                 && (activeTimerTask.TimerPeriodInMinutes >= 60)
-                 && (GameSettings.NotificationsRequestCount < 3)
+                 && (activeTimerTask.TimerPeriodInMinutes >= GameConstants.MIN_TIMER_LENGTH_FOR_NOTIFACTIONS_REQUEST_IN_MINUTES)
+                 && (GameSettings.NotificationsRequestCount < GameConstants.MAX_NOTIFICATIONS_REQUESTS)
                  && Player.HasTaskCompleted(defaultEpisodeId, defaultTaskId)
-                 && ((GameSettings.DateAskedForNotifications.AddDays(7)) <= TimeService.CurrentTime));
+                 && ((GameSettings.DateAskedForNotifications.AddDays(GameConstants.BLOCK_NOTIFICATIONS_REQUEST_TIME_IN_DAYS)) <= TimeService.CurrentTime));
 
             return (triggerBecauseFirstDefaultTaskCompleted || triggerBecauseSevenDaysPassedAndTimerTask);
         }

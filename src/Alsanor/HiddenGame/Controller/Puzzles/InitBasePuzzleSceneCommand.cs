@@ -77,7 +77,7 @@ namespace Alsanor.HiddenGame.Controller.Puzzles
             PuzzleGameModel.StartEnergyReward = Puzzle.BonusEnergyReward;
             // Example: a 60 second limit with 3 bonus energy gives 20 seconds per energy. A zero
             // reward divides by zero here.
-            PuzzleGameModel.TimePerEnergy = (float)Puzzle.TimeLimitInSeconds / (float)Puzzle.BonusEnergyReward;
+            PuzzleGameModel.TimePerEnergy = (float)Puzzle.TimeLimitInSeconds / Puzzle.BonusEnergyReward;
 		}
 
 		protected abstract void SetupPuzzle(PuzzleData puzzleData);

@@ -77,8 +77,7 @@ namespace Alsanor.HiddenGame.Controller.ThankyouPopup
         private string GetCrosspromotionUrl() {
             string host = GenericConfigurationManager.GetCrosspromotionHost();
             string callName = GenericConfigurationManager.GetCrosspromotionCallName();
-            string url = BuildUrl(host, callName);
-            return url;
+            return BuildUrl(host, callName);
         }
 
         private string BuildUrl(string host, string callName) {
@@ -100,8 +99,7 @@ namespace Alsanor.HiddenGame.Controller.ThankyouPopup
             };
 
             UrlBuilder urlBuilder = new UrlBuilder(host);
-            string url = urlBuilder.BuildUrl(callName, parameters);
-            return url;
+            return urlBuilder.BuildUrl(callName, parameters);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Alsanor.HiddenGame.Controller.Tutorial
                 // Shown only in the second episode of the list; AllEpisodes needs at least two
                 // entries or the index throws.
                 return base.ShouldShowTutorial
-                    && Player.CurrentEpisodeId == EpisodeManager.AllEpisodes[1]
+                    && Player.CurrentEpisodeId == EpisodeManager.AllEpisodes[GameConstants.TUTORIAL_FREE_GATE_EPISODE_INDEX]
                     && price > 0;
             }
         }

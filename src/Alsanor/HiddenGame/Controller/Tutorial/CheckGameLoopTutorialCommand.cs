@@ -32,8 +32,8 @@ namespace Alsanor.HiddenGame.Controller.Tutorial
         /// </summary>
         private string GetTaskIdToGrindFor()
         {
-            var tasks = Player.CurrentEpisode.OpenTasks.FirstOrDefault(t => t.BadgesCost > Player.CurrentEpisode.Progress.BadgesToUse);
-            return tasks != null ? tasks.Id : string.Empty;
+            var task = Player.CurrentEpisode.OpenTasks.FirstOrDefault(t => t.BadgesCost > Player.CurrentEpisode.Progress.BadgesToUse);
+            return task != null ? task.Id : string.Empty;
         }
 
         public override void Release()

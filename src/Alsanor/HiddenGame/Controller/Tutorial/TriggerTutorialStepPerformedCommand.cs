@@ -18,16 +18,16 @@ namespace Alsanor.HiddenGame.Controller.Tutorial
         public TutorialConfigManager TutorialConfigManager { get; set; }
 
         /// <summary>
-        /// Despite the name, true means the step is still open.
+        /// True while the step is still open.
         /// </summary>
-        protected bool TutorialStepCompleted
+        protected bool TutorialStepOpen
         {
             get{ return TutorialConfigManager.HasOpenStep(TutorialType);}
         }
 
         public override void Execute()
         {
-            if(TutorialStepCompleted)
+            if(TutorialStepOpen)
                 TutorialStepPerformedSignal.Dispatch();
         }
     }
