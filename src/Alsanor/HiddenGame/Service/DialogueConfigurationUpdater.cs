@@ -103,13 +103,13 @@ namespace Alsanor.HiddenGame.Service
 					}
 					dictionary[current.key].Add(current);
 				}
-				foreach (ITask current2 in episode.Tasks)
+				foreach (ITask task in episode.Tasks)
 				{
-					DialogueConfigurationUpdater.UpdateDialogue(current2, current2.DialogueStart, dictionary);
-					DialogueConfigurationUpdater.UpdateDialogue(current2, current2.DialogueComplete, dictionary);
-					if (current2 is GatherYourThoughtsTask)
+					DialogueConfigurationUpdater.UpdateDialogue(task, task.DialogueStart, dictionary);
+					DialogueConfigurationUpdater.UpdateDialogue(task, task.DialogueComplete, dictionary);
+					if (task is GatherYourThoughtsTask)
 					{
-						DialogueConfigurationUpdater.UpdateGatherYourThoughtsFrames((GatherYourThoughtsTask)current2, dictionary);
+						DialogueConfigurationUpdater.UpdateGatherYourThoughtsFrames((GatherYourThoughtsTask)task, dictionary);
 					}
 				}
 				Debug.Log("done.");
@@ -214,7 +214,7 @@ namespace Alsanor.HiddenGame.Service
 		{
 			try
 			{
-				return (T)((object)Enum.Parse(typeof(T), description));
+				return (T)Enum.Parse(typeof(T), description);
 			}
 			catch (Exception)
 			{

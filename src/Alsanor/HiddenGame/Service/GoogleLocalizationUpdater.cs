@@ -66,10 +66,9 @@ namespace Alsanor.HiddenGame.Service
 			Promise<LocalizationLine[]> table = WorksheetReader.GetTable<LocalizationLine>(folderName, spreadsheetName, worksheetName);
 			return table.Then<object>(delegate(LocalizationLine[] obj)
 			{
-				LocalizationLine[] array = obj;
 				// Rows without a key are dropped before prefixing, so a prefix never forms a key
 				// by itself.
-				array = (from line in array
+				LocalizationLine[] array = (from line in obj
 				where line.key != null && line.key.Length > 0
 				select line).ToArray<LocalizationLine>();
 				for (int i = 0; i < array.Length; i++)
@@ -96,18 +95,18 @@ namespace Alsanor.HiddenGame.Service
 			list.Add(GoogleLocalizationUpdater.FetchDataAndAddPrefix(folderName, DataConstants.GetEpisodeDialogueLocalizationSpreadSheet(episode.Id), "Dialogues", keyPrefix));
 			using (List<Scene>.Enumerator enumerator = episode.FindAllItems<Scene>().GetEnumerator())
 			{
-				string text;
+				string sceneKeyPrefix;
 				while (enumerator.MoveNext())
 				{
-					Scene current = enumerator.Current;
-					text = string.Concat(new object[]
+					Scene scene = enumerator.Current;
+					sceneKeyPrefix = string.Concat(new object[]
 					{
 						keyPrefix,
 						"Scene",
-						current.Number,
+						scene.Number,
 						'.'
 					});
-					list.Add(GoogleLocalizationUpdater.FetchDataAndAddPrefix(folderName, DataConstants.GetEpisodeObjectsLocalizationSpreadSheet(episode.Id), "Scene" + current.Number, text));
+					list.Add(GoogleLocalizationUpdater.FetchDataAndAddPrefix(folderName, DataConstants.GetEpisodeObjectsLocalizationSpreadSheet(episode.Id), "Scene" + scene.Number, sceneKeyPrefix));
 				}
 			}
 			list.Add(GoogleLocalizationUpdater.FetchDataAndAddPrefix(folderName, DataConstants.GetEpisodeGeneralLocalizationSpreadSheet(episode.Id), "Sheet1", keyPrefix));
@@ -117,10 +116,9 @@ namespace Alsanor.HiddenGame.Service
 		{
 			// Language ids are field names such as "en" or "zhcn", matched ignoring case.
 			Dictionary<string, Dictionary<string, string>> dictionary = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
-			object[] array = tables;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < tables.Length; i++)
 			{
-				LocalizationLine[] rows = (LocalizationLine[])array[i];
+				LocalizationLine[] rows = (LocalizationLine[])tables[i];
 				GoogleLocalizationUpdater.CreateJsonDictionaries(dictionary, rows);
 			}
 			return dictionary;
@@ -153,36 +151,36 @@ namespace Alsanor.HiddenGame.Service
 				dictToAddTo.Add(languageId, new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase));
 			}
 			Dictionary<string, string> dictionary = dictToAddTo[languageId];
-			foreach (string current in dictToAdd.Keys)
+			foreach (string key in dictToAdd.Keys)
 			{
 				// When tables share a key, the later table wins; the clash is only logged.
-				if (dictionary.ContainsKey(current))
+				if (dictionary.ContainsKey(key))
 				{
-					Debug.LogWarning(string.Format("Key {0} already exist in the dictionary", current));
+					Debug.LogWarning(string.Format("Key {0} already exist in the dictionary", key));
 				}
-				dictionary[current] = dictToAdd[current];
+				dictionary[key] = dictToAdd[key];
 			}
 		}
 		private static Dictionary<string, string> CreateDictionary(LocalizationLine[] rows, string languageId)
 		{
 			Dictionary<string, string> dictionary = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 			FieldInfo field = typeof(LocalizationLine).GetField(languageId);
-			foreach (IGrouping<string, LocalizationLine> current in 
+			foreach (IGrouping<string, LocalizationLine> rowsOfKey in 
 				from row in rows
 				group row by row.key)
 			{
-				int num = current.Count<LocalizationLine>();
-				int num2 = 0;
-				foreach (LocalizationLine current2 in current)
+				int rowCount = rowsOfKey.Count<LocalizationLine>();
+				int rowIndex = 0;
+				foreach (LocalizationLine row in rowsOfKey)
 				{
 					// Duplicate keys within one table get numbered suffixes: three rows "a" become
 					// "a.0", "a.1", "a.2"; a single row keeps "a".
-					string text = (num > 1) ? ('.'.ToString() + num2++) : string.Empty;
-					object value = field.GetValue(current2);
+					string suffix = (rowCount > 1) ? ('.'.ToString() + rowIndex++) : string.Empty;
+					object value = field.GetValue(row);
 					// Empty cells are skipped, so a language may lack keys others have.
 					if (value != null)
 					{
-						dictionary[current2.key + text] = value.ToString();
+						dictionary[row.key + suffix] = value.ToString();
 					}
 				}
 			}

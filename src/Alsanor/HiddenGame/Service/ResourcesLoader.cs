@@ -31,8 +31,7 @@ namespace Alsanor.HiddenGame.Service
             AssetBundleCreateRequest request = AssetBundle.CreateFromMemory(result.bytes);
             yield return request;
 
-            AssetBundle bundle = request.assetBundle;
-            callback(bundle);
+            callback(request.assetBundle);
         }
 
         /// <summary>

@@ -408,7 +408,7 @@ namespace Alsanor.HiddenGame.Service
         {
             // Assumes 5 scenes per episode. For example, scene 3 in the episode at index 2 gives
             // 13.
-            return scene.Number + _episodeManager.GetEpisodeIndex (scene.Episode.Id) * 5;
+            return scene.Number + _episodeManager.GetEpisodeIndex (scene.Episode.Id) * GameConstants.SCENES_PER_EPISODE;
         }
 
         // The "running scene number" is not in the model, but this is how the old wrapper implemented tracking and switching to the
@@ -427,7 +427,7 @@ namespace Alsanor.HiddenGame.Service
 
                 // For example, last episode index 1 and 4 playable scenes give 9. The playable
                 // count comes from CurrentEpisodeId, but the index comes from LastEpisodeId.
-                return _episodeManager.GetEpisodeIndex(_player.LastEpisodeId) * 5 + maxPlayableSceneNumber;
+                return _episodeManager.GetEpisodeIndex(_player.LastEpisodeId) * GameConstants.SCENES_PER_EPISODE + maxPlayableSceneNumber;
             }
             catch (Exception e)
             {

@@ -90,10 +90,10 @@ namespace Alsanor.HiddenGame.Service.CDNService
 		public string GetCutscenePath (string episodeId, string cutsceneId)
 		{
 			string path = DataConstants.GetCutsceneFile (episodeId, cutsceneId);
-			bool isFromDataBase = GameConstants.IsBundledEpisode (episodeId);
+			bool isBundled = GameConstants.IsBundledEpisode (episodeId);
 			// Bundled episodes on Android are read from streaming assets; every other case uses
 			// the download root.
-			if (isFromDataBase && Application.platform == RuntimePlatform.Android) {
+			if (isBundled && Application.platform == RuntimePlatform.Android) {
 				path = Application.streamingAssetsPath + "/" + path;
 			} else {
 				path = DownloadHelper.LocalRoot + "/" + path;
@@ -256,16 +256,16 @@ namespace Alsanor.HiddenGame.Service.CDNService
 
 		private int GetBytesLeftForEpisode (string episodeId)
 		{
-			var bytesDownloaded = 0;
+			var bytesLeft = 0;
 			if (pendingFiles.ContainsKey (episodeId)) {
 				var pendingTasksForEpisode = pendingFiles [episodeId];
 				foreach (var kvp in pendingTasksForEpisode) {
 					// Sums what remains, not what was received: e.g. files of 1000 and 500 bytes
 					// with 400 and 500 received leave 600. Large totals can overflow int.
-					bytesDownloaded += kvp.Key.fileSize - kvp.Value;
+					bytesLeft += kvp.Key.fileSize - kvp.Value;
 				}
 			}
-			return bytesDownloaded;
+			return bytesLeft;
 		}
 
 		private IEnumerable<string> GetFilesLeftForEpisode (string episodeId)

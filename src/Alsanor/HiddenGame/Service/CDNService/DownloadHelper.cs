@@ -115,8 +115,7 @@ namespace Alsanor.HiddenGame.Service.CDNService
         public static string GetManifestPath(string episodeId, string sbsEnvironmentId, string assetFormat)
         {
             var hostUrl = string.Format(HOST_SERVER_MANIFEST, sbsEnvironmentId);
-            var path = string.Format(MANIFEST_FILE_PATH_FORMAT, hostUrl, episodeId, assetFormat, MANIFEST_FILE_NAME);
-            return path;
+            return string.Format(MANIFEST_FILE_PATH_FORMAT, hostUrl, episodeId, assetFormat, MANIFEST_FILE_NAME);
         }
 
         /// <summary>
@@ -132,12 +131,11 @@ namespace Alsanor.HiddenGame.Service.CDNService
                 string remotePath = GetManifestPath(EpisodeId, sbsEnvironmentId, assetFormat);
                 // A separate timeout applies when a usable local copy exists to fall back on.
                 float timeoutInSeconds = LocalManifestAvailable ? cdnConfig.manifestTimeoutIfLocallyAvailable : cdnConfig.manifestTimeout;
-                var promise = Promises.Promise.WithCoroutine<byte[]>(() => loader.LoadBytesCoroutine(remotePath, timeoutInSeconds))
+                return Promises.Promise.WithCoroutine<byte[]>(() => loader.LoadBytesCoroutine(remotePath, timeoutInSeconds))
                 .Then(WriteAndSetManifest)
                     .Rescue((ex) => {
                         return GetLocalManifest();
                     });
-                return promise;
             }
             else
             {
@@ -318,10 +316,10 @@ namespace Alsanor.HiddenGame.Service.CDNService
 
         private void WriteBytesToFile(string path, byte[] bytes)
         {
-            var directoryInfo = Path.GetDirectoryName(path);
+            var directoryPath = Path.GetDirectoryName(path);
             try
             {
-                RetryIO.CreateDirectory(directoryInfo);
+                RetryIO.CreateDirectory(directoryPath);
                 RetryIO.WriteAllBytes(path, bytes);
             }
             catch (Exception ex)

@@ -249,11 +249,11 @@ namespace Alsanor.HiddenGame.Service.CDNService
 				queue.RemoveAt(0);
 				// The value passed on is the local path, or null on failure. The slot is freed and
 				// the queue advanced before the caller's callback runs.
-				GetFromCacheOrDownloadFile(download.relativePath, download.remotePath, delegate(string episodeId)
+				GetFromCacheOrDownloadFile(download.relativePath, download.remotePath, delegate(string localPath)
 				{
 					activeDownloads --;
 					Next();
-					download.callback(episodeId);
+					download.callback(localPath);
 				}, download.timeoutInSeconds, 0); // directly return if first file fails
 			}
 		}

@@ -17,15 +17,13 @@ namespace Alsanor.HiddenGame.Service.Configuration
 
         public void UpdateConfig(string json)
         {
-            BonusTasksConfigTemplate configFromServer = Json.Deserialize<BonusTasksConfigTemplate>(json);
-            _config = configFromServer;
+            _config = Json.Deserialize<BonusTasksConfigTemplate>(json);
         }
 
         public bool AvailableForEpisodeId(string episodeId)
         {
             int episodeIndex = EpisodeManager.GetEpisodeIndex(episodeId) + 1;
-            bool isAvailable = episodeIndex >= _config.firstAvailable && (episodeIndex <= _config.lastAvailable || _config.lastAvailable == -1);
-            return isAvailable;
+            return episodeIndex >= _config.firstAvailable && (episodeIndex <= _config.lastAvailable || _config.lastAvailable == -1);
         }
 
         public PlayerItem GetTradeItemForBadgeTrade()

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using LitJson;
 using System.Linq;
+using Alsanor.HiddenGame.Constants;
 using Alsanor.HiddenGame.Model.Player.Progress;
 using System;
 
@@ -52,13 +53,12 @@ namespace Alsanor.HiddenGame.Service.Configuration
 
             var displayRewards = ListExtensions.Clone<DailyReward>(rewards);
 
-            var tmp = playerCurrentClaimDay % 7;
+            var dayRemainder = playerCurrentClaimDay % GameConstants.DAILY_REWARDS_CYCLE;
 
-            var proxyDay = tmp == 0 ? 7 : tmp;
+            var proxyDay = dayRemainder == 0 ? GameConstants.DAILY_REWARDS_CYCLE : dayRemainder;
             var offsetFactor = proxyDay-1;
-            var cycleOffset = playerCurrentClaimDay - offsetFactor;
 
-            var cycleIdx = cycleOffset;
+            var cycleIdx = playerCurrentClaimDay - offsetFactor;
 
             foreach (var reward in displayRewards)
             {
@@ -83,7 +83,7 @@ namespace Alsanor.HiddenGame.Service.Configuration
             var rewards = new List<DailyReward>();
             var availableRewards = GetEligibleDailyRewards(playerCurrentClaimDay);
 
-            var subsetStartIdx = availableRewards.Count - 7;
+            var subsetStartIdx = availableRewards.Count - GameConstants.DAILY_REWARDS_CYCLE;
 
             for (int subsetIdx = subsetStartIdx; subsetIdx < availableRewards.Count; subsetIdx++)
             {
@@ -98,22 +98,20 @@ namespace Alsanor.HiddenGame.Service.Configuration
         private List<DailyReward> GetEligibleDailyRewards(int playerCurrentClaimDay)
         {
             var startCycleIndex = GetCycleStartIndex(playerCurrentClaimDay);
-            var maxDayInCycle = startCycleIndex + 7;
+            var maxDayInCycle = startCycleIndex + GameConstants.DAILY_REWARDS_CYCLE;
 
-            var eligibleRewards = GetAllDailyRewards()
+            return GetAllDailyRewards()
                 .Where(rwd => rwd.dayNumber <= maxDayInCycle)
                 .Where(rwd =>
                     (!rwd.special) ||
                     (rwd.special && rwd.dayNumber > startCycleIndex))
                 .ToList();
-
-            return eligibleRewards;
         }
 
         //week cycle = block of 7 days
         private List<DailyReward> ReorderSpecials(List<DailyReward> rewardCycleList)
         {
-            var rwdSequence = new DailyReward[7];
+            var rwdSequence = new DailyReward[GameConstants.DAILY_REWARDS_CYCLE];
 
             foreach (var rwd in rewardCycleList)
             {
@@ -139,14 +137,14 @@ namespace Alsanor.HiddenGame.Service.Configuration
             return rwdSequence.ToList();
         }
 
-        private int GetCycleStartIndex(int dailyRewardsCount)
+        private int GetCycleStartIndex(int claimDay)
         {
-            return ((dailyRewardsCount - 1) / 7) * 7;
+            return ((claimDay - 1) / GameConstants.DAILY_REWARDS_CYCLE) * GameConstants.DAILY_REWARDS_CYCLE;
         }
 
         private int GetLocalIdxInCycle(int rewardDay)
         {
-            return ((rewardDay-1) % 7);
+            return ((rewardDay-1) % GameConstants.DAILY_REWARDS_CYCLE);
         }
     }
 }

@@ -42,8 +42,7 @@ namespace Alsanor.HiddenGame.Service.Configuration
         {
             DateTime nextEpisodeReleaseDate = EpisodeManager.GetNextEpisodeReleaseDate(currentEpisodeId);
             
-            TimeSpan untilReleaseOfEpisode = nextEpisodeReleaseDate - TimeService.CurrentTime;
-            return untilReleaseOfEpisode;
+            return nextEpisodeReleaseDate - TimeService.CurrentTime;
         }
 
         public bool HasPreorderedNextEpisode(string currentEpisodeId)

@@ -233,8 +233,7 @@ namespace Alsanor.HiddenGame.Service.Configuration
         public bool IsNextEpisodeAccessible(string currentEpisodeId)
         {
             var unlocked = this.NextEpisodeUnlocked(currentEpisodeId);
-            var accessible = unlocked && GetNextEpisodeIsReleased(currentEpisodeId);
-            return accessible;
+            return unlocked && GetNextEpisodeIsReleased(currentEpisodeId);
         }
 
         public bool EpisodeUnlocked(string episodeId)
@@ -348,9 +347,9 @@ namespace Alsanor.HiddenGame.Service.Configuration
 
         public TimeSpan GetPrereleaseTimeByEnvironment()
         {
-            //default release staging (TS2-6236)
+            //default release staging
             //dev and cs will always use the default time and "early access Wednesdays"
-            return SbsConstants.STAGING_BUILD ? TimeSpan.FromDays(14) : TimeSpan.Zero;
+            return SbsConstants.STAGING_BUILD ? TimeSpan.FromDays(GameConstants.PRERELEASE_TIME_ON_STAGING_IN_DAYS) : TimeSpan.Zero;
         }
     }
 }

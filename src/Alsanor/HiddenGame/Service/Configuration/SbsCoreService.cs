@@ -48,8 +48,8 @@ namespace Alsanor.HiddenGame.Service.Configuration
 		}
 		private void Update()
 		{
-			float num = UnityEngine.Time.time;
-			if (state != AuthState.Authenticated && num > this._nextAuthenticate)
+			float now = UnityEngine.Time.time;
+			if (state != AuthState.Authenticated && now > this._nextAuthenticate)
 			{
 				if (state != AuthState.Authenticating)
 				{
@@ -57,7 +57,7 @@ namespace Alsanor.HiddenGame.Service.Configuration
 				}
 				// The timer moves on even while an attempt is in flight, so a stalled attempt is
 				// checked again every 10 seconds, not every frame.
-				this._nextAuthenticate = num + SbsCoreService.AUTHENTICAT_RETRY_INTERVALL;
+				this._nextAuthenticate = now + SbsCoreService.AUTHENTICAT_RETRY_INTERVALL;
 			}
 		}
 		private void Authenticate()

@@ -81,8 +81,7 @@ namespace Alsanor.HiddenGame.Service.Configuration
 
         private PropertyInfo GetPropertyForKey(ITask task, string key)
         {
-            Type taskType = task.GetType();
-            return taskType.GetProperty(key);
+            return task.GetType().GetProperty(key);
         }
     }
 

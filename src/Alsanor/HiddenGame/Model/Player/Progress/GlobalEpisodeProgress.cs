@@ -40,7 +40,7 @@ namespace Alsanor.HiddenGame.Model.Player.Progress
         [JsonIgnore(JsonIgnoreWhen.Serializing | JsonIgnoreWhen.Deserializing)]
         public bool FinishedAllChallenges
         {
-            get { return FinishedChallenges >= 3; }
+            get { return FinishedChallenges >= Constants.GameConstants.EPISODE_TOTAL_CHALLENGES; }
         }
 
         /// <summary>

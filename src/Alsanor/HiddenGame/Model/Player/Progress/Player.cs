@@ -239,10 +239,10 @@ namespace Alsanor.HiddenGame.Model.Player.Progress
             set {
                 // Only indices that are defined TutorialStep values are kept. Zero entries are
                 // skipped, so saved padding does not mark steps as done.
-                int[] skipIndices = ((TutorialStep[]) Enum.GetValues(typeof(TutorialStep))).Cast<TutorialStep>().Select(t => (int) t).ToArray();
+                int[] definedStepIndices = Enum.GetValues(typeof(TutorialStep)).Cast<TutorialStep>().Select(t => (int) t).ToArray();
 
                 for (int i = 0; i < value.Count; i++) {
-                    if (value [i] > 0 && skipIndices.Contains(i))
+                    if (value [i] > 0 && definedStepIndices.Contains(i))
                         DoneTutorialSteps [(TutorialStep) i] = value [i];
                 }
             }
@@ -252,11 +252,11 @@ namespace Alsanor.HiddenGame.Model.Player.Progress
         // public methods
         public void Reset()
         {
-            MaxEnergy = 75;
-            Energy = 75;
-            Cash = 15;
-            RegularHintCharge = 10;
-            SuperHintCharge = 3;
+            MaxEnergy = GameConstants.DEFAULT_PLAYER_ENERGY;
+            Energy = GameConstants.DEFAULT_PLAYER_ENERGY;
+            Cash = GameConstants.DEFAULT_PLAYER_CASH;
+            RegularHintCharge = GameConstants.DEFAULT_REGULAR_HINT_CHARGES;
+            SuperHintCharge = GameConstants.DEFAULT_SUPER_HINT_CHARGES;
             AllEpisodeIds = new List<string>();
             // Setting the id here also adds the first bundled episode to AllEpisodeIds, which was
             // cleared on the line before.

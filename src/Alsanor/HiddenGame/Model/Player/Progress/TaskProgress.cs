@@ -104,7 +104,7 @@ namespace Alsanor.HiddenGame.Model.Player.Progress
         private DateTime CalculateCompletionTimestamp()
         {
             var now = DateTime.UtcNow;
-            var latestImageTimestamp = DateTime.MinValue;
+            var latestCompletionTimestamp = DateTime.MinValue;
 
             if (Task != null)
             {
@@ -113,16 +113,16 @@ namespace Alsanor.HiddenGame.Model.Player.Progress
                     var lastCompletedTask = Task.Episode.CompletedTasks.LastOrDefault();
                     if (lastCompletedTask != null)
                     {
-                        latestImageTimestamp = lastCompletedTask.Progress.CompletionTimestamp;
+                        latestCompletionTimestamp = lastCompletedTask.Progress.CompletionTimestamp;
                     }
                 }
             }
 
             // If the last completed task's timestamp is ahead of now, the new one is placed one
             // second after it, so timestamps follow completion order.
-            if (latestImageTimestamp > now)
+            if (latestCompletionTimestamp > now)
             {
-                return latestImageTimestamp.AddSeconds(1);
+                return latestCompletionTimestamp.AddSeconds(1);
             }
 
             return now;

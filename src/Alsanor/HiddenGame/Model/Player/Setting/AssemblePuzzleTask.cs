@@ -10,7 +10,7 @@ namespace Alsanor.HiddenGame.Model.Player.Setting
     /// </summary>
     public class AssemblePuzzleTask : BaseTask<TaskProgress<AssemblePuzzleTask>, AssemblePuzzle>
     {
-        int _badges = 1;
+        int _badges = Constants.GameConstants.DEFAULT_BADGES_COST;
         public override int BadgesCost
         {
             get { return _badges; }

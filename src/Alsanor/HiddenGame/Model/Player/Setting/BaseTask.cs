@@ -35,7 +35,7 @@ namespace Alsanor.HiddenGame.Model.Player.Setting
 
         public BaseTask()
         {
-            Points = 1;
+            Points = Constants.GameConstants.DEFAULT_TASK_POINTS;
             RequiredTasks = new List<ITask>();
             SceneAccesses = new List<SceneAccess>();
             Rewards = new List<Reward>();

@@ -22,7 +22,7 @@ namespace Alsanor.HiddenGame.Model.Player.Setting
         {
             get { return _numberOfInput; }
             // Clamped to 4..6, so a stored 3 becomes 4 and a stored 9 becomes 6.
-            set { _numberOfInput = Mathf.Clamp(value, 4, 6); }
+            set { _numberOfInput = Mathf.Clamp(value, Constants.GameConstants.MIN_LOCK_PINS, Constants.GameConstants.MAX_LOCK_PINS); }
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace Alsanor.HiddenGame.Model.Player.Setting
     /// </summary>
     public class TalkToCharacterTask : BaseTask<TaskProgress<TalkToCharacterTask>, Character>
     {
-        public int _badges = 1;
+        public int _badges = Constants.GameConstants.DEFAULT_BADGES_COST;
 
         public TalkToCharacterTask()
             : base()

@@ -9,7 +9,7 @@ namespace Alsanor.HiddenGame.Model.Player.Setting
     /// </summary>
     public class ExamineClueTask : BaseTask<TaskProgress<ExamineClueTask>, Clue>
     {
-        private int _badges = 1;
+        private int _badges = Constants.GameConstants.DEFAULT_BADGES_COST;
         
         public ExamineClueTask() {}
         public ExamineClueTask(Episode episode) : base(episode) {}

@@ -8,7 +8,7 @@ namespace Alsanor.HiddenGame.Model.Player.Setting
     /// </summary>
     public class TimingPuzzleTask : BaseTask<TaskProgress<TimingPuzzleTask>, TimingPuzzle>
     {
-        int _badges = 1;
+        int _badges = Constants.GameConstants.DEFAULT_BADGES_COST;
         public override int BadgesCost
         {
             get { return _badges; }
