@@ -127,8 +127,7 @@ public class SbsErrorTrackingTest : MonoBehaviour
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	void ThrowIndexOutOfRangeException()
 	{
-		string message = "test";
-		throw new IndexOutOfRangeException( message );
+		throw new IndexOutOfRangeException( "test" );
 	}
 	
 	[MethodImpl(MethodImplOptions.NoInlining)]

@@ -168,8 +168,7 @@ public class SbsTestBehaviour : MonoBehaviour
             Promises.Promise<Alsanor.Services.Core.Data.ISbsData> readPromise = this.keyValueStoreService.ReadFromBucketAsync("person", null);
             readPromise.OnFulfilled += result =>
             {
-                Alsanor.Services.Core.Data.ISbsData db = result;
-                Person person2 = Alsanor.Services.Core.Data.Json.Deserialize<Person>(db.Data, false);
+                Person person2 = Alsanor.Services.Core.Data.Json.Deserialize<Person>(result.Data, false);
 
                 LogMessage(string.Format("returned data from bucket. [Person: Name {0}, Age {1}] ", person2.Name, person2.Age));
 

@@ -28,9 +28,9 @@ public class ScoreAndMasteryAnimator : MonoBehaviour
 
     public float ScoreAnimationDuration { set; get; }
     /// <summary>
-    /// Despite its name, this is the time elapsed since the score count started, not the time left.
+    /// The time elapsed since the score count started.
     /// </summary>
-    public float RemainingTime
+    public float ElapsedTime
     {
         get { return Time.time - _startedAnimationTime; }
     }

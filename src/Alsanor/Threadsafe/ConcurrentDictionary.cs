@@ -86,7 +86,7 @@ namespace Alsanor.Threadsafe {
 		}
 
 
-		public K[] GeKsArray()
+		public K[] GetKeysArray()
 		{
 			lock ( this.syncLock ) {
 				// The keys are copied under the lock so callers can iterate without holding it.

@@ -11,7 +11,7 @@ namespace Alsanor.Tracking
 		/// </summary>
 		bool Dequeue (string url);
 
-		string Peak ();
+		string Peek ();
 
 		void Write ();
 

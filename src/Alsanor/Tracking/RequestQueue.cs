@@ -57,7 +57,7 @@ namespace Alsanor.Tracking
 			}
 		}
 
-		public string Peak()
+		public string Peek()
 		{
 			lock (_urls)
 			{

@@ -46,14 +46,14 @@ namespace Alsanor.Tracking
 
                 // Reads without removing. A URL stays queued until its send succeeds, so stopping
                 // mid-send loses nothing.
-                request = _queue.Peak();
+                request = _queue.Peek();
 
                 queueIsEmpty = (request == null);
                 if (queueIsEmpty)
                 {
                     // Waits up to 21 s, waking within about a second once a URL arrives or a stop
                     // is requested.
-                    Sleep(EMPTY_WORKER_WAITING_TIME_SECONDS, () => {return (_queue.Peak() != null) || _shouldStop;});
+                    Sleep(EMPTY_WORKER_WAITING_TIME_SECONDS, () => {return (_queue.Peek() != null) || _shouldStop;});
                 }
                 else
                 {

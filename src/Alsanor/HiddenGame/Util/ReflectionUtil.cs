@@ -28,12 +28,12 @@ namespace Alsanor.HiddenGame.Util {
 
 	public static class PropertyUtil {
 		public static TProp GetProperty<TObject, TProp>(
-			this TObject type,
+			this TObject obj,
 			Expression<Func<TObject, TProp>> propertyRefExpr
 		) {
 			// A null object yields the default value; the expression is compiled again on every
 			// call.
-			return type == null ? default(TProp) : propertyRefExpr.Compile().Invoke(type);
+			return obj == null ? default(TProp) : propertyRefExpr.Compile().Invoke(obj);
 		}
 	}
 

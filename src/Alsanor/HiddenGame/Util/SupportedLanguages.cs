@@ -29,11 +29,10 @@ namespace Alsanor.HiddenGame.Util {
 				// languages after it.
 				if (SbsConstants.PRODUCTION_BUILD) return languages;
 
-				var tokenTypes = new[] {
+				return new[] {
 					languages,
 					devLanguages
-				}.SelectMany(x => x);
-				return tokenTypes.ToArray();
+				}.SelectMany(x => x).ToArray();
 			}
 		}
 

@@ -57,7 +57,7 @@ namespace Alsanor.Services.Core
             lock(_etagLock)
             {
                 // Writes the whole map each time, with format version -1.
-                _storage.Save(STORAGE_NAME, Json.Serialize(_eTags), -1);
+                _storage.Save(STORAGE_NAME, Json.Serialize(_eTags), SbsDataHelper.FORMAT_VERSION_NOT_SET);
             }
         }
 

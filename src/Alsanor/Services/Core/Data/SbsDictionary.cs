@@ -65,8 +65,7 @@ namespace Alsanor.Services.Core.Data
         public SbsDictionary GetDictionary(string key = null)
         {
             var data = GetNode(key);
-            var result = new SbsDictionary(data);
-            return result;
+            return new SbsDictionary(data);
         }
 
         public string GetString(string key = null)
@@ -161,8 +160,7 @@ namespace Alsanor.Services.Core.Data
         }
 
         public List<string> GetKeys() {
-            var keys = GetDataKeys() as List<string>;
-            return keys;
+            return GetDataKeys() as List<string>;
         }
 
         /*
@@ -181,9 +179,7 @@ namespace Alsanor.Services.Core.Data
 
         public string ToJson()
         {
-            var json = _jsonData.ToJson();
-
-            return json;
+            return _jsonData.ToJson();
         }
 
         private JsonData GetNode(string key)

@@ -47,12 +47,10 @@ namespace Alsanor.Services.Core.Network
             {
                 return null;
             }
-            WebProxy proxy = new WebProxy()
+            return new WebProxy()
             {
                 Address = new System.Uri("http://" + host + ":" + port)
             };
-
-            return proxy;
         }
 
         public static void SetGlobalDefaultProxy()

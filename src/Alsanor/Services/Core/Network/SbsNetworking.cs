@@ -162,7 +162,7 @@ namespace Alsanor.Services.Core.Network
                 var webResponse = ex.Response as HttpWebResponse;
                 if(webResponse != null)
                 {
-                    sbsResponse = HttpAdapter.BuildSbsResponse((HttpWebResponse)webResponse);
+                    sbsResponse = HttpAdapter.BuildSbsResponse(webResponse);
                     
                     // On 412 or 428 the server's current tag is stored, so the next attempt sends
                     // it as the precondition.

@@ -35,12 +35,12 @@ namespace Alsanor.Services.Core.Storage
 			SbsMetaData metadata = null;
 
 			string path = this.GetPath(name);
-			TextAsset o = Resources.Load<TextAsset>(path);
+			TextAsset asset = Resources.Load<TextAsset>(path);
 
-			if(o != null)
+			if(asset != null)
 			{	
 
-				string text = o.text;
+				string text = asset.text;
 
 				// Metadata lives in a companion asset named after the path plus ".sbsmeta".
 				TextAsset sbsmeta = Resources.Load<TextAsset>(path + ".sbsmeta");
@@ -57,7 +57,7 @@ namespace Alsanor.Services.Core.Storage
 				else
 				{
 					// Missing or unparsable metadata falls back to format version -1.
-					result = new SbsRichData(text, -1);
+					result = new SbsRichData(text, SbsDataHelper.FORMAT_VERSION_NOT_SET);
 				}
 			}
 

@@ -28,7 +28,7 @@ namespace Alsanor.Services.Core.Storage
             {
             	string json = PlayerPrefs.GetString(inputName);
                 // Loaded entries always get format version -1.
-                result = new SbsRichData(json, -1);
+                result = new SbsRichData(json, SbsDataHelper.FORMAT_VERSION_NOT_SET);
             }
 
             
