@@ -86,11 +86,11 @@ public class EndRoundRewardAnimation : MonoBehaviour
         if (showRewardFirst)
         {
             // The slot is moved back one width to the right of the open position and the last
-            // image is hidden before the slide-in tween replays.
+            // image is hidden before a new slide-in tween, as the first one is killed once complete.
             rectTransform.anchoredPosition = new Vector2(_rewardSlotOpenPosition.x + rectTransform.rect.width, _rewardSlotOpenPosition.y);
             _extraRewards[rewards - 1].image.enabled = false;
 
-            tweener.PlayForward();
+            tweener = rectTransform.DOAnchorPosX(_rewardSlotOpenPosition.x, _slotTweenDuration);
             yield return tweener.WaitForCompletion();
         }
 
@@ -133,7 +133,7 @@ public class EndRoundRewardAnimation : MonoBehaviour
         // width so the tween can slide it in.
         _rewardSlotOpenPosition = rectTransform.anchoredPosition;
         Vector2 pos = _rewardSlotOpenPosition;
-        pos.x = rectTransform.rect.width;
+        pos.x += rectTransform.rect.width;
         rectTransform.anchoredPosition = pos;
 
         _animationStartCallback = startCallback;

@@ -24,6 +24,7 @@ using Alsanor.Services.Core.Data;
 using Alsanor.Services.Core.Exceptions;
 using Alsanor.Services.Core.Network.SSL;
 using Alsanor.Services.Core.Storage;
+using Alsanor.Services.Utilities;
 using LitJson;
 using strange.extensions.context.impl;
 using UnityEngine;
@@ -98,6 +99,50 @@ namespace HiddenGame.Tests
 			ISbsData read = SBS.KeyValueStore.ReadFromBucket("playerstate");
 			Assert.Equal(2, read.FormatVersion);
 			Assert.Equal(4711, JsonMapper.ToObject<Player>(read.Data).TotalScenesPlayed);
+		}
+
+		// The save-state sync that the start hands to the core service before the player is signed in runs once the
+		// sign-in succeeds.
+		[Fact]
+		public void SyncHandedOverBeforeSignInRunsOnceSignedIn()
+		{
+			SbsCoreService core = (SbsCoreService)World.Get<ISbsCoreService>();
+			typeof(SbsCoreService).GetProperty("state").SetValue(core, AuthState.NotAuthenticated);
+			World.Get<Player>().TotalScenesPlayed = 4712;
+			core.ForceSyncCurrentSaveStateSignal = World.Get<ForceSyncCurrentSaveStateSignal>();
+			Assert.True(World.Until(() => core.state == AuthState.Authenticated && (int)Bucket("playerstate")["data"]["TotalScenesPlayed"] == 4712, 30),
+				"the player was not synced after the sign-in");
+		}
+
+		// A player saved in the old store layout (KeyValueStore/player.json, signed in its .sbsmeta) is moved to the
+		// new store on the first start after the update.
+		[Fact]
+		public void SaveInTheOldStoreLayoutIsMovedToTheNewOne()
+		{
+			string store = SbsStorageService.FullPathToKvsDir;
+			string old = Path.Combine(Application.persistentDataPath, "KeyValueStore");
+			Player player = JsonMapper.ToObject<Player>(JsonMapper.ToJson(World.Get<Player>()));
+			player.TotalScenesPlayed = 4713;
+			string json = JsonMapper.ToJson(player);
+			Directory.Move(store, store + ".kept");
+			try
+			{
+				Directory.CreateDirectory(old);
+				File.WriteAllText(Path.Combine(old, "player.json"), json);
+				File.WriteAllText(Path.Combine(old, "player.json.sbsmeta"), new SbsMetaData(2) { Signature = CryptoUtils.GetMD5String(json) }.Serialize());
+				PlayerPrefs.DeleteKey(".kvs_v1");
+				File.Delete(Path.Combine(AppConstants.PERSISTENT_DATA_DIR, ".kvs_v1"));
+				Assert.Equal(4713, new SbsStorageService().LoadPlayerState().TotalScenesPlayed);
+			}
+			finally
+			{
+				Directory.Delete(old, true);
+				if (Directory.Exists(store))
+				{
+					Directory.Delete(store, true);
+				}
+				Directory.Move(store + ".kept", store);
+			}
 		}
 
 		// A save that is not forced stays on the device until 120 s have passed since the last sync; then the next
@@ -429,6 +474,19 @@ namespace HiddenGame.Tests
 			Assert.Equal("oberon_part1", player.CurrentEpisode.Id);
 			Assert.False(File.Exists(character), "the finished episode's characters stayed");
 			Assert.True(File.Exists(root + "/scenes/" + episode + ".scene1.scene_background.unity3d"));
+		}
+
+		// A scene background or a text that fails to load is handed on as null, also to a caller that asks for the
+		// background again while the failure is handed on.
+		[Fact]
+		public void FailedLoadsAreHandedOnAsNull()
+		{
+			ILoaderService loader = World.Get<ILoaderService>();
+			Scene missing = new Scene(World.Get<Player>().CurrentEpisode, "no_such_scene");
+			string background = "not called", text = "not called";
+			loader.LoadSceneBackground(missing, first => loader.LoadSceneBackground(missing, again => background = first == null && again == null ? null : "loaded"));
+			new WWWLoader(true).LoadTextAsync("no_such_file.json", loaded => text = loaded);
+			Assert.True(World.Until(() => background == null && text == null, 10), "background: " + background + ", text: " + text);
 		}
 
 		// Without Wi-Fi the manifest is fetched only when the player allows mobile downloads; otherwise the copy on the

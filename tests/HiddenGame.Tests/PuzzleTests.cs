@@ -143,6 +143,9 @@ namespace HiddenGame.Tests
 				Func<string, string> text = path => Find("EndRoundScene/EndRoundView/Stage2/Rewards/" + path).GetComponent<Text>().text;
 				Assert.True(World.Until(() => text("EnergyAmount") == "x0" && text("Reward0/Label") == "Energy: " + (Player.Energy - run.Energy), 30),
 					"the end screen did not count the puzzle's energy into the task's");
+				// The reward slot slides back in to its place in the scene (500, -250) once the energy is counted.
+				RectTransform slot = Find("EndRoundScene/EndRoundView/Stage2/PuzzleRewardAnimation").GetComponent<RectTransform>();
+				Assert.True(World.Until(() => slot.anchoredPosition == new Vector2(500, -250), 5), "the reward slot stays at " + slot.anchoredPosition);
 			}
 		}
 

@@ -199,16 +199,16 @@ namespace Alsanor.HiddenGame.Service
                                                                       }
                                                                   }
 
+                                                                  // Removed before the callbacks, so a request made
+                                                                  // during them starts a load of its own instead of
+                                                                  // joining this finished entry.
+                                                                  backgroundCallbacks.Remove(scene.Id);
                                                                   // Callbacks run even when loading failed, passing
                                                                   // null, so waiters are never left hanging.
                                                                   if (callback != null)
                                                                   {
                                                                       callback(sceneBackground);
                                                                   }
-                                                                  // Removed after the callbacks so a request made
-                                                                  // during them still joins this finished entry rather
-                                                                  // than starting a load.
-                                                                  backgroundCallbacks.Remove(scene.Id);
                                                               });
         }
 

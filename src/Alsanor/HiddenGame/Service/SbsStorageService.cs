@@ -73,8 +73,8 @@ namespace Alsanor.HiddenGame.Service
 			// A failed directory creation or migration is only logged, so the service is still
 			// constructed and later loads report the problem.
 			try {
-				CreateSaveDir();
 				CheckForMigration();
+				CreateSaveDir();
 			} catch (Exception ex) {
                 Log.Error(ex);
 			}
@@ -297,8 +297,7 @@ namespace Alsanor.HiddenGame.Service
 			string oldKvsDir = Path.Combine(Application.persistentDataPath, "KeyValueStore");
 			string newKvsDir = FullPathToKvsDir;
 			// Copying happens only when the old directory exists and the new one does not; the
-			// constructor creates the new directory first, so this path runs only if that creation
-			// failed.
+			// constructor checks for migration before it creates the new directory.
 			if (RetryIO.DirectoryExists(oldKvsDir) && !RetryIO.DirectoryExists(newKvsDir))
 			{
 				RetryIO.CreateDirectory(newKvsDir);

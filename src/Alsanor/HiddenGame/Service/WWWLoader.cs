@@ -56,6 +56,7 @@ namespace Alsanor.HiddenGame.Service
         {
             var loadTextPromise = Promise.WithCoroutine<string>(() => LoadTextCoroutine(relativeUrl));
             loadTextPromise.OnFulfilled += (result) => callback(result);
+            loadTextPromise.OnFailed += (error) => callback(null);
         }
 
         public override void LoadAudioClip(string relativeUrl, Action<AudioClip> callback)
@@ -160,8 +161,7 @@ namespace Alsanor.HiddenGame.Service
                 else
                 {
                     AlsanorDebug.LogWarning(www.error, url);
-                    // Errors surface as an exception, so text callbacks are not called with null
-                    // here.
+                    // Errors surface as an exception; LoadTextAsync then calls back with null.
                     throw new WWWException(www.error + "|" + url);
                 }
             }

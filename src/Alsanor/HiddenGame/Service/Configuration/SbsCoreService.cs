@@ -25,16 +25,16 @@ namespace Alsanor.HiddenGame.Service.Configuration
 		public AuthState state { get; private set; }
 		public ShowDiskErrorPopUpSignal ShowDiskErrorPopupSignal { private get; set; }
 		/// <summary>
-		/// The signal is stored only when already authenticated, and then dispatched at once; a
-		/// value set earlier is dropped, so the success handler has nothing to dispatch.
+		/// The signal is stored for the success handler, and dispatched at once when already
+		/// authenticated.
 		/// </summary>
 		public ForceSyncCurrentSaveStateSignal ForceSyncCurrentSaveStateSignal
 		{
 			set
 			{
+				_forceSyncCurrentSaveStateSignal = value;
 				if (state == AuthState.Authenticated && value != null)
 				{
-					_forceSyncCurrentSaveStateSignal = value;
 					_forceSyncCurrentSaveStateSignal.Dispatch();
 				}
 			}
